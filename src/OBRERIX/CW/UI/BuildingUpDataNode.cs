@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using OBRERIX.BSS;
+using OBRERIX.CW;
+namespace OBRERIX.CW.UI
+{
+	/// <summary>
+	/// Adds ownership and level cap to the shared building data.
+	/// </summary>
+	internal class BuildingUpDataNode:BuildingDataNode{
+		public bool m_bHave;
+		public int m_iMaxLV;
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace OBRERIX.CW.UI
+{
+    using OBRERIX.CW;
+    using OBRERIX.CW.Game;
+    using OBRERIX.CW.SharedLibrary.Result;
+
+    /// <summary>
+    /// Page, slot and amount for one item being sold.
+    /// </summary>
+    class SellNode
+    {
+        public int m_iPage;
+        public int m_iIndex;
+        public int m_iAmount;
+    }
+}
