@@ -1,4 +1,3 @@
-using FormulaData;
 using OBRERIX.CW;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using OBRERIX;
-using NewResource.AI;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Moves a monster until the chosen skill's hit area touches the target, then reports through

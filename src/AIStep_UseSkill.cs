@@ -1,5 +1,4 @@
 using OBRERIX;
-using NewResource.AI;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using UnityEngine.UI;
 using System;
 
 /// <summary>

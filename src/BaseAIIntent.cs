@@ -1,4 +1,3 @@
-using NewResource.AI;
 
 public abstract class BaseAIIntent : BaseMapObjUpdateBehavior {
     public abstract float timeOutSec {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 using Spine;
 using UnityEngine;
 

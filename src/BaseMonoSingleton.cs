@@ -62,3 +62,56 @@ public abstract class MonoSingletonB<T> : BaseMonoSingleton<T> where T : BaseMon
         }
     }
 }
+
+/// <summary>
+/// 單例基底: keeps the one instance of T. Awake registers the first instance; setInst may be called
+/// again for the same instance (MonoSingletonA.Inst calls it after AddComponent ran Awake) and then
+/// changes nothing.
+/// </summary>
+public abstract class BaseMonoSingleton<T> : BaseMonoSingleton where T : BaseMonoSingleton
+{
+    protected static T _inst;
+
+    public static bool HadInstance
+    {
+        get { return _inst != null; }
+    }
+
+    /// <summary>
+    /// 覆寫此屬性以決定單例是否跨場景保留 (false: destroyed with its scene)
+    /// </summary>
+    protected virtual bool dontDestroyOnLoad
+    {
+        get { return false; }
+    }
+
+    protected static void setInst(T inst)
+    {
+        if (inst == null || (object)inst == (object)_inst)
+            return;
+        _inst = inst;
+        BaseMonoSingleton<T> single = inst as BaseMonoSingleton<T>;
+        if (single == null)
+            return;
+        single.OnReferenceInst();
+        if (single.dontDestroyOnLoad)
+            DontDestroyOnLoad(single.gameObject);
+    }
+
+    //取得單例時呼叫, 與Awake的動作等效
+    protected virtual void OnReferenceInst()
+    {
+    }
+
+    protected virtual void Awake()
+    {
+        if (_inst == null)
+            setInst(this as T);
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if ((object)_inst == (object)this)
+            _inst = null;
+    }
+}

@@ -18,7 +18,7 @@ public class BattleSkillData_ThrowBulletC : BaseBattleSkillData
 		playAnim(0, onAnimEnd, false);
     }
 
-	void onAnimEnd(BaseSkillAnimationControl.IAnimationControl ctrl, string animName, bool isCancle)
+	void onAnimEnd(IAnimationControl ctrl, string animName, bool isCancle)
 	{
         endExecute(isCancle);
 	}

@@ -1,4 +1,3 @@
-using UnityEngine.UI;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 /// <summary>
 /// One centred label that fades in, stays until _fxPlaySec after it was set, then fades out and

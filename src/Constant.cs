@@ -84,6 +84,13 @@ public enum GameLayerEnum {
     MovieEvent = 22,
     InteractiveHitAll = 23,
     InteractiveIgnorePlayer = 24,
+    HeroDetectRange = 25,
+    LocalLoadTrigger = 26,
+    BreakHitObject = 27,
+    Unkillable = 28,
+    FloorLastOneWayPlatforms = 29,
+    MonsterHurtRange = 30,
+    HeroAutoStopEvent = 31,
 }
 /// <summary>
 /// Numbers are set explicitly, and 1 has no member.
@@ -279,14 +286,6 @@ public interface IMapObjMotion {
     string descWithTypeName { get; }
 
     bool checkBreak( StringBuilder log = null );
-}
-
-/// <summary>
-/// Allow is 0, so default(MapObjCheckResult) is Allow, not Fail.
-/// </summary>
-public enum MapObjCheckResult {
-    Allow,
-    Fail
 }
 
 public interface ISaveData {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assertions = UnityEngine.Assertions;
 using System.Diagnostics.CodeAnalysis;
 using OBRERIX.CW;
 

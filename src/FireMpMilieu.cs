@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 using OBRERIX.CW;
 
 public class FireMpMilieu : MonoBehaviour {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 /// <summary>
 /// Pooled floating numbers over world positions. The pool fills in the background, one object every

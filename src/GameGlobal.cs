@@ -14,7 +14,7 @@ public class GameDefine
     /// Bits for both Floor and OneWayPlatforms. Each shift uses the enum value as a Unity layer
     /// index, so the enum must match the project's layers; CheckAndSetLayerSetting checks this.
     /// </summary>
-    public static readonly int FloorLayer = (1 << (int)GameLayerEnum.Floor) | (1 << (int)GameLayerEnum.OneWayPlatforms);
+    public static readonly int FloorLayer = (1 << (int)GameLayerEnum.Ground) | (1 << (int)GameLayerEnum.Terrace);
 
     //角色碰到地板和牆壁發生穿刺時，加給速度的值
     public static float AirCutVelocity = -0.3f;
@@ -100,22 +100,22 @@ public class GameDefine
 
         //Player layer              => Player, Monster, HeroDetectRange, OneWayPlatforms
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Player, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Monster, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Enemies, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.HeroDetectRange, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.OneWayPlatforms, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Terrace, true);
 
         //Monster layer             => Player, Monster, HeroDetectRange, LocalLoadTrigger
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Monster, (int)GameLayerEnum.Player, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Monster, (int)GameLayerEnum.Monster, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Monster, (int)GameLayerEnum.HeroDetectRange, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Monster, (int)GameLayerEnum.LocalLoadTrigger, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.Player, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.Enemies, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.HeroDetectRange, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.LocalLoadTrigger, true);
 
         //HeroDetectRange layer     => Player, Monster, HeroDetectRange, Floor, OneWayPlatforms, LocalLoadTrigger, Default
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Player, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Monster, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Enemies, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.HeroDetectRange, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Floor, true);
-        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.OneWayPlatforms, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Ground, true);
+        Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Terrace, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.LocalLoadTrigger, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Default, true);
 
@@ -137,7 +137,7 @@ public class GameDefine
             }
 
             // FloorLastOneWayPlatforms keeps colliding only with Floor.
-            if (tmpLayer != (int)GameLayerEnum.Floor)
+            if (tmpLayer != (int)GameLayerEnum.Ground)
             {
                 //FloorLastOneWayPlatforms layer => tmpLayer
                 Physics2D.IgnoreLayerCollision((int)GameLayerEnum.FloorLastOneWayPlatforms, tmpLayer, true);
@@ -145,7 +145,7 @@ public class GameDefine
 
             // MonsterHurtRange keeps colliding only with Player, Monster and HeroDetectRange.
             if (   tmpLayer != (int)GameLayerEnum.Player
-                && tmpLayer != (int)GameLayerEnum.Monster
+                && tmpLayer != (int)GameLayerEnum.Enemies
                 && tmpLayer != (int)GameLayerEnum.HeroDetectRange)
             {
                 //MonsterHurtRange layer    => tmpLayer
@@ -154,7 +154,7 @@ public class GameDefine
 
             if (  tmpLayer != (int)GameLayerEnum.LocalLoadTrigger
                 && tmpLayer != (int)GameLayerEnum.Player
-                && tmpLayer != (int)GameLayerEnum.Monster
+                && tmpLayer != (int)GameLayerEnum.Enemies
                 && tmpLayer != (int)GameLayerEnum.HeroDetectRange)
             {
                 //HeroAutoStopEvent layer   => tmpLayer
@@ -250,4 +250,124 @@ public class RigidbodyMathData
         return x;
     }
 
+}
+
+/// <summary>
+/// 遊戲全域狀態: stage ids, battle and scene flags, and the battle events. Nothing else raises the
+/// events, so m_bFighting, m_bBoss and m_bFace raise theirs from the setter when the value changes,
+/// and OnStartBattle/OnEndBattle raise the battle events.
+/// </summary>
+public static class GameGlobal
+{
+    public static event Action OnChangeFighting;
+    public static event Action OnBossScene;
+    public static event Action OnHeroChangeFace;
+    public static event Action OnStartBattleEvent;
+    public static event Action<bool> OnEndBattleEvent;
+
+    private static bool _bFighting;
+    private static bool _bBoss;
+    private static bool _bFace;
+
+    //戰鬥中(戰鬥牆)
+    public static bool m_bFighting
+    {
+        get { return _bFighting; }
+        set
+        {
+            if (_bFighting == value) return;
+            _bFighting = value;
+            if (OnChangeFighting != null) OnChangeFighting();
+        }
+    }
+
+    //BOSS場景
+    public static bool m_bBoss
+    {
+        get { return _bBoss; }
+        set
+        {
+            if (_bBoss == value) return;
+            _bBoss = value;
+            if (OnBossScene != null) OnBossScene();
+        }
+    }
+
+    //主角面向
+    public static bool m_bFace
+    {
+        get { return _bFace; }
+        set
+        {
+            if (_bFace == value) return;
+            _bFace = value;
+            if (OnHeroChangeFace != null) OnHeroChangeFace();
+        }
+    }
+
+    //關卡進行中: set by OnStartBattle, cleared by OnEndBattle
+    public static bool m_bIsBattling { get; private set; }
+
+    public static void OnStartBattle()
+    {
+        m_bIsBattling = true;
+        if (OnStartBattleEvent != null) OnStartBattleEvent();
+    }
+
+    public static void OnEndBattle(bool win)
+    {
+        m_bIsBattling = false;
+        if (OnEndBattleEvent != null) OnEndBattleEvent(win);
+    }
+
+    public static bool m_bUncontrollable;
+    public static bool m_bInTower;
+    public static bool m_bPlayerDead;
+    public static bool m_bWin;
+    public static bool m_bLeave;
+    public static bool m_bGamePassReturnToStart;
+    public static bool m_bMap;
+    public static bool m_bLogingGame;
+    public static bool m_bMoveScene;
+    public static bool m_bChangeSceneDown;
+    public static bool m_bBossWaitTalk;
+    public static bool m_bCameraMove;
+    public static bool m_bCantHurt;
+    public static bool m_bCantTouchOpenUI;
+    public static bool m_bChangeBigSkill;
+    public static bool m_bChangeModel;
+    public static bool m_bChangeModelJump;
+    public static bool m_bChanging;
+    public static bool m_bDrama;
+    public static bool m_bFightIsFail;
+    public static bool m_bHadCreateBoxMonster;
+    public static bool m_bKoDown;
+    public static bool m_bNotMove;
+    public static bool m_bOneTalk;
+    public static bool m_bOnMoveTerraceSkill;
+    public static bool m_bOpenBossIllustration;
+    public static bool m_bPlayMovie;
+    public static bool m_bTimeOut;
+    public static bool m_bTwoBoss;
+    public static bool m_bUIEffect;
+    public static bool m_bUseItem;
+
+    public static int m_iStageID;
+    public static int m_iChapterID;
+    public static int m_iStageIndex;
+    public static int m_iCombo;
+    public static int m_iBossRewardID;
+    public static int m_iSecondBossID;
+    //讀取進度 0~100
+    public static int m_iPos;
+    public static int m_iMovePointIndex;
+    public static int m_iBossAmount;
+    public static float m_fAddSchedule;
+
+    public static string m_strSceneName = string.Empty;
+    public static string m_strNpcName = string.Empty;
+    //擊殺BOSS後播放的影片事件, empty when none
+    public static string m_sKillBossMovieEventID = string.Empty;
+
+    public static SkeletonAnimation m_aniScarecrow;
 }

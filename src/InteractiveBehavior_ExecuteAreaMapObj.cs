@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using OBRERIX.CCSV;
 
 /// <summary>
 /// 指定距離自動執行指定ID的物件互動

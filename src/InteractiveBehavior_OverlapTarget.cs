@@ -1,5 +1,4 @@
 using UnityEngine;
-using OBRERIX.CCSV;
 using System;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using OBRERIX.CCSV;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

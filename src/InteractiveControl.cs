@@ -4,7 +4,7 @@ using OBRERIX.CW;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 public class InteractiveControl : BaseMapObjControl
 {

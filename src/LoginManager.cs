@@ -237,7 +237,7 @@ public class LoginManager : DataSingleton<LoginManager>
             else //還未登入第三方平台，用已註冊帳號登入
             {
                 command.Account = Account;
-                command.LoginType = LoginType.NORMAL;
+                command.LoginType = LoginType.Normal;
             }
         }
         else  // 手動輸入自己的帳號密碼
@@ -259,7 +259,7 @@ public class LoginManager : DataSingleton<LoginManager>
             if (!string.IsNullOrEmpty(_thirdPartyAccount))
                 PlayerPrefs.SetString(BindAccountKey, _thirdPartyAccount);
             //更新PlayerPrefs裡的帳號
-            if (command.LoginType == LoginType.NORMAL)
+            if (command.LoginType == LoginType.Normal)
                 PlayerPrefs.SetString(UnityAccountKey, accountLoginResult.UnityAccount);
             PlayerPrefs.SetString(PuidKey, accountLoginResult.Puid);
             if (callback != null)

@@ -1,6 +1,4 @@
 using OBRERIX.CW;
-using OBRERIX.CW.Base;
-using OBRERIX.CW.Common;
 using OBRERIX.CW.UI;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SharedLibrary.Data.Class;
-using SharedLibrary.GameLogic;
 
 
 public class MonoInstance<T> : MonoBehaviour where T : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using OBRERIX.ObjEnum;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 

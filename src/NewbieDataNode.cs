@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
+using Acme.CW.UI;
 
 /// <summary>
 /// One tutorial stage: an ordered list of commands built once from its ID, plus a cursor into that

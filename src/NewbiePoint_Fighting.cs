@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 /// <summary>
 /// Tutorial step machine that starts when the player enters the trigger: step 0 waits, step 1

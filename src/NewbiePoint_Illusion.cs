@@ -2,7 +2,7 @@ using UnityEngine;
 using JsonFx.Json;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 /// <summary>
 /// Tutorial that plays a movie event on entry, then highlights the down and big skill buttons with

@@ -2,7 +2,7 @@ using UnityEngine;
 using JsonFx.Json;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.Game; 
+using static OBRERIX.CW.Game; 
 
 /// <summary>
 /// Trigger-driven tutorial: first entry shows a hint, then the trigger moves to

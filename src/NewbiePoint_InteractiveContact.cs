@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.Game; 
+using static OBRERIX.CW.Game; 
 
 /// <summary>
 /// Tutorial that blocks the path with walls and guides a normal attack on an interactive object,
@@ -55,7 +55,7 @@ public class NewbiePoint_InteractiveContact : MonoBehaviour
 
         _UINewbie = UI.Get<UINewbie>();
 
-        GameObject goTmp = GameObject.FindGameObjectWithTag("Player");
+        GameObject goTmp = UnityEngine.GameObject.FindGameObjectWithTag("Player");
         if (goTmp != null)
         {
             m_trsPlayer = goTmp.transform;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 using OBRERIX.CW.UI;
 
 /// <summary>

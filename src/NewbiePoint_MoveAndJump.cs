@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 using OBRERIX.CW.UI;
 
 /// <summary>
@@ -45,7 +45,7 @@ public class NewbiePoint_MoveAndJump : MonoBehaviour
 				if (trsTemp != null) {
 						m_BtnJump = trsTemp.gameObject;
 				}
-				GameObject tempObj = GameObject.FindGameObjectWithTag ("Player");
+				GameObject tempObj = UnityEngine.GameObject.FindGameObjectWithTag ("Player");
 				if (tempObj != null) {
 						m_trsPlayer = tempObj.transform;
 						m_fPlayerPosX = m_trsPlayer.position.x;

@@ -136,7 +136,7 @@ public class PassiveMotionControl : CacheGobjTranComponent
 			if (roleControl.passiveMotion == _bornMotion) {
 				return;
 			}
-			if (_bornMotion.checkRequest (null) == MapObjCheckResult.OK) {
+			if (_bornMotion.checkRequest (null) == MapObjCheckResult.Allow) {
 				roleControl.passiveMotion = _bornMotion;
 				return;
 			}

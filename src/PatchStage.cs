@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
 
-using OBRERIX.CW.Base;
 
 /// <summary>
 /// State machine advanced once per Update: Config(0) -&gt; FileVer(1) -&gt; CheckVer(2) -&gt;

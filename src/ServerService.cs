@@ -142,6 +142,7 @@ public partial class ServerService : MonoInstance<ServerService>
 		Debug.Log(string.Format("傳送Command=<color=blue>{0}</color>, StringLength=<color=blue>{1}</color>, URL={2}", commandData.Command.CommandName, serializeCommand.Length, uriString));
         var data = StringPacker.Pack(serializeCommand);
         request.ContentLength = data.Length;
+		_isWaitResponse = true;
         try
 		{
 			request.BeginGetRequestStream(asyncResult =>
@@ -150,6 +151,7 @@ public partial class ServerService : MonoInstance<ServerService>
 				var ar = postStream.BeginWrite(data, 0, data.Length, null, null);
 				postStream.EndWrite(ar);
 				postStream.Close();
+				request.BeginGetResponse(HttpAsyncCallback, request);
 			}, request);
 		}
 		catch( Exception ex )
@@ -162,7 +164,7 @@ public partial class ServerService : MonoInstance<ServerService>
 		_timeOut = DateTime.Now.AddSeconds(TimeOutLimit);
 		bool timeOut = false;
 
-		while(!request.HaveResponse)
+		while(_isWaitResponse)
 		{
 			if( DateTime.Now >= _timeOut )
 			{
@@ -184,14 +186,7 @@ public partial class ServerService : MonoInstance<ServerService>
 		}
 		_currentCommand = null;
 
-		bool getResponse = false;
-		Result outputResult = null;
-		request.BeginGetResponse(HttpAsyncCallback, request);
-
-		while(!getResponse)
-		{
-			yield return null;
-		}
+		Result outputResult = _response;
 
 		if( outputResult == null )
 		{

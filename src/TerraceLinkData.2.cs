@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using OBRERIX.GamePhysics.JumpMath;
 
 ///------------------------------------------
 /// <summary>平台連結用的資料結構</summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using OBRERIX.Dfn.Table;
 using OBRERIX.CW.UI;
 
 public class TestMovieEvent : MonoBehaviour {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 
 /// <summary>
 /// For UI測試

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using OBRERIX.CW;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 using OBRERIX.CW.UI;
 using OBRERIX.CW.SharedLibrary;
-using OBRERIX.CW.SharedLibrary.Result;
+using static OBRERIX.CW.SharedLibrary.Result;
 
 /// <summary>
 /// Startup update screen. It drives a PatchStage every frame, shows a paced progress bar, and opens

@@ -1,4 +1,5 @@
 using OBRERIX.CW.UI;
+using Acme.CW.UI;
 using UnityEngine;
 
 public class UISpineEffect : MonoBehaviour {

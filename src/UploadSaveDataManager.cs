@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using OBRERIX.CW;
-using OBRERIX.CW.Game;
+using static OBRERIX.CW.Game;
 using OBRERIX.CW.SharedLibrary;
 
 /// <summary>

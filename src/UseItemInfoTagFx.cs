@@ -1,5 +1,6 @@
 using UnityEngine;
 using Acme.CW;
+using OBRERIX.CW;
 
 /// <summary>
 /// 特效：使用道具後，在道具圖片旁顯示一段文字

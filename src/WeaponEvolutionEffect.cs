@@ -4,6 +4,7 @@ using Math = CSMath;
 using GameObject = UnityEngine.GameObject;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
+using Acme.CW.UI;
 
 public class WeaponEvolutionEffect : StateMachineBehaviour {
 

@@ -39,6 +39,7 @@ namespace OBRERIX.CW
 	
 	public class BuildingGroupNode
 	{
+		public enum eType { HP = 3, MP, DEF, MDEF } // m_iType of the stat buildings (PlayerStatus adds 3 to HP, 4 to MP)
 		public int m_iID;
 		public string m_strName;
 		public int m_iType;

@@ -10,6 +10,7 @@ namespace OBRERIX.CW
 {
     public class Game : UnityEngine.MonoBehaviour
     {
+        public enum DataName { Extra = 15 } // string table ids; Extra is the common UI text table
         //---直接讀取場景用Delegate宣告(實際讀取場景後呼叫)---
         public delegate void LoadSenceOnFinish();
         public static LoadSenceOnFinish LoadLevelOnFinish;

@@ -309,4 +309,119 @@ namespace OBRERIX.CW
             return null;
         }
     }
+
+    //-------------------------------------//
+    public class ItemDataManager
+    {
+        //------------------------------------------------------//
+        private Dictionary<int, ItemDataNode> m_ItemDataDict;
+
+        //單例模式
+        private static readonly ItemDataManager instance = new ItemDataManager();
+        public static ItemDataManager Singleton
+        {
+            get
+            {
+                return instance;
+            }
+        }
+
+        //------------------------------------------------------//
+        public ItemDataManager()
+        {
+            m_ItemDataDict = new Dictionary<int, ItemDataNode>();
+            // Parsed once, when the static instance is created.
+            LoadFile("Config", "ItemData");
+        }
+
+        //------------------------------------------------------//
+        private void LoadFile(string bundleFolder, string assetName)
+        {
+            TextAsset asset = Game.AssetBundle.Load(bundleFolder, assetName + ".txt") as TextAsset;
+            if (asset == null)
+            {
+                return;
+            }
+
+            string[] content = asset.text.Split("\n"[0]);
+            foreach (var line in content)
+            {
+                if (string.IsNullOrEmpty(line)) { continue; }
+                if (line[0] == '#') { continue; }
+
+                try
+                {
+                    //編號 | 名稱 | 類型 | 圖號 | 等級 | 職業 | 可賣 | 買價 | 賣價 | 堆疊數 | 使用時間 | 使用類型 | HP | MP | 物攻 | 魔攻 | 物防 | 魔防 | 爆擊率 | 技能 | 特殊 | 特殊值 | 說明 | 取得地點
+                    var strArray = line.TrimEnd('\r').Split("\t"[0]);
+                    ItemDataNode node = new ItemDataNode();
+                    node.m_iID = int.Parse(strArray[0]);
+                    node.m_strName = strArray[1];
+                    node.m_iItemType = int.Parse(strArray[2]);
+                    node.m_strIConID = strArray[3];
+                    node.m_iLevel = int.Parse(strArray[4]);
+                    node.m_strJob = strArray[5];
+                    node.m_iSale = int.Parse(strArray[6]);
+                    node.m_iBuyMoney = int.Parse(strArray[7]);
+                    node.m_iSaleMoney = int.Parse(strArray[8]);
+                    node.m_iStackAmount = int.Parse(strArray[9]);
+                    node.m_iUseTime = int.Parse(strArray[10]);
+                    node.m_iUseType = int.Parse(strArray[11]);
+                    node.m_iHp = int.Parse(strArray[12]);
+                    node.m_iMp = int.Parse(strArray[13]);
+                    node.m_iAtk = int.Parse(strArray[14]);
+                    node.m_iMAtk = int.Parse(strArray[15]);
+                    node.m_iDef = int.Parse(strArray[16]);
+                    node.m_iMDef = int.Parse(strArray[17]);
+                    node.m_fCrit = float.Parse(strArray[18]);
+                    node.m_iSkillID = int.Parse(strArray[19]);
+                    node.m_iSpecial = int.Parse(strArray[20]);
+                    foreach (var value in strArray[21].Split(','))
+                    {
+                        if (value.Length > 0) { node.m_SpecialValueList.Add(int.Parse(value)); }
+                    }
+                    node.m_strTip = strArray[22];
+                    foreach (var place in strArray[23].Split(','))
+                    {
+                        if (place.Length > 0) { node.m_strPlaceList.Add(place); }
+                    }
+                    m_ItemDataDict[node.m_iID] = node;
+                }
+                catch (Exception)
+                {
+                    Debug.LogError("解析 " + assetName + " 時發生錯誤 : " + line);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Null when the item is not in the table.
+        /// </summary>
+        public ItemDataNode GetItemDataNode(int iID)
+        {
+            ItemDataNode node;
+            m_ItemDataDict.TryGetValue(iID, out node);
+            return node;
+        }
+
+        public string GetItemName(int iID)
+        {
+            ItemDataNode node = GetItemDataNode(iID);
+            return node == null ? string.Empty : node.m_strName;
+        }
+
+        /// <summary>
+        /// Item 0 stands for no item: an empty name, quietly.
+        /// </summary>
+        public string GetIconName(int iID)
+        {
+            ItemDataNode node = GetItemDataNode(iID);
+            return node == null ? string.Empty : node.m_strIConID;
+        }
+
+        public List<string> GetItemPlace(int iID)
+        {
+            ItemDataNode node = GetItemDataNode(iID);
+            return node == null ? null : node.m_strPlaceList;
+        }
+    }
 }

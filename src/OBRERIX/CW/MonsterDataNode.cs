@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SharedLibrary.Procedure;
-using SharedLibrary;
-using SharedLibrary.Data.Class;
-using SharedLibrary.Procedure.Characteristic.Agent;
 
 namespace OBRERIX.CW
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Acme.CW;
 
 
 namespace OBRERIX.CW

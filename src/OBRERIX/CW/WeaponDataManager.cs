@@ -5,7 +5,7 @@ using System.Linq;
 using System;
 
 using System.Text;
-using OBRERIX.CW.SharedLibrary.ConstantData;
+using static OBRERIX.CW.SharedLibrary.ConstantData;
 
 namespace OBRERIX.CW
 {

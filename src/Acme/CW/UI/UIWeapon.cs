@@ -2,6 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using Acme.CW;
+using OBRERIX;
+using OBRERIX.CW;
+using OBRERIX.CW.UI;
 using UnityEngine;
 
 namespace Acme.CW.UI

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using OBRERIX.BSS;
 using OBRERIX.CW;
 namespace OBRERIX.CW.UI
 {

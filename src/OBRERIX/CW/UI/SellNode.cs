@@ -3,8 +3,8 @@ using UnityEngine;
 namespace OBRERIX.CW.UI
 {
     using OBRERIX.CW;
-    using OBRERIX.CW.Game;
-    using OBRERIX.CW.SharedLibrary.Result;
+    using static OBRERIX.CW.Game;
+    using static OBRERIX.CW.SharedLibrary.Result;
 
     /// <summary>
     /// Page, slot and amount for one item being sold.

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using OBRERIX.CW.Command;
-using Game;
 
 namespace OBRERIX.CW.UI
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Acme.CW.UI;
 
 namespace OBRERIX.CW.UI
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DataTable;
-using Game;
 
 namespace OBRERIX.CW.UI
 {

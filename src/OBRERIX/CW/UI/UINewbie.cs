@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Acme.CW.UI;
 
 namespace OBRERIX.CW.UI
 {

@@ -1,5 +1,5 @@
 using OBRERIX.CW.SharedLibrary;
-using OBRERIX.CW.SharedLibrary.Result;
+using static OBRERIX.CW.SharedLibrary.Result;
 using System;
 using UnityEngine;
 

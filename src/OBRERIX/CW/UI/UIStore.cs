@@ -1,11 +1,6 @@
-using OBRERIX.Game;
-using OBRERIX.Game.Data;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using OBRERIX.Game.UI;
-using SharedLibrary.Command.Shared;
-using SharedLibrary.Command.Client;
 
 namespace OBRERIX.CW.UI
 {

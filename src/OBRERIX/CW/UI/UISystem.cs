@@ -1,4 +1,3 @@
-using OBRERIX.CW.GameData.Common;
 using OBRERIX.CW.SharedLibrary;
 using System;
 using System.Collections;
@@ -10,6 +9,7 @@ namespace OBRERIX.CW.UI
 {
     public class UISystem : UILayer
     {
+        public enum MsgBoardType { Info = 0 } // message box types of SetMsg; Info is MSGType.MTYPE_Msg
         private const string m_strCheckConnectUrl = "https://google.com";
         private const float m_fCheckVerTimeOut = 5f;
         private const string m_strDownloadUrl = "https://play.google.com/store/apps/details?id=com.obrerix.velreren.wga";

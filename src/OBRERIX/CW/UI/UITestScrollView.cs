@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using OBRERIX.CW.Events;
 
 namespace OBRERIX.CW.UI
 {

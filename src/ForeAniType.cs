@@ -1,0 +1,7 @@
+/// <summary>
+/// Foreground slide direction (ForeGround.MoveCheck).
+/// </summary>
+public enum ForeAniType {
+    Left,
+    Right
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Unity layer indices of UI forms.
+/// </summary>
+public enum FormLayerEnum {
+    FormLayer22 = 22
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// String table ids (Game.StringData.GetString).
+/// </summary>
+public enum eTextFile {
+    // the common UI text table
+    UIWord = 15
+}

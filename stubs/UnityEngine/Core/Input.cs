@@ -1,0 +1,160 @@
+// Stand-in for UnityEngine.Input and Touch (Unity engine): reports no key, button or touch unless a caller sets one (stand-in setters below).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public sealed class Input
+    {
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_NextHeld = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_NextUp = new HashSet<KeyCode>();
+        static readonly bool[] s_Button = new bool[3];
+        static readonly bool[] s_ButtonDown = new bool[3];
+        static readonly bool[] s_ButtonUp = new bool[3];
+        static readonly bool[] s_NextButton = new bool[3];
+        static readonly bool[] s_NextButtonDown = new bool[3];
+        static readonly bool[] s_NextButtonUp = new bool[3];
+        static Vector3 s_MousePosition;
+        static Touch[] s_Touches = new Touch[0];
+
+        public static bool GetKey(KeyCode key)
+        {
+            return s_Held.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return s_Down.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return s_Up.Contains(key);
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button >= 0 && button < 3 && s_ButtonDown[button];
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return button >= 0 && button < 3 && s_ButtonUp[button];
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return s_MousePosition; }
+        }
+
+        public static int touchCount
+        {
+            get { return s_Touches.Length; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return (Touch[])s_Touches.Clone(); }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return s_Touches[index];
+        }
+
+        // Stand-in only: presses (true) or releases (false) a key. From the next frame GetKey follows it, and
+        // GetKeyDown / GetKeyUp are true for exactly that one frame.
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed)
+            {
+                if (s_NextHeld.Add(key))
+                {
+                    s_NextDown.Add(key);
+                }
+            }
+            else if (s_NextHeld.Remove(key))
+            {
+                s_NextUp.Add(key);
+            }
+        }
+
+        // Stand-in only: presses or releases mouse button 0..2 (same frame rules as SetKey).
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (pressed && !s_NextButton[button])
+            {
+                s_NextButtonDown[button] = true;
+            }
+            else if (!pressed && s_NextButton[button])
+            {
+                s_NextButtonUp[button] = true;
+            }
+            s_NextButton[button] = pressed;
+        }
+
+        // Stand-in only: where the mouse is, in screen pixels (seen at once).
+        public static void SetMousePosition(Vector3 position)
+        {
+            s_MousePosition = position;
+        }
+
+        // Stand-in only: the touches reported from now on (none: no arguments).
+        public static void SetTouches(params Touch[] touches)
+        {
+            s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+        }
+
+        internal static void BeginFrame()
+        {
+            Swap(s_Held, s_NextHeld, false);
+            Swap(s_Down, s_NextDown, true);
+            Swap(s_Up, s_NextUp, true);
+            for (int i = 0; i < 3; i++)
+            {
+                s_Button[i] = s_NextButton[i];
+                s_ButtonDown[i] = s_NextButtonDown[i];
+                s_ButtonUp[i] = s_NextButtonUp[i];
+                s_NextButtonDown[i] = false;
+                s_NextButtonUp[i] = false;
+            }
+        }
+
+        static void Swap(HashSet<KeyCode> current, HashSet<KeyCode> next, bool clearNext)
+        {
+            current.Clear();
+            current.UnionWith(next);
+            if (clearNext)
+            {
+                next.Clear();
+            }
+        }
+
+        internal static void ResetAll()
+        {
+            s_Held.Clear();
+            s_Down.Clear();
+            s_Up.Clear();
+            s_NextHeld.Clear();
+            s_NextDown.Clear();
+            s_NextUp.Clear();
+            for (int i = 0; i < 3; i++)
+            {
+                s_Button[i] = s_ButtonDown[i] = s_ButtonUp[i] = false;
+                s_NextButton[i] = s_NextButtonDown[i] = s_NextButtonUp[i] = false;
+            }
+            s_MousePosition = new Vector3(0f, 0f, 0f);
+            s_Touches = new Touch[0];
+        }
+    }
+}
