@@ -327,6 +327,7 @@ public class AIControl : CacheGobjTranComponent {
         checkAndChangeAIRow(true);
     }
 
+    public void checkAndChangeAIRow() { checkAndChangeAIRow(false); } // parameterless form for the Action events (onEndGetUp, onDead)
     /// <summary>
     /// 確認並更換 AI Row
     /// </summary>

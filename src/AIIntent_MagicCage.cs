@@ -113,6 +113,6 @@ public class AIIntent_MagicCage : BaseAIIntent {
     #endregion
 
     private void onExitAnimEnd(IAnimationControl ctrl, string animName, bool isCancle) {
-        Destroy(roleControl.CacheGameObject);
+        UnityEngine.Object.Destroy(roleControl.CacheGameObject);
     }
 }

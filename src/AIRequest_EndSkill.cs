@@ -34,9 +34,9 @@ public class AIRequest_EndSkill : BaseAIRequest
 			return false;
 		}
 
-		// Unlike the skill intent, this index is passed to getSkillData as written, with no minus
-		// one.
-		if (roleControl.getSkillData(_skillIdx) == null)
+		// The parameter is the 1-based slot (as skillIndex, compared below); getSkillData takes it
+		// 0-based.
+		if (roleControl.getSkillData(_skillIdx - 1, true) == null)
 		{
 			setHadError(typeof(AIRequest_EndSkill).Name + " 角色沒有此技能順位：" + _param, false, true);
 			return false;

@@ -45,7 +45,7 @@ public class AIRequest_NoSkill : BaseAIRequest {
             }
 
             //取得指定技能資料
-            BaseBattleSkillData tSkillData = monsterControl.getSkillData(i);
+            BaseBattleSkillData tSkillData = monsterControl.getSkillData(i, false);
             if (tSkillData == null) {
                 // A configured slot whose data does not exist yet is treated as ready, so this
                 // request fails.

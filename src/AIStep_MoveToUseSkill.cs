@@ -148,9 +148,9 @@ public class AIStep_MoveToUseSkill : BaseAIStep<AIStep_MoveToUseSkill.Data> {
             // The random aim point is offset by the aim area's position scaled by the collider's
             // lossy scale, then mirrored when facing left, so it is stored relative to the skill
             // touch collider.
-            _aimPosition = data.mainColliderPack.colliderData.getRandomAimPoint().Value;
+            _aimPosition = data.mainColliderPack.colliderData.getRandomAimPoint();
 
-            var t_offset = data.skill.mainColliderPack.colliderData.aimArea.position.Value;
+            Vector3 t_offset = data.skill.mainColliderPack.colliderData.aimArea.position;
             var t_lossyScale = data.skill.mainColliderPack.colliderData.CacheTransform.lossyScale;
             t_offset.x *= t_lossyScale.x;
             t_offset.y *= t_lossyScale.y;

@@ -127,7 +127,7 @@ public abstract class BaseBattleSkillData
     /// <summary>
     /// 技能等待冷卻檢查(這有包含監視器印 Error 訊息)
     /// </summary>
-    public bool checkReady(bool showLog)
+    public bool checkReady(bool showLog = false)
     {
         //技能等待冷卻中
         if (this.coldingSec > 0)
@@ -677,7 +677,7 @@ public abstract class BaseBattleSkillData
     /// <summary>
     /// 結束技能行為
     /// </summary>
-    protected void endExecute(bool isCancel)
+    protected void endExecute(bool isCancel = false)
     {
         // This guard makes a second end call do nothing, for example a late timeout or animation
         // end after a cancel.

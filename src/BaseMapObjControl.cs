@@ -934,7 +934,7 @@ public abstract class BaseMapObjControl : CacheGobjTranComponent
     [SerializeField, HideInInspector]
     private ParticleSystem[] _patricleSys;
 
-    public void setPosition(Vector3 position, bool isTeleport)
+    public void setPosition(Vector3 position, bool isTeleport = false)
     {
         CacheTransform.position = position;
         if (isTeleport && _patricleSys != null && _patricleSys.Length > 0)

@@ -36,6 +36,7 @@ public enum GameTagEnum {
     MoveTerrace,
     FightingWall,
     FightingHide,
+    FightingRGB,
     Monster,
     GameSetting,
 
@@ -279,7 +280,7 @@ public interface IMapObjMotion {
     void setEnable();
     void setDisable();
 
-    void fixedUpdate( bool justEnable );
+    void fixedUpdate( bool justEnable = false );
     MapObjCheckResult checkRequest( StringBuilder log = null );
 
     string desc { get; }

@@ -53,7 +53,7 @@ public class CrowSkillInfo
 		this.skillIndex = skillIndex;
 		_onIntentEndFunc = onIntentEndFunc;
 		// skillIndex is 1-based, and the monster's skill list is 0-based.
-		this.skillData = _aiCtrl.monsterControl.getSkillData(skillIndex - 1);
+		this.skillData = _aiCtrl.monsterControl.getSkillData(skillIndex - 1, true);
 		if (skillData == null)
 		{
 			Debug.LogError("沒有對應順位:" + skillIndex);

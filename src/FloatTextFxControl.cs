@@ -151,7 +151,7 @@ public class FloatTextFxControl : CacheGobjTranComponent
     /// Critical hits are drawn at double size. Hero damage is red, and other damage uses
     /// _CutMobHpColor.
     /// </summary>
-    public static void CreateTextFx_CutHp(int cutHp, bool isCritical, Vector3 startWorldPosition, bool cutHeroHp)
+    public static void CreateTextFx_CutHp(int cutHp, bool isCritical, Vector3 startWorldPosition, bool cutHeroHp = false)
     {
         if (cutHeroHp)
         {

@@ -746,6 +746,7 @@ public class GameCameraFollow : CacheGobjTranComponent
         }
     }
 
+    private void HeroControl_OnChangeGroundState() { HeroControl_OnChangeGroundState(false); } // parameterless form for the Action event
     private void HeroControl_OnChangeGroundState(bool force = false)
     {
         if (_targetType != TargetTypeEnum.Hero)

@@ -121,7 +121,7 @@ public class GoldenCrowGodViewObj : MonoSingletonA<GoldenCrowGodViewObj>
 					AIDataRow dataRow = AIDataRow.CreateDynamicRowData<AIIntent_UseSkill>(bigCrow.aiControl.aiGroup, "1");
 					_forceUseDisperseSkillIntent = AIRow.Create(bigCrow.aiControl, dataRow);
 				}
-				BaseBattleSkillData skillData = bigCrow.getSkillDataByID(3605);
+				BaseBattleSkillData skillData = bigCrow.getSkillDataByID(3605, true);
 				if (skillData == null)
 				{
 					_bigCrowUseDisperseSkill = false;

@@ -13,11 +13,7 @@ public class LoginManager : DataSingleton<LoginManager>
 {
     public readonly string AppLatestVersionUrl = @"https://cdn.example/AppVersion.txt";
     public readonly string StoreUrl = @"https://play.google.com/store/apps/details?id=com.example.game";
-    /// <summary>
-    /// Never assigned in the shown code, so it stays null; PlayerPrefs reads and writes that use it
-    /// as a key depend on that.
-    /// </summary>
-    public readonly string UnityAccountKey;
+    public readonly string UnityAccountKey = "UnityAccount";
     public readonly string PuidKey = "Puid";
     public readonly string BindAccountKey = "BindAccount";
     

@@ -17,7 +17,7 @@ public class MapObjMotion_JumpUp : BaseMapObjMotion<MapObjMotion_JumpUp.Data>
         /// <summary>
         /// A null toRight means no direction. This behaviour never reads the field.
         /// </summary>
-        public Data(bool? toRight, System.Action onJumped = null)
+        public Data(bool? toRight = null, System.Action onJumped = null)
         {
             this.toRight = toRight;
             this.onJumped = onJumped;

@@ -27,7 +27,7 @@ public class MapObjMotion_Move : BaseMapObjMotion<MapObjMotion_Move.Data>
         /// </summary>
         /// <param name="direction"></param>
         /// <param name="isNormalize"></param>
-        public void setDirection(Vector2 direction, bool isNormalize)
+        public void setDirection(Vector2 direction, bool isNormalize = false)
         {
             // Passing isNormalize true means the caller promises the vector is already unit
             // length, so it is stored as given.

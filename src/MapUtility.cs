@@ -369,7 +369,7 @@ public class MapUtility {
     /// withTerrace picks GameDefine.FloorLayer. Otherwise layer mask 4096 is used. On a miss within
     /// 50 units the returned point is the zero vector.
     /// </summary>
-    public static Vector2 GetFloorPos(Vector2 pos, bool withTerrace, bool dirIsUpElseDown = false) {
+    public static Vector2 GetFloorPos(Vector2 pos, bool withTerrace = true, bool dirIsUpElseDown = false) {
         int layer = 0;
         if (withTerrace) {
             layer = GameDefine.FloorLayer;

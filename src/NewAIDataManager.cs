@@ -144,7 +144,7 @@ public class NewAIDataManager : DataSingleton<NewAIDataManager>
     /// <param name="aiGroup"></param>
     /// <param name="showErrWhenNull"></param>
     /// <returns></returns>
-    public AIDataRow[] GetRows(string aiGroup, bool showErrWhenNull)
+    public AIDataRow[] GetRows(string aiGroup, bool showErrWhenNull = false)
     {
         if (string.IsNullOrEmpty(aiGroup))
         {

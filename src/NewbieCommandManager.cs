@@ -109,7 +109,7 @@ public class NewbieCommandManager
     }
 
     // 拿UI上的物件
-    public Transform GetItemTransformFromUI(OBRERIX.CW.UILayer ui, string sItenName, bool includeInactive)
+    public Transform GetItemTransformFromUI<T>(T ui, string sItenName, bool includeInactive = true) where T : OBRERIX.CW.UILayer
     {
         if (ui == null)
         {
@@ -130,7 +130,7 @@ public class NewbieCommandManager
         return null;
     }
 
-    public List<Transform> GetItemsTransformFromUI(OBRERIX.CW.UILayer ui, string sItenName, bool includeInactive)
+    public List<Transform> GetItemsTransformFromUI<T>(T ui, string sItenName, bool includeInactive = true) where T : OBRERIX.CW.UILayer
     {
         List<Transform> res = new List<Transform>();
 

@@ -494,7 +494,7 @@ public static class SSaveLoadData
         if (list == null)
             return;
 
-        foreach (BuildingData i in list)
+        foreach (OBRERIX.CW.SharedLibrary.BuildingData i in list)
         {
             if (i == null)
                 continue;
@@ -558,9 +558,9 @@ public static class SSaveLoadData
             if (j == null)
                 continue;
 
-            // INT values are parsed with Convert.ToInt32, which throws on text that is not a
-            // number and stops the chain. Pairs of any type other than INT or STRING are ignored.
-            if (j.ValueType == TutorialPair.DataType.INT)
+            // INT and Bool values (a finished tutorial is uploaded as Bool "1") are stored as ints with
+            // Convert.ToInt32, which throws on text that is not a number and stops the chain.
+            if (j.ValueType == TutorialPair.DataType.INT || j.ValueType == TutorialPair.DataType.Bool)
             {
                 PlayerPrefs.SetInt(j.Key, System.Convert.ToInt32(j.Value));
                 continue;

@@ -118,8 +118,6 @@ public class UIPatch : UILayer
             patchUrl = AssetBundlesManager.Singleton.m_PatchUrl;
 
         patchStage = new PatchStage(gameObject, patchUrl);
-        // Removed again in OnDestroy, so a destroyed screen never gets the callback.
-        SSaveLoadData.LoadServerFinish += OnLoadServerDataFinish;
     }
 
     void Release()

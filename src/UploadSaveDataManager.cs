@@ -30,8 +30,8 @@ public class UploadSaveDataManager : DataSingleton<UploadSaveDataManager>
 
     /// <summary>
     /// Raised once per attempt when the chain ends: true after the finish command succeeds, false
-    /// at the first failing step. It is not raised when a response has the wrong type, or when
-    /// login yields no token.
+    /// at the first failing step (false too when login yields no token). It is not raised when a
+    /// response has the wrong type.
     /// </summary>
     public event Action<bool> UploadFinish;
 
@@ -76,13 +76,13 @@ public class UploadSaveDataManager : DataSingleton<UploadSaveDataManager>
     }
 
     /// <summary>
-    /// If the login still leaves no token, this returns without raising UploadFinish, so listeners
-    /// get no callback for that attempt.
+    /// If the login still leaves no token, this raises UploadFinish(false) and does not upload.
     /// </summary>
     void OnAccountLoginResult(AccountLoginResult result)
     {
         if (string.IsNullOrEmpty(LoginManager.Inst.Token))
         {
+            if (this.UploadFinish != null) this.UploadFinish(false);
             return;
         }
 
@@ -819,7 +819,7 @@ public class UploadSaveDataManager : DataSingleton<UploadSaveDataManager>
 
         UpdateBuildingCommand cmd = new UpdateBuildingCommand();
 
-        cmd.Data = new List<BuildingData>();
+        cmd.Data = new List<OBRERIX.CW.SharedLibrary.BuildingData>();
         foreach (BuildingDataNode building in PlayerStatus.m_Instance.m_BuildingDataList)
         {
             if(building == null)
@@ -827,7 +827,7 @@ public class UploadSaveDataManager : DataSingleton<UploadSaveDataManager>
                 continue;
             }
 
-            BuildingData data = new BuildingData();
+            OBRERIX.CW.SharedLibrary.BuildingData data = new OBRERIX.CW.SharedLibrary.BuildingData();
             data.Id = building.m_iID;
             data.Level = building.m_iLv;
             data.IsOpen = building.m_bOpen;

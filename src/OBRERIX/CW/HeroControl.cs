@@ -2991,7 +2991,7 @@ namespace OBRERIX.CW
         {
             if (PlayerStatus.m_Instance.m_strUseCharID.Equals("C003") && m_Weapon != null)
             {
-                Animation animation = m_Weapon.GetComponentInChildren<Animation>();
+                UnityEngine.Animation animation = m_Weapon.GetComponentInChildren<UnityEngine.Animation>();
                 if (animation != null)
                 {
                     animation.Play();
@@ -3014,7 +3014,7 @@ namespace OBRERIX.CW
         {
             BallMove ballMove = m_Weapon.GetComponentInChildren<BallMove>();
             ballMove.SetTrailVisible(false);
-            Animation animation = m_Weapon.GetComponentInChildren<Animation>();
+            UnityEngine.Animation animation = m_Weapon.GetComponentInChildren<UnityEngine.Animation>();
             animation.Stop();
         }
 

@@ -8,22 +8,22 @@ namespace OBRERIX.CW
 		NewMonsterControl _monsterControl;
 
 		/// <summary>
-		/// Effective stat = (base + summed add modifiers) × summed multiply modifiers, truncated to
-		/// int; e.g. base 100, add 20, mul 1.5 gives 180.
+		/// Effective stat = (base + summed add modifiers) × product of the multiply modifiers (from 1),
+		/// truncated to int; e.g. base 100, add 20, mul 1.5 gives 180.
 		/// </summary>
 		private int m_iValue1 = 100;
 		private int m_iValue2 = 200;
 		
 		public TotalValueData<object> m_AtkAddValData = new TotalValueData<object>("Atk Add Val", 0f, true);
-		public TotalValueData<object> m_AtkMulValData = new TotalValueData<object>("Atk Mul Val");
+		public TotalValueData<object> m_AtkMulValData = new TotalValueData<object>("Atk Mul Val", 1f, false);
 		public TotalValueData<object> m_MAtkAddValData = new TotalValueData<object>("MAtk Add Val", 0f, true);
-		public TotalValueData<object> m_MAtkMulValData = new TotalValueData<object>("MAtk Mul Val");
+		public TotalValueData<object> m_MAtkMulValData = new TotalValueData<object>("MAtk Mul Val", 1f, false);
 		public TotalValueData<object> m_DefAddValData = new TotalValueData<object>("Def Add Val", 0f, true);
-		public TotalValueData<object> m_DefMulValData = new TotalValueData<object>("Def Mul Val");
+		public TotalValueData<object> m_DefMulValData = new TotalValueData<object>("Def Mul Val", 1f, false);
 		public TotalValueData<object> m_MDefAddValData = new TotalValueData<object>("MDef Add Val", 0f, true);
-		public TotalValueData<object> m_MDefMulValData = new TotalValueData<object>("MDef Mul Val");
+		public TotalValueData<object> m_MDefMulValData = new TotalValueData<object>("MDef Mul Val", 1f, false);
 		public TotalValueData<object> m_CritRateAddValData = new TotalValueData<object>("CritRate Add Val", 0f, true);
-		public TotalValueData<object> m_CritRateMulValData = new TotalValueData<object>("CritRate Mul Val");
+		public TotalValueData<object> m_CritRateMulValData = new TotalValueData<object>("CritRate Mul Val", 1f, false);
 
 		public static event System.Action<MonsterStatus, BattleHurtData> OnAnyMonsterHurt;
 		public static event System.Action<MonsterStatus> OnAnyMonsterDead;
@@ -297,7 +297,7 @@ namespace OBRERIX.CW
 			}
 		}
 
-		public void AddHp (int addHp, bool isAddElseCutHp)
+		public void AddHp (int addHp, bool isAddElseCutHp = false)
 		{
 			setHp (m_iNowHp + addHp, isAddElseCutHp, false, false, Vector3.zero);
 		}
@@ -432,7 +432,7 @@ namespace OBRERIX.CW
 
 		private void OnDestroy ()
 		{
-			for (int i = 0; i < _buffs.Count; ++i) {
+			for (int i = _buffs.Count - 1; i >= 0; --i) { // backwards: each destroy() removes its own entry
 				_buffs [i].destroy ();
 			}
 			_buffs.Clear ();

@@ -953,94 +953,94 @@ namespace OBRERIX.CW.UI
 		}
 
 		/// <summary>
-		/// Maps a game achievement ID from 1 to 81 to its resource name. Any other ID gives an
-		/// empty string.
+		/// Maps a game achievement ID from 1 to 81 to its GPGSetting value (ACHIEVEMENT_n_ID). Any
+		/// other ID gives an empty string.
 		/// </summary>
 		private string GetGoogleAchievementResource(int id)
 		{
 			switch(id)
 			{
-			case 1: return "ACHIEVEMENT_ID_1";
-			case 2: return "ACHIEVEMENT_ID_2";
-			case 3: return "ACHIEVEMENT_ID_3";
-			case 4: return "ACHIEVEMENT_ID_4";
-			case 5: return "ACHIEVEMENT_ID_5";
-			case 6: return "ACHIEVEMENT_ID_6";
-			case 7: return "ACHIEVEMENT_ID_7";
-			case 8: return "ACHIEVEMENT_ID_8";
-			case 9: return "ACHIEVEMENT_ID_9";
-			case 10: return "ACHIEVEMENT_ID_10";
-			case 11: return "ACHIEVEMENT_ID_11";
-			case 12: return "ACHIEVEMENT_ID_12";
-			case 13: return "ACHIEVEMENT_ID_13";
-			case 14: return "ACHIEVEMENT_ID_14";
-			case 15: return "ACHIEVEMENT_ID_15";
-			case 16: return "ACHIEVEMENT_ID_16";
-			case 17: return "ACHIEVEMENT_ID_17";
-			case 18: return "ACHIEVEMENT_ID_18";
-			case 19: return "ACHIEVEMENT_ID_19";
-			case 20: return "ACHIEVEMENT_ID_20";
-			case 21: return "ACHIEVEMENT_ID_21";
-			case 22: return "ACHIEVEMENT_ID_22";
-			case 23: return "ACHIEVEMENT_ID_23";
-			case 24: return "ACHIEVEMENT_ID_24";
-			case 25: return "ACHIEVEMENT_ID_25";
-			case 26: return "ACHIEVEMENT_ID_26";
-			case 27: return "ACHIEVEMENT_ID_27";
-			case 28: return "ACHIEVEMENT_ID_28";
-			case 29: return "ACHIEVEMENT_ID_29";
-			case 30: return "ACHIEVEMENT_ID_30";
-			case 31: return "ACHIEVEMENT_ID_31";
-			case 32: return "ACHIEVEMENT_ID_32";
-			case 33: return "ACHIEVEMENT_ID_33";
-			case 34: return "ACHIEVEMENT_ID_34";
-			case 35: return "ACHIEVEMENT_ID_35";
-			case 36: return "ACHIEVEMENT_ID_36";
-			case 37: return "ACHIEVEMENT_ID_37";
-			case 38: return "ACHIEVEMENT_ID_38";
-			case 39: return "ACHIEVEMENT_ID_39";
-			case 40: return "ACHIEVEMENT_ID_40";
-			case 41: return "ACHIEVEMENT_ID_41";
-			case 42: return "ACHIEVEMENT_ID_42";
-			case 43: return "ACHIEVEMENT_ID_43";
-			case 44: return "ACHIEVEMENT_ID_44";
-			case 45: return "ACHIEVEMENT_ID_45";
-			case 46: return "ACHIEVEMENT_ID_46";
-			case 47: return "ACHIEVEMENT_ID_47";
-			case 48: return "ACHIEVEMENT_ID_48";
-			case 49: return "ACHIEVEMENT_ID_49";
-			case 50: return "ACHIEVEMENT_ID_50";
-			case 51: return "ACHIEVEMENT_ID_51";
-			case 52: return "ACHIEVEMENT_ID_52";
-			case 53: return "ACHIEVEMENT_ID_53";
-			case 54: return "ACHIEVEMENT_ID_54";
-			case 55: return "ACHIEVEMENT_ID_55";
-			case 56: return "ACHIEVEMENT_ID_56";
-			case 57: return "ACHIEVEMENT_ID_57";
-			case 58: return "ACHIEVEMENT_ID_58";
-			case 59: return "ACHIEVEMENT_ID_59";
-			case 60: return "ACHIEVEMENT_ID_60";
-			case 61: return "ACHIEVEMENT_ID_61";
-			case 62: return "ACHIEVEMENT_ID_62";
-			case 63: return "ACHIEVEMENT_ID_63";
-			case 64: return "ACHIEVEMENT_ID_64";
-			case 65: return "ACHIEVEMENT_ID_65";
-			case 66: return "ACHIEVEMENT_ID_66";
-			case 67: return "ACHIEVEMENT_ID_67";
-			case 68: return "ACHIEVEMENT_ID_68";
-			case 69: return "ACHIEVEMENT_ID_69";
-			case 70: return "ACHIEVEMENT_ID_70";
-			case 71: return "ACHIEVEMENT_ID_71";
-			case 72: return "ACHIEVEMENT_ID_72";
-			case 73: return "ACHIEVEMENT_ID_73";
-			case 74: return "ACHIEVEMENT_ID_74";
-			case 75: return "ACHIEVEMENT_ID_75";
-			case 76: return "ACHIEVEMENT_ID_76";
-			case 77: return "ACHIEVEMENT_ID_77";
-			case 78: return "ACHIEVEMENT_ID_78";
-			case 79: return "ACHIEVEMENT_ID_79";
-			case 80: return "ACHIEVEMENT_ID_80";
-			case 81: return "ACHIEVEMENT_ID_81";
+			case 1: return "ACHIEVEMENT_1_ID";
+			case 2: return "ACHIEVEMENT_2_ID";
+			case 3: return "ACHIEVEMENT_3_ID";
+			case 4: return "ACHIEVEMENT_4_ID";
+			case 5: return "ACHIEVEMENT_5_ID";
+			case 6: return "ACHIEVEMENT_6_ID";
+			case 7: return "ACHIEVEMENT_7_ID";
+			case 8: return "ACHIEVEMENT_8_ID";
+			case 9: return "ACHIEVEMENT_9_ID";
+			case 10: return "ACHIEVEMENT_10_ID";
+			case 11: return "ACHIEVEMENT_11_ID";
+			case 12: return "ACHIEVEMENT_12_ID";
+			case 13: return "ACHIEVEMENT_13_ID";
+			case 14: return "ACHIEVEMENT_14_ID";
+			case 15: return "ACHIEVEMENT_15_ID";
+			case 16: return "ACHIEVEMENT_16_ID";
+			case 17: return "ACHIEVEMENT_17_ID";
+			case 18: return "ACHIEVEMENT_18_ID";
+			case 19: return "ACHIEVEMENT_19_ID";
+			case 20: return "ACHIEVEMENT_20_ID";
+			case 21: return "ACHIEVEMENT_21_ID";
+			case 22: return "ACHIEVEMENT_22_ID";
+			case 23: return "ACHIEVEMENT_23_ID";
+			case 24: return "ACHIEVEMENT_24_ID";
+			case 25: return "ACHIEVEMENT_25_ID";
+			case 26: return "ACHIEVEMENT_26_ID";
+			case 27: return "ACHIEVEMENT_27_ID";
+			case 28: return "ACHIEVEMENT_28_ID";
+			case 29: return "ACHIEVEMENT_29_ID";
+			case 30: return "ACHIEVEMENT_30_ID";
+			case 31: return "ACHIEVEMENT_31_ID";
+			case 32: return "ACHIEVEMENT_32_ID";
+			case 33: return "ACHIEVEMENT_33_ID";
+			case 34: return "ACHIEVEMENT_34_ID";
+			case 35: return "ACHIEVEMENT_35_ID";
+			case 36: return "ACHIEVEMENT_36_ID";
+			case 37: return "ACHIEVEMENT_37_ID";
+			case 38: return "ACHIEVEMENT_38_ID";
+			case 39: return "ACHIEVEMENT_39_ID";
+			case 40: return "ACHIEVEMENT_40_ID";
+			case 41: return "ACHIEVEMENT_41_ID";
+			case 42: return "ACHIEVEMENT_42_ID";
+			case 43: return "ACHIEVEMENT_43_ID";
+			case 44: return "ACHIEVEMENT_44_ID";
+			case 45: return "ACHIEVEMENT_45_ID";
+			case 46: return "ACHIEVEMENT_46_ID";
+			case 47: return "ACHIEVEMENT_47_ID";
+			case 48: return "ACHIEVEMENT_48_ID";
+			case 49: return "ACHIEVEMENT_49_ID";
+			case 50: return "ACHIEVEMENT_50_ID";
+			case 51: return "ACHIEVEMENT_51_ID";
+			case 52: return "ACHIEVEMENT_52_ID";
+			case 53: return "ACHIEVEMENT_53_ID";
+			case 54: return "ACHIEVEMENT_54_ID";
+			case 55: return "ACHIEVEMENT_55_ID";
+			case 56: return "ACHIEVEMENT_56_ID";
+			case 57: return "ACHIEVEMENT_57_ID";
+			case 58: return "ACHIEVEMENT_58_ID";
+			case 59: return "ACHIEVEMENT_59_ID";
+			case 60: return "ACHIEVEMENT_60_ID";
+			case 61: return "ACHIEVEMENT_61_ID";
+			case 62: return "ACHIEVEMENT_62_ID";
+			case 63: return "ACHIEVEMENT_63_ID";
+			case 64: return "ACHIEVEMENT_64_ID";
+			case 65: return "ACHIEVEMENT_65_ID";
+			case 66: return "ACHIEVEMENT_66_ID";
+			case 67: return "ACHIEVEMENT_67_ID";
+			case 68: return "ACHIEVEMENT_68_ID";
+			case 69: return "ACHIEVEMENT_69_ID";
+			case 70: return "ACHIEVEMENT_70_ID";
+			case 71: return "ACHIEVEMENT_71_ID";
+			case 72: return "ACHIEVEMENT_72_ID";
+			case 73: return "ACHIEVEMENT_73_ID";
+			case 74: return "ACHIEVEMENT_74_ID";
+			case 75: return "ACHIEVEMENT_75_ID";
+			case 76: return "ACHIEVEMENT_76_ID";
+			case 77: return "ACHIEVEMENT_77_ID";
+			case 78: return "ACHIEVEMENT_78_ID";
+			case 79: return "ACHIEVEMENT_79_ID";
+			case 80: return "ACHIEVEMENT_80_ID";
+			case 81: return "ACHIEVEMENT_81_ID";
 			}
 
 			return string.Empty;
@@ -1048,7 +1048,7 @@ namespace OBRERIX.CW.UI
 
 		/// <summary>
 		/// Looks for the GPGSetting public field whose value equals the returned ID and takes the
-		/// number between its first and last underscore. A field named ACHIEVEMENT_ID_12 gives 12.
+		/// number between the first and last underscore of that value. ACHIEVEMENT_12_ID gives 12.
 		/// If no field matches, it returns 0.
 		/// </summary>
 		private int GetGoogleAchievementId(string resourceString)
@@ -1072,9 +1072,9 @@ namespace OBRERIX.CW.UI
 					continue;
 				}
 
-				// The name needs at least two underscores. With only one, the length is negative
+				// The value needs at least two underscores. With only one, the length is negative
 				// and Substring throws.
-				var id = field.Name.Substring(field.Name.IndexOf('_')+1, field.Name.LastIndexOf('_') - field.Name.IndexOf('_') - 1);
+				var id = fieldValue.Substring(fieldValue.IndexOf('_')+1, fieldValue.LastIndexOf('_') - fieldValue.IndexOf('_') - 1);
 
 				return Convert.ToInt32(id);
 			}

@@ -231,7 +231,7 @@ namespace OBRERIX.CW.UI
 			m_Group.GameObject.SetActive(false);
 		}
 
-		public void SwitchNewbieTip(bool bNext, bool bOpen, int iType, int iID)
+		public void SwitchNewbieTip(bool bNext, bool bOpen, int iType = 0, int iID = 0)
 		{
 			m_TipGroup.GameObject.SetActive (bOpen);
 
@@ -619,7 +619,7 @@ namespace OBRERIX.CW.UI
 			}
 		}
 
-		public void SwitchBtnSkip(bool bNext, bool bOpen, string strSkip)
+		public void SwitchBtnSkip(bool bNext, bool bOpen = false, string strSkip = "")
 		{
 			m_BtnSkip.GameObject.SetActive(bOpen);
 			m_strSkip = strSkip;
