@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using OBRERIX.CW;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Does the engine's part for the tests: a fresh world and device, and the Config bundle
+    /// registered the way the startup patch registers it.
+    /// </summary>
+    public static class TestWorld
+    {
+        public static readonly string AssetsPath = FindAssets();
+
+        public static readonly string ConfigBundleUrl =
+            "file://" + Path.Combine(AssetsPath, "StreamingAssets/Android/Config/1/Android/config.pk");
+
+        private static bool s_ConfigLoaded;
+
+        /// <summary>
+        /// Destroys every object and points the device's storage at a new empty folder.
+        /// </summary>
+        public static string Reset()
+        {
+            EngineLoop.Reset();
+            EngineLoop.DataPath = AssetsPath;
+            EngineLoop.StreamingAssetsPath = Path.Combine(AssetsPath, "StreamingAssets");
+            string device = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(device);
+            EngineLoop.PersistentDataPath = device;
+            return device;
+        }
+
+        /// <summary>
+        /// The managers parse once, when first touched, so this runs once per test run.
+        /// </summary>
+        public static void LoadConfig()
+        {
+            if (s_ConfigLoaded)
+            {
+                return;
+            }
+            WWW www = WWW.LoadFromCacheOrDownload(ConfigBundleUrl, 1);
+            OBRERIX.CW.Game.AssetBundle.AddAssetBundle("config.pk", www.assetBundle);
+            OBRERIX.CW.Game.StringData.LoadStringData();
+            OBRERIX.CW.Game.MaterializateManager();
+            s_ConfigLoaded = true;
+        }
+
+        private static string FindAssets()
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+                {
+                    return Path.Combine(dir.FullName, "Assets");
+                }
+            }
+            throw new DirectoryNotFoundException("Assets");
+        }
+    }
+}
