@@ -154,10 +154,12 @@ public class MapUtility {
     /// <summary>
     /// Finds the "MonsterGroup"-tagged object, or creates an untagged one named "MonsterGroup" when
     /// createIfNull is set. An untagged container is not found by tag later, but it stays cached in
-    /// the static field.
+    /// the static field until the battle ends.
     /// </summary>
     public static Transform GetMonsterContainTrans(bool createIfNull = true) {
         if (_MonsterContainTrans == null) {
+            GameGlobal.OnEndBattleEvent -= GameGlobal_OnEndBattleEvent;
+            GameGlobal.OnEndBattleEvent += GameGlobal_OnEndBattleEvent;
             GameObject monsterGps = GameObject.FindGameObjectWithTag("MonsterGroup");
             if (monsterGps != null) {
                 _MonsterContainTrans = monsterGps.transform;

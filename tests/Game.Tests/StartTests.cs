@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Linq;
+using OBRERIX.CW;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -14,6 +18,125 @@ namespace Game.Tests
             UnityPlayer.Start();
             EngineLoop.RunFrames(2);
             Assert.Equal(new[] { UnityPlayer.FirstSceneName, "Logo" }, EngineLoop.LoadedLevels);
+        }
+
+        [Fact]
+        public void PatchFromLocalSourceRegistersConfigAndShowsTitleChoices()
+        {
+            string device = TestWorld.Reset();
+            AssetBundle before = OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk");
+            OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
+            TitleScene.Build();
+            EngineLoop.RunFrames(2);
+
+            TitleScene.Patch.Show();
+            Assert.True(TitleScene.RunUntil(() => TitleScene.Control("cFormStart", "StartGruop").activeSelf, 3000), "PatchEnd was not called");
+
+            AssetBundle config = OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk");
+            Assert.NotNull(config);
+            Assert.NotSame(before, config);
+            Assert.False(TitleScene.Control("cFormPatch", "Group").activeSelf);
+            Assert.True(File.Exists(Path.Combine(device, "PatchData", "PatchFiles_Android_1.0_1.txt")));
+            string[] row = ((TextAsset)config.LoadAsset("StringDataEN.txt")).text.Split('\n')
+                .First(l => l.Length > 0 && l[0] != '#').TrimEnd('\r').Split('\t');
+            Assert.Equal(row[2], OBRERIX.CW.Game.StringData.GetString(int.Parse(row[0]), int.Parse(row[1])));
+            Assert.NotEmpty(OBRERIX.CW.Game.StageData.m_StageDataNodeList);
+        }
+
+        [Fact]
+        public void PatchSourceWithoutVersionFileShowsErrorAndRegistersNothing()
+        {
+            TestWorld.Reset();
+            string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
+            Directory.CreateDirectory(source);
+            File.Copy(Path.Combine(EngineLoop.StreamingAssetsPath, "PatchConfig.txt"), Path.Combine(source, "PatchConfig.txt"));
+            AssetBundle before = OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk");
+            OBRERIX.CW.Game.AssetBundle.m_PatchUrl = source + "/";
+            try
+            {
+                TitleScene.Build();
+                EngineLoop.RunFrames(2);
+                TitleScene.Patch.Show();
+                GameObject error = TitleScene.Control("cFormPatch", "Group-ErrorMessage");
+                Assert.True(TitleScene.RunUntil(() => error.activeSelf, 600), "no error shown");
+                Assert.Equal(StringDataManager.Singleton.GetPreString(1, 31), TitleScene.Control("cFormPatch", "Label-ErrorMessage").GetComponent<UILabel>().text);
+                Assert.Same(before, OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk"));
+                Assert.False(TitleScene.Control("cFormStart", "StartGruop").activeSelf);
+            }
+            finally
+            {
+                OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
+            }
+        }
+
+        [Fact]
+        public void ContinueLoadsTheSaveAndAsksForTheMap()
+        {
+            PlayerStatus earlier = WriteSave(4321);
+            Offline(() =>
+            {
+                TitleScene.Build();
+                TitleScene.PressStartAndPatch();
+                TitleScene.Press("cFormStart", "BtnContinuation");
+
+                Assert.NotSame(earlier, PlayerStatus.m_Instance);
+                Assert.Equal(4321, PlayerStatus.m_Instance.Money);
+                Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST000"), 1000), "ST000 was not loaded");
+            });
+        }
+
+        [Fact]
+        public void RestartConfirmedStartsANewGameAndTheFirstTutorial()
+        {
+            WriteSave(4321);
+            Offline(() =>
+            {
+                TitleScene.Build();
+                TitleScene.PressStartAndPatch();
+                TitleScene.Press("cFormStart", "BtnReStart");
+                TitleScene.Press("cFormStart", "Button-ErrorMessage");
+
+                Assert.Equal("C001", PlayerStatus.m_Instance.m_strUseCharID);
+                Assert.Equal(0, PlayerStatus.m_Instance.Money);
+                Assert.Contains(PlayerStatus.m_Instance.m_EquippackList, e => e.m_ItemDataNode.m_iID == 611);
+                Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST500"), 1000), "ST500 was not loaded");
+            });
+        }
+
+        /// <summary>
+        /// A save left on a fresh device by an earlier session (a new game with some money and the
+        /// first tutorial done), written by the game's own save code; then a new session starts.
+        /// </summary>
+        private static PlayerStatus WriteSave(int money)
+        {
+            TestWorld.Reset();
+            TestWorld.LoadConfig();
+            PlayerStatus player = new GameObject("GameSetting").AddComponent<PlayerStatus>();
+            player.SetFirstPlayData();
+            player.AddMoney(money);
+            CSaveLoadData.SaveBasisData();
+            PlayerPrefs.SetInt("Teaching1", 1);
+            EngineLoop.Reset();
+            OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
+            return player;
+        }
+
+        /// <summary>
+        /// The device offline: Start with a save goes straight to the patch (no account binding)
+        /// and Continue skips its server login, so nothing reaches for the game's fixed hosts.
+        /// </summary>
+        private static void Offline(Action run)
+        {
+            NetworkReachability old = EngineLoop.InternetReachability;
+            EngineLoop.InternetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                run();
+            }
+            finally
+            {
+                EngineLoop.InternetReachability = old;
+            }
         }
     }
 }

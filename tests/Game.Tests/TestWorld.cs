@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using OBRERIX.CW;
 using UnityEngine;
 
@@ -48,13 +49,19 @@ namespace Game.Tests
             s_ConfigLoaded = true;
         }
 
-        private static string FindAssets()
+        /// <summary>
+        /// Looked for above this source file, then above the test binaries.
+        /// </summary>
+        private static string FindAssets([CallerFilePath] string source = "")
         {
-            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            foreach (string start in new[] { Path.GetDirectoryName(source), AppContext.BaseDirectory })
             {
-                if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    return Path.Combine(dir.FullName, "Assets");
+                    if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+                    {
+                        return Path.Combine(dir.FullName, "Assets");
+                    }
                 }
             }
             throw new DirectoryNotFoundException("Assets");

@@ -1,0 +1,248 @@
+using System.Reflection;
+using OBRERIX.CW;
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Does the engine's part for the battle tests: the objects the hero, monster, camera, map-object
+    /// and monster-point prefabs would hold (components, children, tags, layers, serialized fields).
+    /// Objects are built inactive and then activated, as an instantiated prefab wakes.
+    /// </summary>
+    public static class BattleWorld
+    {
+        public const string HitBox = "CD-1";        // hero hit box object (ColliderData.colliderGo)
+        public const float HeroX = 0f;
+
+        /// <summary>Fresh engine, the Config tables, a new game's player (C001) in stage 11101, and the game's battle flags cleared.</summary>
+        public static PlayerStatus Begin(int seed)
+        {
+            TestWorld.Reset();
+            TestWorld.LoadConfig();
+            Random.InitState(seed);
+            GameGlobal.m_bFighting = false;
+            GameGlobal.m_bLogingGame = false;
+            GameGlobal.m_bBoss = false;
+            GameGlobal.m_bLeave = false;
+            GameGlobal.m_bWin = false;
+            GameGlobal.m_bNotMove = false;
+            GameGlobal.m_bUncontrollable = false;
+            GameGlobal.m_bInTower = false;
+            GameGlobal.m_iCombo = 0;
+            GameGlobal.m_iStageIndex = 1;
+            GameGlobal.m_iStageID = 11101;
+            PlayerStatus player = new GameObject("GameSetting").AddComponent<PlayerStatus>();
+            Object.DontDestroyOnLoad(player.gameObject);   // the player's status outlives the stage scenes
+            player.SetFirstPlayData();
+            player.GetPlayStageData(11101);   // entering stage 11101 with full HP
+            player.ReSetStageCharData();
+            player.SetPlayerStatus();
+            GameObject ground = new GameObject("Ground");
+            ground.layer = (int)GameLayerEnum.Ground;
+            ground.transform.position = new Vector3(0f, -1f, 0f);
+            ground.AddComponent<BoxCollider2D>().size = new Vector2(200f, 2f);
+            GameObject camera = Inactive("Main Camera", "MainCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<GameCameraFollow>();
+            camera.SetActive(true);
+            return player;
+        }
+
+        /// <summary>
+        /// The hero prefab "C001": body, Spine skeleton, animator, the checks HeroControl finds in Awake,
+        /// and one skill's ColliderData ("TCD-&lt;skill&gt;", attacker C001) per given skill with its hit box.
+        /// </summary>
+        public static HeroControl Hero(params int[] skillIds)
+        {
+            GameObject go = Inactive("C001", "Player");
+            go.layer = (int)GameLayerEnum.Player;
+            go.transform.position = new Vector3(HeroX, 0.05f, 0f);
+            go.AddComponent<Rigidbody2D>().gravityScale = 3f;
+            BoxCollider2D body = go.AddComponent<BoxCollider2D>();
+            body.size = new Vector2(1f, 2f);
+            body.offset = new Vector2(0f, 1f);
+            SkeletonData data = Skeleton("idle", "walk", "run");
+            data.Skins.Add(new Skin("W1101"));
+            go.AddComponent<SkeletonAnimator>().skeletonDataAsset = SkeletonDataAsset.Create(data);
+            go.AddComponent<Animator>();
+            go.AddComponent<AudioSource>();
+            Child(go, "GroundCheck", new Vector3(0f, -0.2f, 0f));
+            Child(go, "HeadCheck", new Vector3(0f, 2f, 0f));
+            Child(go, "FootCheck", new Vector3(0f, 0f, 0f));
+            Child(go, "Shadow", Vector3.zero);
+            Child(go, "FX_Defense", Vector3.zero);
+            HeroControl hero = go.AddComponent<HeroControl>();
+            foreach (int skillId in skillIds)
+            {
+                GameObject box = Child(go, HitBox + skillId, new Vector3(1.5f, 1f, 0f));
+                box.layer = go.layer;
+                BoxCollider2D hit = box.AddComponent<BoxCollider2D>();
+                hit.isTrigger = true;
+                hit.size = new Vector2(2f, 2f);
+                box.AddComponent<HitCollider>();
+                GameObject dataGo = Child(go, "TCD-" + skillId, Vector3.zero);
+                ColliderData cd = dataGo.AddComponent<ColliderData>();
+                Set(cd, "m_iSkillID", skillId);
+                cd.colliderGo = box;
+                cd.m_strAttacker = "C001";
+                cd.m_fActiveTime = 0.3f;
+                cd.m_iDamageTime = 1;
+                cd.m_fDamageAmount = 1f;
+                cd.m_iType = 0;
+                cd.m_fShakeCameraSec = 0f;
+                hero.m_HitBoxList.Add(box);
+                hero.m_TestCollData.Add(dataGo);
+            }
+            go.SetActive(true);
+            return hero;
+        }
+
+        /// <summary>The hero's animation event "CTO" naming one of its ColliderData objects.</summary>
+        public static void Strike(HeroControl hero, int skillId)
+        {
+            hero.gameObject.SendMessage("CTO", "TCD-" + skillId, SendMessageOptions.RequireReceiver);
+        }
+
+        /// <summary>
+        /// A monster prefab placed in the scene (tag Monster or Boss, id set): Spine skeleton with the animations
+        /// the monster code plays and the skill animation "AP1_1" (0.5 s), the body collider, the
+        /// "VolumeCollider" child, and the main SkillColliderData "SD-01" (FixedRange, on ground, reaching 6 units) with its hit box.
+        /// </summary>
+        public static NewMonsterControl Monster(int monsterId, float x, bool useAi)
+        {
+            GameObject go = Inactive("M" + monsterId, OBRERIX.CW.Game.MonsterData.GetMonsterDataNode(monsterId).isBoss ? "Boss" : "Monster");
+            go.layer = (int)GameLayerEnum.Npc;
+            go.transform.position = new Vector3(x, 0.05f, 0f);
+            go.AddComponent<Rigidbody2D>().gravityScale = 3f;
+            BoxCollider2D body = go.AddComponent<BoxCollider2D>();
+            body.size = new Vector2(1f, 1.5f);
+            body.offset = new Vector2(0f, 0.75f);
+            SkeletonData data = Skeleton(System.Enum.GetNames(typeof(AnimNameEnum)));
+            data.Animations.Add(new Spine.Animation("AP1_1", null, 0.5f));
+            SkeletonAnimation spine = SkeletonAnimation.AddToGameObject(go, SkeletonDataAsset.Create(data));
+            spine.loop = true;
+            spine.AnimationName = AnimNameEnum.AP101_attidle.ToString();
+            GameObject volume = Child(go, "VolumeCollider", Vector3.zero);
+            volume.layer = go.layer;
+            BoxCollider2D vc = volume.AddComponent<BoxCollider2D>();
+            vc.size = new Vector2(1f, 1.5f);
+            vc.offset = new Vector2(0f, 0.75f);
+            GameObject hitBox = Child(go, "CD-01", new Vector3(1f, 0.75f, 0f));
+            hitBox.AddComponent<BoxCollider2D>().isTrigger = true;
+            hitBox.AddComponent<HitCollider>();
+            GameObject sd = Child(go, "SD-01", new Vector3(1f, 0.75f, 0f));
+            sd.AddComponent<BoxCollider2D>().size = new Vector2(12f, 4f);   // where the hero must be for the skill to be used
+            SkillColliderData skill = sd.AddComponent<SkillColliderData>();
+            skill.isMainData = true;
+            skill.m_eSkillType = SkillTypeEnum.FixedRange;
+            skill.m_bUseAtGround = true;
+            skill.colliderGo = hitBox;
+            skill.m_fActiveTime = 0.2f;
+            skill.m_iDamageTime = 1;
+            skill.m_fDamageAmount = 1f;
+            NewMonsterControl monster = go.AddComponent<NewMonsterControl>();
+            Set(monster, "_monsterID", monsterId);
+            monster.setCreateAiCtrlWhenStart(useAi);
+            go.SetActive(true);
+            return monster;
+        }
+
+        /// <summary>A random-encounter point of the scene: a trigger box (10 wide) whose m_iPointID is the mob group.</summary>
+        public static MonsterPoint Point(int mobGroupId, float x)
+        {
+            GameObject go = Inactive("MonsterPoint" + mobGroupId, "Untagged");
+            go.transform.position = new Vector3(x, 1f, 0f);
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(10f, 4f);
+            MonsterPoint point = go.AddComponent<MonsterPoint>();
+            point.m_iPointID = mobGroupId;
+            go.SetActive(true);
+            return point;
+        }
+
+        /// <summary>
+        /// A map object placed in the scene: "MapObjContain_&lt;id&gt;" with its saved id, holding the
+        /// object named as the table's model (Spine idle/hit/break01, a view collider, InteractiveControl).
+        /// </summary>
+        public static InteractiveControl MapObject(int interactiveId, long saveId, float x)
+        {
+            GameObject contain = Inactive("MapObjContain_" + interactiveId, "Untagged");
+            GameObject go = Child(contain, "Box01", new Vector3(x, 0f, 0f));
+            BoxCollider2D view = go.AddComponent<BoxCollider2D>();
+            view.size = new Vector2(1f, 1f);
+            view.offset = new Vector2(0f, 0.5f);
+            SkeletonAnimation spine = SkeletonAnimation.AddToGameObject(go, SkeletonDataAsset.Create(Skeleton("idle", "hit", "break01")));
+            spine.loop = true;
+            spine.AnimationName = "idle";
+            InteractiveControl ctrl = go.AddComponent<InteractiveControl>();
+            InteractiveContain c = contain.AddComponent<InteractiveContain>();
+            Set(c, "_mapObjCtrl", ctrl);
+            Set(c, "_mapObjID", interactiveId);
+            Set(c, "_saveID", saveId);
+            contain.SetActive(true);
+            return ctrl;
+        }
+
+        /// <summary>Two scene walls tagged FightingWall, their colliders off until a fight.</summary>
+        public static GameObject[] FightingWalls()
+        {
+            GameObject[] walls = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                walls[i] = new GameObject("FightWall" + (i + 1));
+                walls[i].tag = GameTagEnum.FightingWall.ToString();
+                walls[i].AddComponent<BoxCollider2D>().enabled = false;
+            }
+            return walls;
+        }
+
+        public static void Frames(float seconds)
+        {
+            EngineLoop.RunFrames(Mathf.CeilToInt(seconds / EngineLoop.FrameStep));
+        }
+
+        private static SkeletonData Skeleton(params string[] animations)
+        {
+            SkeletonData data = new SkeletonData();
+            foreach (string name in animations)
+            {
+                data.Animations.Add(new Spine.Animation(name, null, 1f));
+            }
+            return data;
+        }
+
+        private static GameObject Inactive(string name, string tag)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.tag = tag;
+            return go;
+        }
+
+        private static GameObject Child(GameObject parent, string name, Vector3 localPos)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            go.transform.localPosition = localPos;
+            return go;
+        }
+
+        // A serialized field of the prefab (private in the game's class).
+        private static void Set(object target, string field, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new System.MissingFieldException(target.GetType().Name, field);
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using OBRERIX.CW;
+using OBRERIX.CW.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 9: cutscenes, tutorials, the debug console and the tower.
+    [Collection("Engine")]
+    public class EventTests
+    {
+        /// <summary>
+        /// Cutscene 100001 (MovieEventXml bundle): SaveMovieID, a camera zoom and follow, a dialogue
+        /// of talk 1 (two lines), a delay, then NextMovieID ends the show.
+        /// </summary>
+        [Fact]
+        public void CutsceneRecordsItsIdAndEndsAfterTheDialogue()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EventWorld.LoadMovieEvents();
+            EventWorld.MainCamera();
+            MovieEventCamera movieCamera = EventWorld.MovieActors();
+            EngineLoop.RunFrame();
+            UIMovieEvent ui = EventWorld.MovieEventForm();
+            EngineLoop.RunFrame();
+            int ended = 0;
+            ui.onEndMovie += () => ended++;
+
+            ui.show("100001", 3);
+            Assert.Contains("100001", player.m_MovieEventIDList);
+            Assert.True(GameGlobal.m_bPlayMovie);
+
+            // Each line types out; a tap shows it whole, the next tap goes on.
+            UILabel talk = ui.GetComponentInChildren<UILabel>(true);
+            EventWorld.Tap(ui, "Background");
+            Assert.Equal(OBRERIX.CW.Game.StringData.GetString(22, 1), talk.text);
+            EventWorld.Tap(ui, "Background");
+            EventWorld.Tap(ui, "Background");
+            Assert.Equal(OBRERIX.CW.Game.StringData.GetString(22, 2), talk.text);
+            EventWorld.Tap(ui, "Background");
+            Assert.Equal(0, ended);
+
+            // The delay (0.5 s), then the end; the camera left its zoom and followed the target.
+            Assert.True(EventWorld.RunUntil(() => ended == 1, 60), "the cutscene did not end");
+            Assert.False(GameGlobal.m_bPlayMovie);
+            Assert.Equal(-5f, movieCamera.transform.position.z, 2);
+            Assert.True(movieCamera.transform.position.x > 2f, "the camera did not follow after its zoom");
+        }
+
+        /// <summary>
+        /// The monster container found (or made) for a battle is dropped when the battle ends, so
+        /// the next battle's "MonsterGroup" is found.
+        /// </summary>
+        [Fact]
+        public void MonsterContainerIsLookedUpAgainAfterABattle()
+        {
+            TestWorld.Reset();
+            Transform made = MapUtility.GetMonsterContainTrans(true);
+            GameObject next = new GameObject("MonsterGroup");
+            next.tag = "MonsterGroup";
+            Assert.Same(made, MapUtility.GetMonsterContainTrans(true));
+
+            GameGlobal.OnEndBattle(true);
+            Assert.Same(next.transform, MapUtility.GetMonsterContainTrans(true));
+        }
+
+        [Fact]
+        public void FirstTutorialRunsToItsStageAndIsMarkedDone()
+        {
+            EventWorld.NewGame();
+            EventWorld.LoadingForm();
+            EngineLoop.RunFrame();
+
+            OBRERIX.CW.Game.NewbieCommand.StartNewbie("Teaching1", true);
+
+            NewbieDataNode node = OBRERIX.CW.Game.NewbieCommand.GetNewbieDataNode();
+            Assert.Equal(node.commands.Count, node.m_iNowIndex);
+            Assert.Equal(1, PlayerPrefs.GetInt("Teaching1"));
+            Assert.Equal("Teaching1", PlayerPrefs.GetString("Newbie"));
+            Assert.Equal("Teaching1", PlayerStatus.m_Instance.m_strPlayNewbie);
+            Assert.Equal("Teaching2", OBRERIX.CW.Game.NewbieCommand.GetNextNewbieID());
+            Assert.Equal(500, GameGlobal.m_iStageID);
+            Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST500"), 300), "ST500 was not loaded");
+        }
+
+        [Fact]
+        public void ConsoleRunsTypedCommands()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EngineLoop.RunFrame();
+            EventWorld.OpenConsole();
+            List<string> log = new List<string>();
+            Application.LogCallback onLog = (message, stack, type) => log.Add(message);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                int money = player.Money;
+                EventWorld.Type("addmoney 500");
+                Assert.Equal(money + 500, player.Money);
+
+                EventWorld.Type("nosuch");
+                Assert.Contains("no command", log);
+                Assert.Equal(money + 500, player.Money);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+        }
+
+        /// <summary>
+        /// Into the tower and on to floor 2 with the console's "tower" command; each floor is the
+        /// scene ST1001, started by its opening cutscene's end (UIAside, UIMovieEvent, UIMove).
+        /// </summary>
+        [Fact]
+        public void TowerFloorsCarryHpAndMp()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EventWorld.LoadingForm();
+            EngineLoop.RunFrame();
+            EventWorld.OpenConsole();
+
+            EventWorld.Type("tower 0");
+            Assert.True(EventWorld.RunUntil(() => player.m_iTowerLevel == 1, 300), "floor 1 did not start");
+            Assert.True(GameObject.Find("MP1") != null && GameObject.Find("MP2") == null);
+            Assert.Equal(player.m_iMaxHp, player.m_iNowHp);
+
+            player.m_iNowHp = 100;
+            player.m_iNowMp = 10;
+            EventWorld.OpenConsole();
+            EventWorld.Type("tower 2");
+            Assert.True(EventWorld.RunUntil(() => player.m_iTowerLevel == 2, 300), "floor 2 did not start");
+
+            Assert.True(GameObject.Find("MP2") != null && GameObject.Find("MP1") == null);
+            Assert.Equal(100, player.m_iNowHp);
+            Assert.Equal(10, player.m_iNowMp);
+            Assert.Equal(1002, GameGlobal.m_iStageID);
+        }
+    }
+}

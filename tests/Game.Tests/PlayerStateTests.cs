@@ -1,0 +1,156 @@
+using System.Linq;
+using OBRERIX.CW;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 4: a new game, the local save and Continue, and the economy rules of PlayerStatus.
+    // Values are the rows of the Config tables (ItemData, LearnData, FormulaData, BuildData, WeaponData).
+    [Collection("Engine")]
+    public class PlayerStateTests
+    {
+        // The player object as the scene holds it; its Awake makes it PlayerStatus.m_Instance.
+        static PlayerStatus StartPlayer()
+        {
+            return new GameObject("PlayerStatus").AddComponent<PlayerStatus>();
+        }
+
+        // A fresh device and a new game, as UIStart does when there is no save.
+        internal static PlayerStatus NewGame()
+        {
+            TestWorld.Reset();
+            TestWorld.LoadConfig();
+            PlayerStatus player = StartPlayer();
+            player.SetFirstPlayData();
+            return player;
+        }
+
+        [Fact]
+        public void NewGameIsSavedAndContinuedOnTheSameDevice()
+        {
+            PlayerStatus first = NewGame();
+            Assert.True(PlayerPrefs.HasKey("Save"));
+            Assert.Equal("C001", first.m_strUseCharID);
+            Assert.Equal(new[] { "C001" }, first.m_CharList.Select(c => c.m_strCharID));
+            Assert.Equal(new[] { 611 }, first.m_EquippackList.Select(e => e.m_ItemDataNode.m_iID));
+            Assert.Equal(new[] { 100, 200, 500, 1600, 1700 }, first.m_BuildingDataList.Select(b => b.m_iID));
+
+            // Play a little and save as the screens do, so money and the backpack are not empty.
+            first.AddMoney(1234);
+            first.AddItem(101, 5, false);
+            CSaveLoadData.SaveBasisData();
+            CSaveLoadData.SaveBackpackData();
+
+            // The game is started again on the same device (paths are kept) and continued as
+            // UIStart.SetPlayerData does when the "Save" key is there.
+            EngineLoop.Reset();
+            PlayerStatus next = StartPlayer();
+            CSaveLoadData.LoadBasisData();
+            CSaveLoadData.LoadBackpackData();
+            CSaveLoadData.LoadEquippackData();
+            CSaveLoadData.LoadLeaveChapterIDData();
+            CSaveLoadData.LoadChapterScheduleData();
+            CSaveLoadData.LoadStageScheduleData();
+            CSaveLoadData.LoadBuildingData();
+            CSaveLoadData.LoadCharacterData();
+            CSaveLoadData.LoadIllustrationsData();
+            CSaveLoadData.LoadInteractiveData();
+            CSaveLoadData.LoadMovieEventData();
+            CSaveLoadData.LoadAchievementData();
+            CSaveLoadData.LoadMapBuildCloudData();
+            CSaveLoadData.LoadCatData();
+            CSaveLoadData.LoadNPCTalkData();
+
+            Assert.Equal(1234, next.Money);
+            Assert.Equal("C001", next.m_strUseCharID);
+            Assert.Equal(new[] { (101, 5) }, next.m_BackpackList.Select(b => (b.m_ItemDataNode.m_iID, b.m_iAmount)));
+            Assert.Equal(new[] { 611 }, next.m_EquippackList.Select(e => e.m_ItemDataNode.m_iID));
+            Assert.Equal(
+                first.m_CharList.SelectMany(c => c.m_SkillList.Select(s => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, s.m_iSkillID, s.m_iLevel))),
+                next.m_CharList.SelectMany(c => c.m_SkillList.Select(s => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, s.m_iSkillID, s.m_iLevel))));
+            Assert.Equal(
+                first.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)),
+                next.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)));
+        }
+    }
+
+    [Collection("Engine")]
+    public class EconomyTests
+    {
+        [Fact]
+        public void MoneyStopsAtTheCapAndAtZero()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            player.AddMoney(999999990);
+            player.AddMoney(100);
+            Assert.Equal(999999999, player.Money);
+            player.LessMoney(1000000000);
+            Assert.Equal(0, player.Money);
+        }
+
+        [Fact]
+        public void AddItemStacksAsTheItemRowSays()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            // 101 Small Potion stacks to 99.
+            player.AddItem(101, 60, false);
+            player.AddItem(101, 60, false);
+            Assert.Equal(new[] { (101, 99) }, player.m_BackpackList.Select(b => (b.m_ItemDataNode.m_iID, b.m_iAmount)));
+
+            // Equipment (type 4, stack 1) never stacks; an id the table lacks is not added.
+            player.AddItem(611, 1, false);
+            player.AddItem(611, 1, false);
+            player.AddItem(9999, 1, false);
+            Assert.Equal(new[] { 101, 611, 611 }, player.m_BackpackList.Select(b => b.m_ItemDataNode.m_iID));
+        }
+
+        [Fact]
+        public void SkillsAreLearntAndRaisedToTheTablesLastLevel()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            player.AddMoney(1000);
+            CharacterBaseNode c001 = player.GetChar("C001");
+
+            // 10500 (skill 5, the hammer) has two levels in LearnData.
+            player.LearnSkill(c001, 10500);
+            Assert.Equal(1, player.GetSkillLevel("C001", 10500));
+            Assert.True(c001.m_bHammer);
+            Assert.False(player.HaveSkill("C001", 10500).m_bMax);
+
+            player.LevelUpSkill(c001, 10500);
+            Assert.Equal(2, player.GetSkillLevel("C001", 10500));
+            Assert.True(player.HaveSkill("C001", 10500).m_bMax);
+
+            // The table's costs (500 to learn, 300 to raise) are charged by the skill screen, not here.
+            Assert.Equal(1000, player.Money);
+        }
+
+        [Fact]
+        public void LevelUpWeaponTakesTheFormulaFiveCost()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            // Formula 5: grade * 100 + level * 50, so 150 from grade 1 level 1, 200 from level 2.
+            player.AddMoney(349);
+            player.LevelUpWeapon(1);
+            Assert.Equal(2, player.GetChar("C001").m_iWeaponLevel);
+            Assert.Equal(199, player.Money);
+
+            player.LevelUpWeapon(1);
+            Assert.Equal(2, player.GetChar("C001").m_iWeaponLevel);
+            Assert.Equal(199, player.Money);
+        }
+
+        [Fact]
+        public void BuildingUpDataRaisesALevelWithinTheLock()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            player.BuildingUpData(100);
+            Assert.Equal(2, player.GetBuildingLV(100));
+
+            // 200 may not pass level 1 until the other buildings sum to 10 levels (BuildData lockLv).
+            player.BuildingUpData(200);
+            Assert.Equal(1, player.GetBuildingLV(200));
+        }
+    }
+}
