@@ -443,11 +443,19 @@ namespace UnityEngine
             }
         }
 
+        // Every OnDestroy of the tree runs before any of it compares equal to null, so a parent's
+        // OnDestroy can still reach its children.
         static void DestroyNodes(GameObject go)
+        {
+            SendOnDestroy(go);
+            MarkDestroyed(go);
+        }
+
+        static void SendOnDestroy(GameObject go)
         {
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
-                DestroyNodes(child.m_GameObject);
+                SendOnDestroy(child.m_GameObject);
             }
             foreach (Component c in go.m_Components.ToArray())
             {
@@ -455,6 +463,17 @@ namespace UnityEngine
                 {
                     Messages.Send(c, "OnDestroy");
                 }
+            }
+        }
+
+        static void MarkDestroyed(GameObject go)
+        {
+            foreach (Transform child in go.m_Transform.m_Children.ToArray())
+            {
+                MarkDestroyed(child.m_GameObject);
+            }
+            foreach (Component c in go.m_Components.ToArray())
+            {
                 c.m_Destroyed = true;
             }
             go.m_Destroyed = true;
