@@ -145,6 +145,163 @@ namespace Game.Tests
             Assert.True(BattleWorld.MapObject(1, saveId, 2.5f).hadExecuted);
         }
 
+        [Fact]
+        public void MonsterSkillHitCutsHeroHpUnlessDefendedAndTheLastHpKillsHero()
+        {
+            PlayerStatus player = BattleWorld.Begin(3);
+            BattleWorld.FxBundle("M1001_Hit");
+            HeroControl hero = BattleWorld.Hero();
+            player.GetCharacter();             // the stage's UIMove picks the hero body as it wakes (hiding it)
+            hero.gameObject.SetActive(true);   // and the stage shows it
+            NewMonsterControl monster = BattleWorld.Monster(1004, -1.5f, true, "M1001_Hit");   // skill 1 whenever ready, its box on the hero
+            int hits = 0;
+            monster.transform.Find("CD-01").GetComponent<HitCollider>().OnAfterHitHeroEvent += () => hits++;
+            System.Action nextHit = () =>
+            {
+                int n = hits;
+                for (int i = 0; i < 300 && hits == n; i++)
+                {
+                    EngineLoop.RunFrame();
+                }
+                Assert.Equal(n + 1, hits);
+            };
+
+            int hp = player.m_iNowHp;
+            nextHit();
+            Assert.Contains(hp - player.m_iNowHp, MonsterHitDamages(monster.row, player, 50001));
+
+            player.m_bUseDefenseSkill = true;   // the hero's defence blocks the whole hit
+            hp = player.m_iNowHp;
+            nextHit();
+            Assert.Equal(hp, player.m_iNowHp);
+
+            player.m_bUseDefenseSkill = false;
+            player.m_iNowHp = 1;
+            nextHit();
+            Assert.Equal(0, player.m_iNowHp);
+            Assert.True(GameGlobal.m_bPlayerDead);
+            GameGlobal.m_bPlayerDead = false;
+        }
+
+        [Fact]
+        public void MonsterStaggersFallsAtZeroKoGetsUpAndDiesAtZeroHp()
+        {
+            PlayerStatus player = BattleWorld.Begin(7);
+            HeroControl hero = BattleWorld.Hero(Physical);   // 10101 takes 1 KO per unit of the box's damage amount
+            ColliderData cd = hero.m_TestCollData[0].GetComponent<ColliderData>();
+            NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);   // 600 HP
+            BattleWorld.Frames(0.5f);
+
+            // A plain hit: hurt for HurtTime, KO 10 -> 9.
+            StrikeAndGetDamage(hero, monster, Physical);
+            Assert.True(monster.isHurting && !monster.isFalling);
+            Assert.Equal(9f, monster.koVal);
+            BattleWorld.Frames(NewMonsterControl.HurtTime);
+            Assert.False(monster.isHurting);
+
+            // A hit taking the rest of its KO knocks it down; FallAtGround after landing it is up with KO full.
+            cd.m_fDamageAmount = 9f;
+            StrikeAndGetDamage(hero, monster, Physical);
+            Assert.True(monster.isFalling);
+            Assert.Equal(0f, monster.koVal);
+            BattleWorld.Frames(NewMonsterControl.FallAtGround + 0.2f);
+            Assert.False(monster.isFalling || monster.isHurting);
+            Assert.Equal(10f, monster.koVal);
+
+            // HP 0: dead once, its exp counted for the player; it falls, fades and is removed.
+            cd.m_fDamageAmount = 100f;
+            int exp = player.m_iNowGetExp;
+            StrikeAndGetDamage(hero, monster, Physical);
+            Assert.True(monster.isDead && monster.isFalling);
+            Assert.Equal(0, monster.monsterStatus.m_iNowHp);
+            Assert.Equal(exp + monster.row.m_iExp, player.m_iNowGetExp);
+            BattleWorld.Frames(5f);
+            Assert.True(monster == null);
+            Assert.Equal(exp + monster.row.m_iExp, player.m_iNowGetExp);
+        }
+
+        [Fact]
+        public void CameraShakesWithSlowMotionOnAHitAndFollowsHeroWithinTheFightingWalls()
+        {
+            BattleWorld.Begin(17);
+            BattleWorld.FightingWalls();
+            HeroControl hero = BattleWorld.Hero(Physical);
+            hero.m_fRunVelocity = 8f;   // the prefab's run speed
+            ColliderData cd = hero.m_TestCollData[0].GetComponent<ColliderData>();
+            cd.m_fShakeCameraSec = 0.3f;   // its slow motion: 0.2 s (real time) at time scale 0
+            cd.m_fShakeCameraPower = 0.2f;
+            BattleWorld.Monster(1005, 2.5f, false);
+            GameCameraFollow cam = GameCameraFollow.Inst;
+            BattleWorld.Frames(0.5f);
+            Vector3 still = cam.transform.position;
+            BattleWorld.Strike(hero, Physical);
+            BattleWorld.Frames(0.1f);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.NotEqual(still, cam.transform.position);
+            BattleWorld.Frames(0.6f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(still, cam.transform.position);
+
+            // Out of a fight it keeps the running hero within its margins.
+            hero.Walk(4);
+            BattleWorld.Frames(2f);
+            Assert.True(hero.transform.position.x < -10f);
+            Assert.InRange(cam.transform.position.x - hero.transform.position.x, -3f, 3f);
+
+            // In a fight it stops half a view inside each wall while the hero runs on to the wall.
+            MonsterPoint.StartFighting(4, false);
+            float half = cam.takeWidth / 2f;
+            BattleWorld.Frames(4f);
+            Assert.Equal(cam.minFightingX + half, cam.transform.position.x, 3);
+            Assert.InRange(hero.transform.position.x, cam.minFightingX, cam.transform.position.x - 3f);
+            hero.Walk(2);
+            BattleWorld.Frames(6f);
+            Assert.Equal(cam.maxFightingX - half, cam.transform.position.x, 3);
+            Assert.InRange(hero.transform.position.x, cam.transform.position.x + 3f, cam.maxFightingX);
+            GameGlobal.m_bFighting = false;
+        }
+
+        [Fact]
+        public void TerraceReachNeedsJumpHeightAndForAHigherOneSkySpeed()
+        {
+            BattleWorld.Begin(19);
+            GameObject[] t = BattleWorld.Terraces(new Vector2(4f, 3f), new Vector2(12f, 8f));   // tops 3 and 8 above the ground, 4 apart
+            GameObject ground = GameObject.Find("Ground");
+            MapUtility.ClearTerraceData();
+            SceneTerracesData scene = MapUtility.GetNowSceneTerracesData();
+            System.Func<int, float, float, string> path = (target, jump, sky) =>
+            {
+                List<TerraceLinkData> fromLocal, fromGround;
+                scene.getTerracePath(ground, t[target], jump, sky, false, out fromLocal, out fromGround);
+                return fromGround == null ? null : string.Join(" ", fromGround.ConvertAll(l => (l.localIsGround ? "ground" : l.localTerrace.terraceGo.name) + ">" + l.remoteTerrace.terraceGo.name));
+            };
+            Assert.Null(path(0, 35f, 0f));   // jump height 2.9
+            Assert.Equal("ground>Terrace1", path(0, 40f, 0f));   // 3.6
+            Assert.Equal("ground>Terrace2", path(1, 70f, 0f));   // 8.01
+            // Jump 60 (6.5) reaches Terrace2 only from Terrace1, and that higher one asks 0.21 x 24.9 + 2.57 = 7.8 of sky speed.
+            Assert.Equal("ground>Terrace1 Terrace1>Terrace2", path(1, 60f, 8f));
+            Assert.Null(path(1, 60f, 7f));
+        }
+
+        [Fact]
+        public void DestroyedMonsterCleansUpEveryBuff()
+        {
+            BattleWorld.Begin(23);
+            NewMonsterControl monster = BattleWorld.Monster(1001, 2.5f, false);
+            BattleWorld.Frames(0.2f);
+            MonsterStatus status = monster.monsterStatus;
+            int def = status.m_iDef;
+            BaseMobBuff<MobBuff_Freeze, MobBuff_Freeze.Data>.CreateBuff(status, 10f, new MobBuff_Freeze.Data(0));   // no recovery from hurt
+            BaseMobBuff<MobBuff_Reduce, MobBuff_Reduce.Data>.CreateBuff(status, 10f, new MobBuff_Reduce.Data(0.5f));   // defence halved
+            Assert.False(monster.canRecoveHurtStateVal.getDataByMaxPriority());
+            Assert.NotEqual(def, status.m_iDef);
+
+            Object.Destroy(monster.gameObject);
+            EngineLoop.RunFrame();
+            Assert.True(monster.canRecoveHurtStateVal.getDataByMaxPriority());
+            Assert.Equal(def, status.m_iDef);
+        }
+
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
         // row 1's damage (at least 1). Returns the formula's damage before that minimum.
         private static int AssertHit(int skill, float damageAmount, int seed, bool crit)
@@ -189,6 +346,23 @@ namespace Game.Tests
             BattleWorld.Strike(hero, skill);
             BattleWorld.Frames(0.1f);
             return before - monster.monsterStatus.m_iNowHp;
+        }
+
+        // Every damage formula row 1 gives for a monster's physical skill on the hero, by the monster's table
+        // attack: any roll, with or without a crit, at least 1.
+        private static List<int> MonsterHitDamages(MonsterDataNode monster, PlayerStatus hero, int skill)
+        {
+            List<float> p = OBRERIX.CW.Game.FormulaData.GetFormulaDataNode(1).m_ParamList;
+            float hunt = OBRERIX.CW.Game.SkillData.GetSkillDataNode(skill).m_fHuntAddition;
+            var damages = new List<int>();
+            for (int roll = (int)p[0]; roll < (int)p[1]; roll++)
+            {
+                int b = monster.m_iAtk + hero.m_iDef + hero.m_iOtherAddDef + roll;
+                int d = (int)((monster.m_iAtk * p[2] + monster.m_iMAtk * p[3]) / b * monster.m_iAtk * (1f + hunt));
+                damages.Add(System.Math.Max(1, d));
+                damages.Add(System.Math.Max(1, (int)(d * (1f + p[6]))));
+            }
+            return damages;
         }
 
         // A seed whose damage roll is followed by a crit roll under the hero's crit rate.

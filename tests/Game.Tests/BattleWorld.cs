@@ -16,7 +16,7 @@ namespace Game.Tests
         public const string HitBox = "CD-1";        // hero hit box object (ColliderData.colliderGo)
         public const float HeroX = 0f;
 
-        /// <summary>Fresh engine, the Config tables, a new game's player (C001) in stage 11101, and the game's battle flags cleared.</summary>
+        /// <summary>Fresh engine, the Config tables, a new game's player (C001) entering stage 11101 as the stage screen's Go does, and the game's battle flags cleared.</summary>
         public static PlayerStatus Begin(int seed)
         {
             TestWorld.Reset();
@@ -30,12 +30,16 @@ namespace Game.Tests
             GameGlobal.m_bNotMove = false;
             GameGlobal.m_bUncontrollable = false;
             GameGlobal.m_bInTower = false;
+            GameGlobal.m_bPlayerDead = false;
+            GameGlobal.m_bKoDown = false;
+            GameGlobal.m_bCantHurt = false;
             GameGlobal.m_iCombo = 0;
             GameGlobal.m_iStageIndex = 1;
             GameGlobal.m_iStageID = 11101;
             PlayerStatus player = new GameObject("GameSetting").AddComponent<PlayerStatus>();
             Object.DontDestroyOnLoad(player.gameObject);   // the player's status outlives the stage scenes
             player.SetFirstPlayData();
+            player.ClearInStage();
             player.GetPlayStageData(11101);   // entering stage 11101 with full HP
             player.ReSetStageCharData();
             player.SetPlayerStatus();
@@ -109,8 +113,9 @@ namespace Game.Tests
         /// A monster prefab placed in the scene (tag Monster or Boss, id set): Spine skeleton with the animations
         /// the monster code plays and the skill animation "AP1_1" (0.5 s), the body collider, the
         /// "VolumeCollider" child, and the main SkillColliderData "SD-01" (FixedRange, on ground, reaching 6 units) with its hit box.
+        /// Given a hit effect, "AP1_1" keys the hit box ("CTO" event naming "SD-01" at 0.1 s) and the hit shows that effect.
         /// </summary>
-        public static NewMonsterControl Monster(int monsterId, float x, bool useAi)
+        public static NewMonsterControl Monster(int monsterId, float x, bool useAi, string hitEffect = null)
         {
             GameObject go = Inactive("M" + monsterId, OBRERIX.CW.Game.MonsterData.GetMonsterDataNode(monsterId).isBoss ? "Boss" : "Monster");
             go.layer = (int)GameLayerEnum.Npc;
@@ -120,7 +125,14 @@ namespace Game.Tests
             body.size = new Vector2(1f, 1.5f);
             body.offset = new Vector2(0f, 0.75f);
             SkeletonData data = Skeleton(System.Enum.GetNames(typeof(AnimNameEnum)));
-            data.Animations.Add(new Spine.Animation("AP1_1", null, 0.5f));
+            var keys = new ExposedList<Timeline>();
+            if (hitEffect != null)
+            {
+                EventTimeline cto = new EventTimeline(1);
+                cto.SetFrame(0, new Spine.Event(0.1f, new EventData("CTO") { String = "SD-01" }));
+                keys.Add(cto);
+            }
+            data.Animations.Add(new Spine.Animation("AP1_1", keys, 0.5f));
             SkeletonAnimation spine = SkeletonAnimation.AddToGameObject(go, SkeletonDataAsset.Create(data));
             spine.loop = true;
             spine.AnimationName = AnimNameEnum.AP101_attidle.ToString();
@@ -142,11 +154,24 @@ namespace Game.Tests
             skill.m_fActiveTime = 0.2f;
             skill.m_iDamageTime = 1;
             skill.m_fDamageAmount = 1f;
+            skill.m_strHitEffect = hitEffect;
             NewMonsterControl monster = go.AddComponent<NewMonsterControl>();
             Set(monster, "_monsterID", monsterId);
             monster.setCreateAiCtrlWhenStart(useAi);
             go.SetActive(true);
             return monster;
+        }
+
+        /// <summary>The patch's "Fx" bundle holding the named effect prefabs (blank: the engine's art is not written).</summary>
+        public static void FxBundle(params string[] prefabs)
+        {
+            string dir = System.IO.Path.Combine(EngineLoop.PersistentDataPath, "Fx");
+            System.IO.Directory.CreateDirectory(dir);
+            foreach (string name in prefabs)
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(dir, name + ".prefab"), string.Empty);
+            }
+            OBRERIX.CW.Game.AssetBundle.AddAssetBundle("fx.pk", WWW.LoadFromCacheOrDownload("file://" + dir, 1).assetBundle);
         }
 
         /// <summary>A random-encounter point of the scene: a trigger box (10 wide) whose m_iPointID is the mob group.</summary>
@@ -184,6 +209,31 @@ namespace Game.Tests
             Set(c, "_saveID", saveId);
             contain.SetActive(true);
             return ctrl;
+        }
+
+        /// <summary>
+        /// The stage's sub-scene "Scene_01" (tag Scene) holding one terrace (tag and layer Terrace, 4 x 0.5) per given
+        /// top centre, and the stage's move screen (UIMove), which lists the sub-scenes as it wakes; the hero's sub-scene shown.
+        /// </summary>
+        public static GameObject[] Terraces(params Vector2[] tops)
+        {
+            GameObject scene = new GameObject("Scene_01");
+            scene.tag = "Scene";
+            GameObject[] terraces = new GameObject[tops.Length];
+            for (int i = 0; i < tops.Length; i++)
+            {
+                terraces[i] = Child(scene, "Terrace" + (i + 1), new Vector3(tops[i].x, tops[i].y - 0.25f, 0f));
+                terraces[i].tag = GameTagEnum.Terrace.ToString();
+                terraces[i].layer = (int)GameLayerEnum.Terrace;
+                terraces[i].AddComponent<BoxCollider2D>().size = new Vector2(4f, 0.5f);
+            }
+            GameObject move = Inactive("cFormMove", "cForm");
+            Child(move, "Group", Vector3.zero).SetActive(false);
+            Child(move, "MoveBlackImage", Vector3.zero).AddComponent<TweenAlpha>();
+            move.AddComponent<OBRERIX.CW.UI.UIMove>();
+            move.SetActive(true);   // hides every sub-scene
+            scene.SetActive(true);
+            return terraces;
         }
 
         /// <summary>Two scene walls tagged FightingWall, their colliders off until a fight.</summary>

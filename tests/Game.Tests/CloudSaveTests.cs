@@ -69,19 +69,7 @@ namespace Game.Tests
 
             // The title screen has logged in before the system menu uploads.
             Login();
-            bool? uploaded = null;
-            Action<bool> onUpload = ok => uploaded = ok;
-            UploadSaveDataManager.Inst.UploadFinish += onUpload;
-            try
-            {
-                UploadSaveDataManager.Inst.UploadSaveData();
-                RunUntil(() => uploaded.HasValue);
-            }
-            finally
-            {
-                UploadSaveDataManager.Inst.UploadFinish -= onUpload;
-            }
-            Assert.True(uploaded);
+            Upload();
             Assert.True(UploadSaveDataManager.Inst.IsUploadFinish);
 
             // A wiped device keeps only the account, as the title screen's Load does.
@@ -121,7 +109,7 @@ namespace Game.Tests
         /// A new empty device with the first scene's MonoInstanceManager and the title screen's
         /// GameSetting (its PlayerStatus).
         /// </summary>
-        private static void NewDevice()
+        internal static void NewDevice()
         {
             TestWorld.Reset();
             TestWorld.LoadConfig();
@@ -137,7 +125,27 @@ namespace Game.Tests
                 b.m_iIncreaseMP, b.m_iIncreaseDef, b.m_iIncreaseMDef)).ToArray();
         }
 
-        private static AccountLoginResult Login()
+        /// <summary>
+        /// The system menu's upload of the current game, awaited to its UploadFinish.
+        /// </summary>
+        internal static void Upload()
+        {
+            bool? uploaded = null;
+            Action<bool> onUpload = ok => uploaded = ok;
+            UploadSaveDataManager.Inst.UploadFinish += onUpload;
+            try
+            {
+                UploadSaveDataManager.Inst.UploadSaveData();
+                RunUntil(() => uploaded.HasValue);
+            }
+            finally
+            {
+                UploadSaveDataManager.Inst.UploadFinish -= onUpload;
+            }
+            Assert.True(uploaded);
+        }
+
+        internal static AccountLoginResult Login()
         {
             AccountLoginResult result = null;
             LoginManager.Inst.AccountLogin(res => result = res);
@@ -148,7 +156,7 @@ namespace Game.Tests
         /// <summary>
         /// Runs engine frames (the transport is a coroutine) until done, for at most 20 s.
         /// </summary>
-        private static void RunUntil(Func<bool> done)
+        internal static void RunUntil(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done())

@@ -152,5 +152,31 @@ namespace Game.Tests
             player.BuildingUpData(200);
             Assert.Equal(1, player.GetBuildingLV(200));
         }
+
+        [Fact]
+        public void GoldEarnedReachesAnAchievementWhoseRewardIsTakenOnce()
+        {
+            PlayerStatus player = PlayerStateTests.NewGame();
+            OBRERIX.CW.UI.UIAchievement screen = SocialTests.AchievementScreen(ScreenTree.Town());
+            EngineLoop.RunFrame();
+            AchievementItemNode goldAchievement = player.m_AchievementList.Single(a => a.m_iPage == 3)
+                .m_AchievementItemList.Single(a => a.m_iID == 301);
+
+            // 301 (sort 3, type 11): 10000 gold earned in all, spent or not; its reward is one 501 Star Gem.
+            player.AddMoney(9999);
+            player.LessMoney(9999);
+            Assert.False(goldAchievement.m_bReached);
+            player.AddMoney(1);
+            Assert.True(goldAchievement.m_bReached);
+
+            // Its tab lists it first while unclaimed; once claimed it moves to the last of the four rows.
+            screen.Show();
+            ScreenTree.Tap(ScreenTree.Part(screen, "BtnTab", 3));
+            ScreenTree.Tap(ScreenTree.Part(screen, "AchievementBase", 0));
+            Assert.True(goldAchievement.m_bReward);
+            Assert.Equal(1, player.GetItemAmount(501));
+            ScreenTree.Tap(ScreenTree.Part(screen, "AchievementBase", 3));
+            Assert.Equal(1, player.GetItemAmount(501));
+        }
     }
 }

@@ -276,7 +276,7 @@ namespace Game.Tests
             return form;
         }
 
-        static GameObject Node(GameObject parent, string name, params Type[] components)
+        internal static GameObject Node(GameObject parent, string name, params Type[] components)
         {
             GameObject go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -289,7 +289,7 @@ namespace Game.Tests
 
         // Hidden in the scene until the screen shows it; made inactive before its parts are added,
         // so their Awake waits for the first showing as in the engine.
-        static GameObject Hidden(GameObject parent, string name, params Type[] components)
+        internal static GameObject Hidden(GameObject parent, string name, params Type[] components)
         {
             GameObject go = Node(parent, name);
             go.SetActive(false);

@@ -103,6 +103,68 @@ namespace Game.Tests
             });
         }
 
+        [Fact]
+        public void LogoTellsThePrefaceOfflineAndAsksForTitle()
+        {
+            // A device that has played before: the version check cannot reach its host, and with
+            // a save the game goes on without it. Played to the end: five pages of 6 s each.
+            TestWorld.Reset();
+            PlayerPrefs.SetInt("Save", 1);
+            GameGlobal.m_bGamePassReturnToStart = false;
+            TitleScene.Logo();
+            GameObject story = TitleScene.Control("cFormLogo", "StartMoveGroup");
+            Assert.True(TitleScene.RunUntil(() => story.activeSelf, 200), "the preface did not start");
+            Assert.False(TitleScene.Control("cFormLogo", "ErrorMessageGroup").activeSelf);
+            Assert.NotNull(TitleScene.Control("cFormLogo", "MoveImageBase").GetComponent<UITexture>().mainTexture);
+            Assert.True(TitleScene.Control("cFormLogo", "MoveImage").activeSelf, "page 0's picture was not loaded");
+            Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Count > 0, 3000), "Start was not asked for");
+            Assert.Equal(new[] { "Start" }, EngineLoop.LoadedLevels);
+            Assert.True(Time.time >= 5 * 6f, "the pages were cut short");
+
+            // Skip on press-down leaves at once.
+            TestWorld.Reset();
+            PlayerPrefs.SetInt("Save", 1);
+            TitleScene.Logo();
+            story = TitleScene.Control("cFormLogo", "StartMoveGroup");
+            Assert.True(TitleScene.RunUntil(() => story.activeSelf, 200), "the preface did not start");
+            TitleScene.Control("cFormLogo", "BtnSkip").SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            EngineLoop.RunFrame();
+            Assert.Equal(new[] { "Start" }, EngineLoop.LoadedLevels);
+        }
+
+        [Fact]
+        public void LoadConfirmedOnANewDeviceBringsTheServerSaveAndStartsTheGame()
+        {
+            using (GameServer server = new GameServer("http://localhost:12475/"))
+            {
+                server.Start();
+                LoginManager.Inst.LoginLocalServer = true;
+                // The first phone: signed in, played, uploaded from the system menu.
+                CloudSaveTests.NewDevice();
+                PlayerStatus.m_Instance.SetFirstPlayData();
+                PlayerStatus.m_Instance.AddMoney(2345);
+                LoginManager.Inst.LoginThirdPartyAccount(null);
+                CloudSaveTests.Login();
+                CloudSaveTests.Upload();
+
+                // A new phone: Start signs in and patches; Load, then confirm.
+                TestWorld.Reset();
+                OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
+                TitleScene.Build();
+                EngineLoop.RunFrames(2);
+                TitleScene.Press("cFormStart", "BtnStart");
+                CloudSaveTests.RunUntil(() => TitleScene.Control("cFormStart", "StartGruop").activeSelf);
+                TitleScene.Press("cFormStart", "BtnLoad");
+                TitleScene.Press("cFormStart", "Button-ErrorMessage");
+                CloudSaveTests.RunUntil(() => EngineLoop.LoadedLevels.Count > 0);
+
+                // The money only the server's save holds; that game had not done Teaching1, so
+                // StartGame begins it.
+                Assert.Equal(2345, PlayerStatus.m_Instance.Money);
+                Assert.Equal(new[] { "ST500" }, EngineLoop.LoadedLevels);
+            }
+        }
+
         /// <summary>
         /// A save left on a fresh device by an earlier session (a new game with some money and the
         /// first tutorial done), written by the game's own save code; then a new session starts.

@@ -64,6 +64,51 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The logo scene ("Logo"): the camera and UILogo's form — the error dialog, the preface
+        /// (a base image, picture slots, the black page change, the tip line, Skip) hidden until
+        /// the story starts, and BlackBase with its sound. Tweens wait disabled until the screen
+        /// plays them; their finish callbacks are wired as the scene wires them.
+        /// </summary>
+        public static UILogo Logo()
+        {
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+
+            GameObject form = Form("cFormLogo");
+            GameObject error = Child(form, "ErrorMessageGroup");
+            Label(error, "LabelErrorMessage");
+            Button(error, "BtnOk");
+            Button(error, "BtnNo");
+            error.SetActive(false);
+
+            GameObject story = Child(form, "StartMoveGroup");
+            TweenPosition pan = Tween<TweenPosition>(Texture(story, "MoveImageBase"), 1f);
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject image = Texture(story, "MoveImage");
+                image.AddComponent<PreImageUse>();
+                Tween<TweenPosition>(image, 1f);
+                Tween<TweenRotation>(image, 1f);
+                Tween<TweenScale>(image, 1f);
+                Tween<TweenAlpha>(image, 1f);
+            }
+            TweenAlpha black = Tween<TweenAlpha>(Sprite(story, "ChangeBlack"), 0.5f);
+            black.from = 0f;
+            TweenAlpha tip = Tween<TweenAlpha>(Label(story, "LabelTip"), 1f);
+            tip.from = 0f;
+            Button(story, "BtnSkip");
+            story.SetActive(false);
+            Sprite(form, "BlackBase").AddComponent<AudioSource>();
+
+            UILogo logo = form.AddComponent<UILogo>();
+            pan.AddOnFinished(logo.PlayEnd);
+            black.AddOnFinished(logo.ChangePrefaceEnd);
+            tip.AddOnFinished(logo.PlayWordEnd);
+            return logo;
+        }
+
+        /// <summary>
         /// A touch on a control: NGUI reaches only active objects whose collider is enabled, and
         /// sends them OnClick, which their UIEventListener hands on.
         /// </summary>
@@ -155,6 +200,21 @@ namespace Game.Tests
             GameObject go = Child(parent, name);
             go.AddComponent<UISprite>();
             return go;
+        }
+
+        static GameObject Texture(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<UITexture>();
+            return go;
+        }
+
+        static T Tween<T>(GameObject go, float duration) where T : UITweener
+        {
+            T tween = go.AddComponent<T>();
+            tween.duration = duration;
+            tween.enabled = false;
+            return tween;
         }
 
         static GameObject Button(GameObject parent, string name)

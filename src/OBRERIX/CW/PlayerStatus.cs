@@ -1547,7 +1547,7 @@ namespace OBRERIX.CW
 				// update PlayerPrefs
 				PlayerPrefs.SetInt(MaxMoneyKey, m_iMoney);
 				// update GooGleLeaderBoard
-				GPGSManager.Instance.UpdateLeaderBoardScore("LEADERBOARD_ID_PLACEHOLDER", m_iMoney);
+				GPGSManager.Instance.UpdateLeaderBoardScore(GameScript.GPG.GPGSetting.leaderboard_1_ranking, m_iMoney);
 			}
 		}
         /// <summary>

@@ -40,10 +40,11 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        // The game's project layers (as its GameLayerEnum in src/Constant.cs names them; "___" there is a space).
+        // The game's project layers (as its GameLayerEnum in src/Constant.cs names them; "___" there is a space),
+        // and "Touch" (NpcData's tap ray, not in the enum) in the first free slot.
         static readonly string[] s_Layers =
         {
-            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "Default", "TransparentFX", "Ignore Raycast", "Touch", "Water", "UI", "", "",
             "Bombs", "Player", "Enemies", "Pickups", "Ground", "Terrace", "Npc", "SystemCtrl",
             "NpcHitTerrace", "JustHitNpc", "JamGroundCollider", "JustHitPlayer", "HitPlayerAndNpc", "BackgroundNpc",
             "MovieEvent", "InteractiveHitAll", "InteractiveIgnorePlayer", "HeroDetectRange", "LocalLoadTrigger", "BreakHitObject",

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.AssetBundle (Unity engine): a bundle is a FOLDER of files named as the
 // assets the code asks for (or a single file, e.g. the platform manifest bundle). Names match
 // case-insensitively, with or without extension and folder; text files come back as TextAsset,
-// images as a blank Texture2D, "AssetBundleManifest" as an AssetBundleManifest, anything else null.
+// images as a blank Texture2D, a ".prefab" file as a blank prefab (an empty GameObject kept across
+// level loads), "AssetBundleManifest" as an AssetBundleManifest, anything else null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -161,7 +162,7 @@ namespace UnityEngine
         {
             string key = (asManifest ? "manifest:" : "") + e.RelPath;
             Object o;
-            if (_loaded.TryGetValue(key, out o))
+            if (_loaded.TryGetValue(key, out o) && !IsDead(o))
             {
                 return o;
             }
@@ -184,6 +185,13 @@ namespace UnityEngine
                 PngSize(e.Read(), out w, out h);
                 o = new Texture2D(w, h);
                 o.name = baseName;
+            }
+            else if (Eq(ext, ".prefab"))
+            {
+                // Prefabs are engine content that is not written: the file stands for a blank one.
+                GameObject go = new GameObject(baseName);
+                DontDestroyOnLoad(go);
+                o = go;
             }
             else
             {
