@@ -118,6 +118,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EncounterWarningEndsAndSpawnsTheMobGroupsMonster()
+        {
+            BattleWorld.Begin(11);
+            BattleWorld.FxBundle("FX_Born");
+            BattleWorld.MonsterBundle(1001);
+            GameObject[] walls = BattleWorld.FightingWalls();
+            BattleWorld.Warning();
+            HeroControl hero = BattleWorld.Hero();
+            BattleWorld.Point(4, BattleWorld.HeroX);   // mob group 4: rate 100, one wave of one 1001
+            BattleWorld.Frames(0.3f);
+            hero.Walk(1);
+            BattleWorld.Frames(0.2f);
+            Assert.True(GameGlobal.m_bFighting);
+            GameObject image = GameObject.Find("WarningImage");
+            Assert.True(image != null && image.activeInHierarchy, "the warning is not shown");
+            Transform mobs = GameObject.FindGameObjectWithTag("MonsterGroup").transform;
+            Assert.Equal(0, mobs.childCount);   // nothing spawns while the warning plays
+
+            BattleWorld.Frames(1.2f);   // the image fades in, then out
+            Assert.False(image.activeSelf);
+            Assert.Equal(1, mobs.childCount);
+            NewMonsterControl monster = mobs.GetChild(0).GetComponent<NewMonsterControl>();
+            Assert.True(monster != null && monster.gameObject.activeInHierarchy);
+            Assert.Equal(1001, monster.monsterID);
+            float x = monster.transform.position.x;
+            float left = Mathf.Min(walls[0].transform.position.x, walls[1].transform.position.x);
+            float right = Mathf.Max(walls[0].transform.position.x, walls[1].transform.position.x);
+            Assert.True(left < x && x < right, left + " < " + x + " < " + right);
+            BattleWorld.Frames(0.5f);
+            Assert.Equal(1, mobs.childCount);   // the wave had one
+            GameGlobal.m_bFighting = false;
+        }
+
+        [Fact]
         public void HitBoxGivesItsRewardAndIsSavedAsTriggered()
         {
             const long saveId = 424242;

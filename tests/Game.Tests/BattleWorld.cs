@@ -120,6 +120,16 @@ namespace Game.Tests
             GameObject go = Inactive("M" + monsterId, OBRERIX.CW.Game.MonsterData.GetMonsterDataNode(monsterId).isBoss ? "Boss" : "Monster");
             go.layer = (int)GameLayerEnum.Npc;
             go.transform.position = new Vector3(x, 0.05f, 0f);
+            NewMonsterControl monster = MonsterParts(go, hitEffect);
+            Set(monster, "_monsterID", monsterId);
+            monster.setCreateAiCtrlWhenStart(useAi);
+            go.SetActive(true);
+            return monster;
+        }
+
+        /// <summary>The parts of a monster prefab (see Monster), added to an inactive object.</summary>
+        private static NewMonsterControl MonsterParts(GameObject go, string hitEffect)
+        {
             go.AddComponent<Rigidbody2D>().gravityScale = 3f;
             BoxCollider2D body = go.AddComponent<BoxCollider2D>();
             body.size = new Vector2(1f, 1.5f);
@@ -155,11 +165,74 @@ namespace Game.Tests
             skill.m_iDamageTime = 1;
             skill.m_fDamageAmount = 1f;
             skill.m_strHitEffect = hitEffect;
-            NewMonsterControl monster = go.AddComponent<NewMonsterControl>();
-            Set(monster, "_monsterID", monsterId);
-            monster.setCreateAiCtrlWhenStart(useAi);
-            go.SetActive(true);
-            return monster;
+            return go.AddComponent<NewMonsterControl>();
+        }
+
+        /// <summary>
+        /// The patch's "Monster" bundle holding the given monsters' prefabs, named as their model ids: each
+        /// file stands for a blank prefab, which is given the parts of Monster as the engine's prefab holds them.
+        /// </summary>
+        public static void MonsterBundle(params int[] monsterIds)
+        {
+            string dir = System.IO.Path.Combine(EngineLoop.PersistentDataPath, "Monster");
+            System.IO.Directory.CreateDirectory(dir);
+            foreach (int id in monsterIds)
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(dir, OBRERIX.CW.Game.MonsterData.GetMonsterDataNode(id).m_strModelId + ".prefab"), string.Empty);
+            }
+            OBRERIX.CW.Game.AssetBundle.AddAssetBundle("monster.pk", WWW.LoadFromCacheOrDownload("file://" + dir, 1).assetBundle);
+            foreach (int id in monsterIds)
+            {
+                GameObject prefab = (GameObject)OBRERIX.CW.Game.AssetBundle.Load("Monster", OBRERIX.CW.Game.MonsterData.GetMonsterDataNode(id).m_strModelId + ".prefab");
+                prefab.SetActive(false);   // an asset: its scripts run only in copies
+                MonsterParts(prefab, null);
+            }
+        }
+
+        /// <summary>
+        /// The stage scene's warning screen "cFormWarning" and the "MonsterGroup" that holds the spawned
+        /// monsters; the camera plays the stage music. The warning image's alpha tween ends in WarningEnd and
+        /// the boss lines' run-out in BossLineOut, as the scene wires them; the spawn point list is empty.
+        /// </summary>
+        public static OBRERIX.CW.UI.UIWarning Warning()
+        {
+            Camera.main.gameObject.AddComponent<AudioSource>();
+            new GameObject("MonsterGroup").tag = "MonsterGroup";
+            GameObject form = Inactive("cFormWarning", "cForm");
+            form.AddComponent<UIPanel>();
+            GameObject group = Child(form, "Group", Vector3.zero);
+            group.AddComponent<AudioSource>();
+            GameObject image = Child(group, "WarningImage", Vector3.zero);
+            image.AddComponent<UISprite>();
+            TweenAlpha imageAlpha = Tween<TweenAlpha>(image, 0.5f);
+            Tween<TweenScale>(image, 0.5f);
+            image.SetActive(false);
+            GameObject boss = Child(group, "BossWarning", Vector3.zero);
+            boss.AddComponent<UISprite>();
+            Tween<TweenAlpha>(boss, 0.5f);
+            boss.SetActive(false);
+            GameObject[] lineOut = new GameObject[2];
+            string[] side = { "Top", "Bottom" };
+            for (int i = 0; i < 2; i++)
+            {
+                lineOut[i] = Child(group, side[i] + "LineOut", Vector3.zero);
+                Tween<TweenPosition>(lineOut[i], 0.5f);
+                GameObject line = Child(lineOut[i], side[i] + "Line", Vector3.zero);
+                line.AddComponent<UISprite>();
+                Tween<TweenPosition>(line, 0.5f);
+                Tween<TweenAlpha>(line, 0.5f);
+                lineOut[i].SetActive(false);
+            }
+            GameObject bossImage = Child(group, "Sprite1233", Vector3.zero);
+            bossImage.AddComponent<UISprite>();
+            bossImage.AddComponent<BoxCollider>();
+            group.SetActive(false);
+            OBRERIX.CW.UI.UIWarning warning = form.AddComponent<OBRERIX.CW.UI.UIWarning>();
+            warning.m_SpawnPointList = new System.Collections.Generic.List<Vector3>();
+            imageAlpha.AddOnFinished(warning.WarningEnd);
+            lineOut[0].GetComponent<TweenPosition>().AddOnFinished(warning.BossLineOut);
+            form.SetActive(true);
+            return warning;
         }
 
         /// <summary>The patch's "Fx" bundle holding the named effect prefabs (blank: the engine's art is not written).</summary>
@@ -252,6 +325,14 @@ namespace Game.Tests
         public static void Frames(float seconds)
         {
             EngineLoop.RunFrames(Mathf.CeilToInt(seconds / EngineLoop.FrameStep));
+        }
+
+        private static T Tween<T>(GameObject go, float duration) where T : UITweener
+        {
+            T tween = go.AddComponent<T>();
+            tween.duration = duration;
+            tween.enabled = false;
+            return tween;
         }
 
         private static SkeletonData Skeleton(params string[] animations)

@@ -49,6 +49,44 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Cutscene 100002 ends in BackStart: after its delay the move screen leaves the stage (stage
+        /// cleared, HP refilled) and the loading screen takes the game back to its start, "Logo".
+        /// </summary>
+        [Fact]
+        public void CutsceneEndingInBackStartLeavesForTheStart()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EventWorld.LoadMovieEvents();
+            EventWorld.MainCamera();
+            EventWorld.MovieActors();
+            EngineLoop.RunFrame();
+            UIMovieEvent ui = EventWorld.MovieEventForm();
+            EventWorld.LoadingForm();
+            EventWorld.MoveForm();
+            EngineLoop.RunFrame();
+            GameGlobal.m_iStageID = 11101;   // in a stage
+            GameGlobal.m_iStageIndex = 1;
+            player.m_iNowHp = 1;
+            try
+            {
+                ui.show("100002", 3);
+                EngineLoop.RunFrame();
+                Assert.Equal(11101, GameGlobal.m_iStageID);
+
+                Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("Logo"), 300), "Logo was not loaded");
+                Assert.True(GameGlobal.m_bGamePassReturnToStart);
+                Assert.Equal(0, GameGlobal.m_iStageID);
+                Assert.Equal(player.m_iMaxHp, player.m_iNowHp);
+            }
+            finally
+            {
+                // The script never reaches EndShow, so the movie flag stays set as the game leaves it.
+                GameGlobal.m_bGamePassReturnToStart = false;
+                GameGlobal.m_bPlayMovie = false;
+            }
+        }
+
+        /// <summary>
         /// The monster container found (or made) for a battle is dropped when the battle ends, so
         /// the next battle's "MonsterGroup" is found.
         /// </summary>

@@ -27,12 +27,7 @@ namespace Game.Tests
             GUI.ClearInput();
             EngineLoop.SceneLoader = name => name == TowerScene && BuildTowerFloor();
             new GameObject("MonoInstanceManager").AddComponent<MonoInstanceManager>();
-            GameObject setting = new GameObject("GameSetting");
-            setting.tag = "GameSetting";
-            setting.AddComponent<OBRERIX.CW.Game>();
-            PlayerStatus player = setting.AddComponent<PlayerStatus>();
-            player.SetFirstPlayData();
-            return player;
+            return TitleScene.GameInPlay();
         }
 
         public static void LoadMovieEvents()
@@ -100,6 +95,14 @@ namespace Game.Tests
             return form.AddComponent<UIMovieEvent>();
         }
 
+        /// <summary>The stage's move screen (cFormMove), its fade group hidden.</summary>
+        public static UIMove MoveForm()
+        {
+            GameObject move = Form("cFormMove");
+            Child(move, "Group").SetActive(false);
+            return move.AddComponent<UIMove>();
+        }
+
         public static UILoading LoadingForm()
         {
             GameObject form = Form("cFormLoading");
@@ -120,9 +123,7 @@ namespace Game.Tests
             MainCamera();
             LoadingForm();
             MovieEventForm();
-            GameObject move = Form("cFormMove");
-            Child(move, "Group").SetActive(false);
-            move.AddComponent<UIMove>();
+            MoveForm();
             GameObject aside = Form("cFormAside");
             GameObject group = Child(aside, "Group");
             Child(group, "BaseImage");

@@ -165,6 +165,41 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void EscapeQuitsAtTheTitleAndTakesAStageBackToTheMap()
+        {
+            // The title: the game quits and asks for no level.
+            PressEscapeIn("Start", () => TitleScene.Build());
+            Assert.True(EngineLoop.QuitRequested, "the game did not quit");
+            Assert.Equal(new[] { "Start" }, EngineLoop.LoadedLevels);
+
+            // A stage: the movie events are saved and the map is asked for through the loading screen.
+            PressEscapeIn("ST0001", () => TitleScene.LoadingForm());
+            Assert.False(EngineLoop.QuitRequested);
+            Assert.True(File.Exists(Path.Combine(EngineLoop.PersistentDataPath, "SaveData", "MovieEventData.SD")), "the movie events were not saved");
+            Assert.True(TitleScene.Control("cFormLoading", "Group").activeSelf, "the loading screen is not shown");
+            Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Count > 1, 1000), "no level was asked for");
+            Assert.Equal(new[] { "ST0001", "ST000" }, EngineLoop.LoadedLevels);
+        }
+
+        /// <summary>
+        /// A game in play enters the scene (its objects built by the given builder), and a person
+        /// presses the back key once.
+        /// </summary>
+        private static void PressEscapeIn(string scene, Action buildScene)
+        {
+            TestWorld.Reset();
+            TestWorld.LoadConfig();
+            GameGlobal.m_bGamePassReturnToStart = false;
+            TitleScene.GameInPlay();
+            EngineLoop.LoadLevelNow(scene);
+            buildScene();
+            EngineLoop.RunFrames(2);
+            Input.SetKey(KeyCode.Escape, true);
+            EngineLoop.RunFrame();
+            Input.SetKey(KeyCode.Escape, false);
+        }
+
         /// <summary>
         /// A save left on a fresh device by an earlier session (a new game with some money and the
         /// first tutorial done), written by the game's own save code; then a new session starts.

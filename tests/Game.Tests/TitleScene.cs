@@ -54,13 +54,36 @@ namespace Game.Tests
             ErrorDialog(patch);
             Patch = patch.AddComponent<UIPatch>();
 
+            LoadingForm();
+        }
+
+        /// <summary>
+        /// The loading screen a scene holds ("cFormLoading", its group hidden), which UILoading.show runs.
+        /// </summary>
+        public static UILoading LoadingForm()
+        {
             GameObject loading = Form("cFormLoading");
-            group = Child(loading, "Group");
+            GameObject group = Child(loading, "Group");
             Sprite(group, "LoadBar");
             Label(group, "LabelWord");
             Label(group, "LabelMsg");
             group.SetActive(false);
             Loading = loading.AddComponent<UILoading>();
+            return Loading;
+        }
+
+        /// <summary>
+        /// A game in play, as UIStart and a new game leave it: "GameSetting" holding Game (which keeps
+        /// it across level loads and adds the hidden debug console) and a new game's PlayerStatus.
+        /// </summary>
+        public static PlayerStatus GameInPlay()
+        {
+            GameObject setting = new GameObject("GameSetting");
+            setting.tag = "GameSetting";
+            setting.AddComponent<OBRERIX.CW.Game>();
+            PlayerStatus player = setting.AddComponent<PlayerStatus>();
+            player.SetFirstPlayData();
+            return player;
         }
 
         /// <summary>

@@ -4,6 +4,8 @@ using System.IO;
 using System.Threading;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
+using Spine;
+using Spine.Unity;
 using UnityEngine;
 using Xunit;
 using Random = UnityEngine.Random;
@@ -11,7 +13,8 @@ using Random = UnityEngine.Random;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 9: a town NPC's talk, the debug start page and the game's log file.
+    /// Issue 9: a town NPC's talk and wandering, the cats, a stage's tutorial point, the debug start
+    /// page and the game's log file.
     /// </summary>
     [Collection("Engine")]
     public class TownTests
@@ -65,6 +68,159 @@ namespace Game.Tests
             TalkLabels(talk, out string name, out string line);
             Assert.Equal("Welcome, traveller. Have a look at my goods.", line);   // talk 1's first line (message 1)
             Assert.Equal("Merchant", name);
+        }
+
+        /// <summary>
+        /// A cat the hero touches in stage 11101 hides and shows the HUD's "found" label; clearing the
+        /// stage records and saves it; on the next start the town shows that cat and hides the others.
+        /// </summary>
+        [Fact]
+        public void CatTouchedInAStageIsSavedAndShownInTown()
+        {
+            PlayerStatus player = BattleWorld.Begin(1);
+            UIControl hud = Hud();
+            HeroControl hero = BattleWorld.Hero();
+            player.m_goPlayer = hero.gameObject;   // as the stage's move screen records it on waking
+            EngineLoop.RunFrames(30);   // the hero lands and shows the HUD
+
+            GameObject cat = Spined("Cat3", new Vector3(5f, 0.05f, 0f), "idle", "sit", "walk");
+            BoxCollider2D body = cat.AddComponent<BoxCollider2D>();
+            body.isTrigger = true;
+            body.size = new Vector2(0.8f, 0.8f);
+            CatControl control = cat.AddComponent<CatControl>();
+            control.m_iNumber = 3;
+            control.m_fWalkVelocity = 1f;
+            control.m_strIdleName = "idle";
+            control.m_strSitIdleName = "sit";
+            control.m_strWalkName = "walk";
+            cat.SetActive(true);
+            EngineLoop.RunFrames(20);
+            Assert.True(cat.activeSelf);
+
+            // The hero walks into the cat: physics reports it on the next fixed step.
+            hero.transform.position = cat.transform.position;
+            EngineLoop.RunFrame();
+            Assert.False(cat.activeSelf);
+            Assert.Equal(3, player.m_iGetCatNumber);
+            UILabel found = Find(hud, "LabelPoint").GetComponent<UILabel>();
+            Assert.True(found.gameObject.activeSelf);
+            Assert.Equal("You found a cat!", found.text);
+
+            player.SaveStageSchedule();   // the stage is cleared, as the clearing screen does
+            Assert.Equal(new[] { 3 }, player.m_CatList);
+
+            // The game starts again on this device and continues its save (UIStart), then the town's cats wake.
+            EngineLoop.Reset();
+            new GameObject("PlayerStatus").AddComponent<PlayerStatus>();
+            CSaveLoadData.LoadCatData();
+            GameObject[] cats = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                cats[i] = new GameObject("Cat" + (3 + i));
+                cats[i].AddComponent<AudioSource>();
+                cats[i].AddComponent<CityCatControl>().m_iIndex = 3 + i;
+            }
+            EngineLoop.RunFrame();
+            Assert.True(cats[0].activeSelf, "the collected cat is not shown");
+            Assert.False(cats[1].activeSelf, "a cat not collected is shown");
+        }
+
+        /// <summary>
+        /// A town NPC walks to random points up to m_fMaxWalk either side of where it started,
+        /// facing the way it walks, and rests between walks.
+        /// </summary>
+        [Fact]
+        public void NpcWandersAroundItsPlaceFacingTheWayItWalks()
+        {
+            TestWorld.Reset();
+            Random.InitState(5);
+            GameObject go = Spined("N024", new Vector3(5f, 0f, 0f), "idle", "walk");
+            NpcControl npc = go.AddComponent<NpcControl>();
+            npc.m_fWalkVelocity = 2f;
+            npc.m_strIdleName = "idle";
+            npc.m_strWalkName = "walk";
+            go.SetActive(true);
+            Skeleton skeleton = go.GetComponent<SkeletonAnimation>().skeleton;
+
+            int left = 0, right = 0, rest = 0;
+            float x = go.transform.position.x;
+            for (int i = 0; i < 3000; i++)   // a minute
+            {
+                EngineLoop.RunFrame();
+                float dx = go.transform.position.x - x;
+                x = go.transform.position.x;
+                Assert.InRange(x, 5f - npc.m_fMaxWalk - 0.5f, 5f + npc.m_fMaxWalk + 0.5f);
+                if (dx < 0f)
+                {
+                    Assert.True(skeleton.FlipX, "walks left facing right");
+                    left++;
+                }
+                else if (dx > 0f)
+                {
+                    Assert.False(skeleton.FlipX, "walks right facing left");
+                    right++;
+                }
+                else
+                {
+                    rest++;
+                }
+            }
+            Assert.True(left > 50 && right > 50 && rest > 50, "left " + left + ", right " + right + ", rest " + rest);
+        }
+
+        /// <summary>
+        /// NewbiePoint_MoveAndJump covers the screen from its Start; a second after the hero enters, the
+        /// move tip shows on UINewbie and the pad is raised above the cover; at 3 s the jump tip raises
+        /// Jump; pressing Jump lifts the cover and lowers both; at 6 s the tip closes.
+        /// </summary>
+        [Fact]
+        public void MoveAndJumpPointShowsTipsAndCoversTheScreenUntilJumpIsPressed()
+        {
+            PlayerStatus player = BattleWorld.Begin(1);
+            UIControl hud = Hud();
+            UINewbie newbie = NewbieForm();
+            HeroControl hero = BattleWorld.Hero();
+            player.m_goPlayer = hero.gameObject;   // as the stage's move screen records it on waking
+            EngineLoop.RunFrames(30);   // the hero lands and shows the HUD
+
+            GameObject go = new GameObject("NewbiePoint_MoveAndJump");
+            go.SetActive(false);
+            go.transform.position = new Vector3(6f, 2f, 0f);
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(4f, 10f);
+            NewbiePoint_MoveAndJump point = go.AddComponent<NewbiePoint_MoveAndJump>();
+            point.m_DirectionArrow = EventWorld.Child(go, "DirectionArrow");
+            point.m_DirectionArrow.SetActive(false);
+            go.SetActive(true);
+            EngineLoop.RunFrame();
+            GameObject tip = Find(newbie, "TipGroup"), cover = Find(newbie, "SpriteCover");
+            UILabel label = Find(newbie, "LabelNewbieTip").GetComponent<UILabel>();
+            UIWidget pad = Find(hud, "BtnControl").GetComponent<UIWidget>(), jump = Find(hud, "BtnJump").GetComponent<UIWidget>();
+            Assert.False(tip.activeSelf);
+            Assert.True(cover.activeSelf);   // the point's Start covers the screen already
+
+            hero.transform.position = new Vector3(6f, hero.transform.position.y, 0f);
+            BattleWorld.Frames(1.1f);
+            Assert.True(tip.activeSelf && cover.activeSelf, "no tip or cover after the hero entered");
+            Assert.Equal("Use the pad to walk right.", label.text);
+            Assert.True(point.m_DirectionArrow.activeSelf);
+            Assert.Equal(100, pad.depth);
+
+            BattleWorld.Frames(2f);
+            Assert.Equal("Tap Jump to jump.", label.text);
+            Assert.Equal(100, jump.depth);
+            Assert.True(cover.activeSelf);
+
+            jump.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            jump.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            Assert.False(cover.activeSelf, "pressing Jump did not lift the cover");
+            Assert.Equal(0, jump.depth);
+            Assert.Equal(0, pad.depth);
+            Assert.True(tip.activeSelf);
+
+            BattleWorld.Frames(3.1f);
+            Assert.False(tip.activeSelf, "the tip did not close");
         }
 
         [Fact]
@@ -172,6 +328,101 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The HUD (cFormControl) with the parts its Start, Show and Hide reach, the buttons and effects
+        /// the tutorial points raise, and the "found" label (its fade and rise tweens).
+        /// </summary>
+        private static UIControl Hud()
+        {
+            GameObject hud = EventWorld.Form("cFormControl");
+            GameObject group = EventWorld.Child(hud, "Group");
+            foreach (string name in new[] { "PlayerGroup", "PlayerHead", "PlayerHpBar", "PlayerHpIllusionBar", "PlayerMpBar",
+                "BtnAtk", "BtnTalk", "BtnDefense", "BtnSprint", "BtnBigSkill", "ItemBase1", "ItemBase2", "CDMask1", "CDMask2",
+                "BossGroup", "TwoBossGroup", "BtnControl", "BtnJump" })
+            {
+                EventWorld.Child(group, name).AddComponent<UISprite>();
+            }
+            foreach (string name in new[] { "BtnRightEffect", "BtnUpEffect", "BtnLfetEffect", "BtnDownEffect", "BtnAtkEffect",
+                "BtnJumpEffect", "BtnSkillEffect", "BossHead" })
+            {
+                GameObject effect = EventWorld.Child(group, name);
+                effect.AddComponent<UITexture>();
+                effect.AddComponent<TweenAlpha>().enabled = false;
+            }
+            foreach (string name in new[] { "LabelPlayerLV", "LabelAmount1", "LabelAmount2" })
+            {
+                EventWorld.Child(group, name).AddComponent<UILabel>();
+            }
+            EventWorld.Child(group, "ItemIcon1").AddComponent<UITexture>();
+            EventWorld.Child(group, "ItemIcon2").AddComponent<UITexture>();
+            GameObject point = EventWorld.Child(hud, "LabelPoint");
+            point.AddComponent<UILabel>();
+            point.AddComponent<TweenAlpha>().enabled = false;
+            point.AddComponent<TweenPosition>().enabled = false;
+            point.SetActive(false);
+            return hud.AddComponent<UIControl>();
+        }
+
+        /// <summary>
+        /// The tutorial screen (cFormNewbie): its talk, title and prompt parts under "Group"; the in-stage
+        /// tip and the screen cover beside it, hidden.
+        /// </summary>
+        private static UINewbie NewbieForm()
+        {
+            GameObject form = EventWorld.Form("cFormNewbie");
+            GameObject group = EventWorld.Child(form, "Group");
+            GameObject title = EventWorld.Child(group, "LabelGroup");
+            EventWorld.Child(title, "LabelNewbieTitle").AddComponent<UILabel>();
+            EventWorld.Child(title, "LabelNewbieTitleLine").AddComponent<UISprite>();
+            EventWorld.Child(group, "ScreenBackground").AddComponent<UISprite>();
+            GameObject talk = EventWorld.Child(group, "TalkGroup");
+            EventWorld.Child(talk, "LabelTalk").AddComponent<UILabel>().gameObject.AddComponent<AudioSource>();
+            EventWorld.Child(talk, "LabelNameLeft").AddComponent<UILabel>();
+            foreach (string name in new[] { "NextPage", "NameBaseLeft", "TalkBackground", "TalkBackgroundCover" })
+            {
+                EventWorld.Child(talk, name).AddComponent<UISprite>();
+            }
+            GameObject prompt = EventWorld.Child(group, "PromptGroup");
+            EventWorld.Child(prompt, "PromptFocus").AddComponent<UISprite>();
+            EventWorld.Child(prompt, "PromptArrow").AddComponent<UISprite>();
+            EventWorld.Child(prompt, "LabelDoubleClick").AddComponent<UILabel>();
+            EventWorld.Child(group, "BtnSkip").AddComponent<UISprite>();
+            group.SetActive(false);
+            GameObject tip = EventWorld.Child(form, "TipGroup");
+            EventWorld.Child(tip, "LabelNewbieTipBack").AddComponent<UILabel>();
+            EventWorld.Child(tip, "LabelNewbieTip").AddComponent<UILabel>();
+            tip.SetActive(false);
+            EventWorld.Child(form, "SpriteCover").AddComponent<UISprite>().gameObject.SetActive(false);
+            return form.AddComponent<UINewbie>();
+        }
+
+        /// <summary>An inactive object with a Spine skeleton holding the given animations.</summary>
+        private static GameObject Spined(string name, Vector3 position, params string[] animations)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = position;
+            SkeletonData data = new SkeletonData();
+            foreach (string animation in animations)
+            {
+                data.Animations.Add(new Spine.Animation(animation, null, 1f));
+            }
+            SkeletonAnimation.AddToGameObject(go, SkeletonDataAsset.Create(data)).loop = true;
+            return go;
+        }
+
+        private static GameObject Find(UILayer form, string name)
+        {
+            foreach (Transform t in form.GetComponentsInChildren<Transform>(true))
+            {
+                if (t.name == name)
+                {
+                    return t.gameObject;
+                }
+            }
+            throw new InvalidOperationException(name);
+        }
+
+        /// <summary>
         /// The town scene's objects for the talk: ground, main camera, the hero C001, NPC 23 (its
         /// trigger, the collider a tap hits on the Touch layer, the hidden talk mark), the HUD
         /// (cFormControl, the parts its Start, Show and Hide reach) and the talk box (cFormTalk).
@@ -202,21 +453,7 @@ namespace Game.Tests
             data.m_goTalkImage.SetActive(false);
             npc.SetActive(true);
 
-            GameObject hud = EventWorld.Form("cFormControl");
-            GameObject group = EventWorld.Child(hud, "Group");
-            foreach (string name in new[] { "PlayerGroup", "PlayerHead", "PlayerHpBar", "PlayerHpIllusionBar", "PlayerMpBar",
-                "BtnAtk", "BtnTalk", "BtnDefense", "BtnSprint", "BtnBigSkill", "BtnRightEffect", "BtnUpEffect", "BtnLfetEffect",
-                "BtnDownEffect", "ItemBase1", "ItemBase2", "CDMask1", "CDMask2", "BossGroup", "TwoBossGroup" })
-            {
-                EventWorld.Child(group, name).AddComponent<UISprite>();
-            }
-            foreach (string name in new[] { "LabelPlayerLV", "LabelAmount1", "LabelAmount2" })
-            {
-                EventWorld.Child(group, name).AddComponent<UILabel>();
-            }
-            EventWorld.Child(group, "ItemIcon1").AddComponent<UITexture>();
-            EventWorld.Child(group, "ItemIcon2").AddComponent<UITexture>();
-            hud.AddComponent<UIControl>();
+            Hud();
 
             GameObject form = EventWorld.Form("cFormTalk");
             GameObject box = EventWorld.Child(form, "Group");
