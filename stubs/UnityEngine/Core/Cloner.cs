@@ -92,6 +92,42 @@ namespace UnityEngine
             return t.Assembly == typeof(Object).Assembly;
         }
 
+        // A new game script gets its serialized fields as Unity's serializer leaves them: a null
+        // string becomes "", a null array or list an empty one, a null [Serializable] class a new one.
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (target == null || IsStandIn(target.GetType()) || depth > 7)
+            {
+                return;
+            }
+            foreach (FieldInfo f in FieldsOf(target.GetType()))
+            {
+                if (f.GetValue(target) != null)
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                if (t == typeof(string))
+                {
+                    f.SetValue(target, string.Empty);
+                }
+                else if (t.IsArray)
+                {
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    f.SetValue(target, Activator.CreateInstance(t));
+                }
+                else if (t.IsClass && t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    FillSerializedDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         // Instance fields declared from the object's class up to (not including) the engine's base classes.
         static FieldInfo[] FieldsOf(Type type)
         {

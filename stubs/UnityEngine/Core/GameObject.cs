@@ -177,6 +177,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerializedDefaults(c);
             Attach(c);
             RefreshComponent(c);
             return c;
