@@ -281,6 +281,17 @@ public abstract class UITweener : MonoBehaviour
         comp.enabled = true;
         return comp;
     }
+
+    // A tween begun with no duration takes its end value at once.
+    protected static T EndAtOnceIfNoDuration<T>(T comp, float duration) where T : UITweener
+    {
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
 }
 
 public class TweenAlpha : UITweener
@@ -316,12 +327,7 @@ public class TweenAlpha : UITweener
         TweenAlpha comp = Begin<TweenAlpha>(go, duration);
         comp.from = comp.value;
         comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return EndAtOnceIfNoDuration(comp, duration);
     }
 }
 
@@ -346,12 +352,7 @@ public class TweenPosition : UITweener
         TweenPosition comp = Begin<TweenPosition>(go, duration);
         comp.from = comp.value;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return EndAtOnceIfNoDuration(comp, duration);
     }
 }
 
@@ -376,12 +377,7 @@ public class TweenScale : UITweener
         TweenScale comp = Begin<TweenScale>(go, duration);
         comp.from = comp.value;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return EndAtOnceIfNoDuration(comp, duration);
     }
 }
 
