@@ -100,6 +100,10 @@ public class DebugSetting : MonoBehaviour
         {
             OnLoginNightlyBuildClick();
         }
+        else if (GUILayout.Button("連本機Server", GUILayout.Width(500), GUILayout.Height(80)))
+        {
+            OnLocalServerClick();
+        }
         GUILayout.EndArea();
     }
     

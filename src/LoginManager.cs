@@ -11,7 +11,13 @@ using LoginType = OBRERIX.CW.SharedLibrary.AccountData.LoginType;
 /// </summary>
 public class LoginManager : DataSingleton<LoginManager>
 {
-    public readonly string AppLatestVersionUrl = @"https://cdn.example/AppVersion.txt";
+    /// <summary>
+    /// 最新App版號的位址; under LoginLocalServer, the version file of the local patch source
+    /// </summary>
+    public string AppLatestVersionUrl
+    {
+        get { return LoginLocalServer ? OBRERIX.CW.AssetBundlesManager.Singleton.m_PatchUrl_Local + "AppVersion.txt" : @"https://cdn.example/AppVersion.txt"; }
+    }
     public readonly string StoreUrl = @"https://play.google.com/store/apps/details?id=com.example.game";
     public readonly string UnityAccountKey = "UnityAccount";
     public readonly string PuidKey = "Puid";

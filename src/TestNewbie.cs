@@ -22,7 +22,7 @@ public class TestNewbie : MonoBehaviour {
 
     void Start() 
     {
-        
+        LoadScene(m_iChapterID, m_iStageID, m_strName);
     }
 
     void GetAnimInfo()

@@ -9,7 +9,7 @@ public class TestTower : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-	
+		LoadScene(m_iChapterID, m_iStageID, m_strName);
 	}
 
 	private void LoadScene(int iChapterID, int iStageID, string sName)

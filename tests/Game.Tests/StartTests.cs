@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using OBRERIX.CW;
+using OBRERIX.CW.UI;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,80 @@ namespace Game.Tests
             UnityPlayer.Start();
             EngineLoop.RunFrames(2);
             Assert.Equal(new[] { UnityPlayer.FirstSceneName, "Logo" }, EngineLoop.LoadedLevels);
+        }
+
+        [Fact]
+        public void DebugPageOnThisMachineGoesThroughLogoAndTitleToANewGame()
+        {
+            // A fresh device: the debug start page's patch source "this machine" (the fourth
+            // choice), an account, and its local-server button; the scenes come as the engine
+            // loads them.
+            TestWorld.Reset();
+            GUI.ClearInput();
+            AssetBundlesManager bundles = AssetBundlesManager.Singleton;
+            LoginManager login = DataSingleton<LoginManager>.Inst;
+            Func<string, bool> loader = EngineLoop.SceneLoader;
+            bundles.m_PatchUrl = string.Empty;
+            login.LoginLocalServer = false;
+            GameGlobal.m_bGamePassReturnToStart = false;
+            EngineLoop.SceneLoader = name =>
+            {
+                if (name == "Logo")
+                {
+                    TitleScene.Logo();
+                }
+                else if (name == "Start")
+                {
+                    TitleScene.Build();
+                }
+                return name == "Logo" || name == "Start";
+            };
+            try
+            {
+                using (GameServer server = new GameServer("http://localhost:12475/"))
+                {
+                    server.Start();
+                    new GameObject("DebugSetting").AddComponent<DebugSetting>();
+                    EngineLoop.RunFrame();
+                    for (int i = 0; i < 3; i++)
+                    {
+                        GUI.PressButton("切換PatchServer");
+                        EngineLoop.RunFrame();
+                    }
+                    GUI.SetTextField("Account:", "town01");
+                    EngineLoop.RunFrame();
+                    GUI.PressButton("連本機Server");
+                    EngineLoop.RunFrame();
+                    Assert.Equal(bundles.m_PatchUrl_Local, bundles.m_PatchUrl);
+                    Assert.True(login.LoginLocalServer);
+                    Assert.Equal("town01", PlayerPrefs.GetString(DebugSetting.PreviousAccountKey));
+
+                    // Logo: with no save, the version check must pass before the preface, skipped.
+                    GameObject story = TitleScene.Control("cFormLogo", "StartMoveGroup");
+                    Assert.True(TitleScene.RunUntil(() => story.activeSelf, 200), "the version check did not pass");
+                    Assert.Equal("1.0", login.LatestAppVersion);
+                    TitleScene.Control("cFormLogo", "BtnSkip").SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                    EngineLoop.RunFrames(3);
+                    Assert.Equal(new[] { "Logo", "Start" }, EngineLoop.LoadedLevels);
+
+                    // The title's Start logs in to the server stand-in, then the patch runs.
+                    TitleScene.Press("cFormStart", "BtnStart");
+                    CloudSaveTests.RunUntil(() => TitleScene.Control("cFormStart", "StartGruop").activeSelf);
+                    Assert.False(string.IsNullOrEmpty(login.Token));
+                    Assert.NotNull(OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk"));
+
+                    TitleScene.Press("cFormStart", "BtnReStart");
+                    TitleScene.Press("cFormStart", "Button-ErrorMessage");
+                    Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST500"), 1000), "ST500 was not loaded");
+                }
+            }
+            finally
+            {
+                bundles.m_PatchUrl = bundles.m_PatchUrl_Local;
+                login.ShowLogMessage = false;
+                EngineLoop.SceneLoader = loader;
+                GUI.ClearInput();
+            }
         }
 
         [Fact]
@@ -139,13 +214,25 @@ namespace Game.Tests
             {
                 server.Start();
                 LoginManager.Inst.LoginLocalServer = true;
-                // The first phone: signed in, played, uploaded from the system menu.
+                // The first phone: signed in, played, uploaded from the system menu (its version
+                // check reads the local patch source's version file).
                 CloudSaveTests.NewDevice();
                 PlayerStatus.m_Instance.SetFirstPlayData();
                 PlayerStatus.m_Instance.AddMoney(2345);
                 LoginManager.Inst.LoginThirdPartyAccount(null);
                 CloudSaveTests.Login();
-                CloudSaveTests.Upload();
+                // The earlier game has left its stage: the system menu uploads only outside a battle.
+                GameGlobal.OnEndBattle(true);
+                UISystem system = SocialTests.SystemMenu(ScreenTree.Town());
+                EngineLoop.RunFrame();
+                system.Show();
+                ScreenTree.Tap(ScreenTree.Part(system, "BtnSystem"));
+                ScreenTree.Tap(ScreenTree.Part(system, "UploadGroup"));
+                Assert.Equal(OBRERIX.CW.Game.StringData.GetString(15, 310), ScreenTree.Part(system, "LabelMsg").GetComponent<UILabel>().text);
+                ScreenTree.Tap(ScreenTree.Part(system, "BtnOk"));
+                CloudSaveTests.RunUntil(() => UploadSaveDataManager.Inst.IsUploadFinish);
+                EngineLoop.RunFrame();
+                Assert.Equal(OBRERIX.CW.Game.StringData.GetString(15, 319), ScreenTree.Part(system, "LabelMsg").GetComponent<UILabel>().text);
 
                 // A new phone: Start signs in and patches; Load, then confirm.
                 TestWorld.Reset();

@@ -13,8 +13,8 @@ using Random = UnityEngine.Random;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 9: a town NPC's talk and wandering, the cats, a stage's tutorial point, the debug start
-    /// page and the game's log file.
+    /// Issue 9: a town NPC's talk and wandering, the cats, a stage's tutorial point and the game's
+    /// log file.
     /// </summary>
     [Collection("Engine")]
     public class TownTests
@@ -221,48 +221,6 @@ namespace Game.Tests
 
             BattleWorld.Frames(3.1f);
             Assert.False(tip.activeSelf, "the tip did not close");
-        }
-
-        [Fact]
-        public void DebugPageTakesLocalPatchAndAccountThenLoadsLogo()
-        {
-            TestWorld.Reset();
-            GUI.ClearInput();
-            AssetBundlesManager bundles = AssetBundlesManager.Singleton;
-            LoginManager login = DataSingleton<LoginManager>.Inst;
-            string patch = bundles.m_PatchUrl, account = login.Account;
-            bool showLog = login.ShowLogMessage, forceLoad = login.ForceLoadFromServer;
-            Func<string, bool> loader = EngineLoop.SceneLoader;
-            bundles.m_PatchUrl = string.Empty;
-            EngineLoop.SceneLoader = null;
-            try
-            {
-                new GameObject("DebugSetting").AddComponent<DebugSetting>();
-                EngineLoop.RunFrame();
-                for (int i = 0; i < 3; i++)   // default, in-house, outside, this machine
-                {
-                    GUI.PressButton("切換PatchServer");
-                    EngineLoop.RunFrame();
-                }
-                GUI.SetTextField("Account:", "town01");
-                EngineLoop.RunFrame();
-                GUI.PressButton("登入");
-                EngineLoop.RunFrame();
-
-                Assert.Equal(bundles.m_PatchUrl_Local, bundles.m_PatchUrl);
-                Assert.Equal("town01", login.Account);
-                Assert.Equal("town01", PlayerPrefs.GetString(DebugSetting.PreviousAccountKey));
-                Assert.Contains("Logo", EngineLoop.LoadedLevels);
-            }
-            finally
-            {
-                bundles.m_PatchUrl = patch;
-                login.Account = account;
-                login.ShowLogMessage = showLog;
-                login.ForceLoadFromServer = forceLoad;
-                EngineLoop.SceneLoader = loader;
-                GUI.ClearInput();
-            }
         }
 
         [Fact]
