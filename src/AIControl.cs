@@ -327,7 +327,14 @@ public class AIControl : CacheGobjTranComponent {
         checkAndChangeAIRow(true);
     }
 
-    public void checkAndChangeAIRow() { checkAndChangeAIRow(false); } // parameterless form for the Action events (onEndGetUp, onDead)
+    /// <summary>
+    /// The parameterless form for the Action events (onEndGetUp, onDead)
+    /// </summary>
+    public void checkAndChangeAIRow()
+    {
+        checkAndChangeAIRow(false);
+    }
+
     /// <summary>
     /// 確認並更換 AI Row
     /// </summary>

@@ -1,5 +1,6 @@
 using OBRERIX;
 using UnityEngine;
+using UnityEngine.Rendering;
 
 /// <summary>
 /// Moves a monster until the chosen skill's hit area touches the target, then reports through

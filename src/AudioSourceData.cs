@@ -1,6 +1,7 @@
 using UnityEngine;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
+using UnityEngine.UI;
 using System;
 
 /// <summary>

@@ -52,9 +52,19 @@ public abstract class BaseAIStep<TData> : BaseMapObjUpdateBehavior<TData>, IAISt
         }
     }
 
-    // The steps' short form of BaseMapObjMotion<T>.CreateMotion (T taken from the data, or BaseAIData without data).
-    protected static void CreateMotion<TMotion>(BaseRoleControl roleControl, out TMotion motion) where TMotion : BaseMapObjMotion<BaseAIData> { BaseMapObjMotion<BaseAIData>.CreateMotion(roleControl, out motion); }
-    protected static void CreateMotion<TMotion, TMData>(BaseRoleControl roleControl, out TMotion motion, TMData data) where TMotion : BaseMapObjMotion<TMData> where TMData : BaseAIData { BaseMapObjMotion<TMData>.CreateMotion(roleControl, out motion, data); }
+    /// <summary>
+    /// The steps' short form of BaseMapObjMotion.CreateMotion, with BaseAIData when there is no data
+    /// </summary>
+    protected static void CreateMotion<TMotion>(BaseRoleControl roleControl, out TMotion motion) where TMotion : BaseMapObjMotion<BaseAIData> {
+        BaseMapObjMotion<BaseAIData>.CreateMotion(roleControl, out motion);
+    }
+
+    /// <summary>
+    /// The steps' short form of BaseMapObjMotion.CreateMotion, T taken from the data
+    /// </summary>
+    protected static void CreateMotion<TMotion, TMData>(BaseRoleControl roleControl, out TMotion motion, TMData data) where TMotion : BaseMapObjMotion<TMData> where TMData : BaseAIData {
+        BaseMapObjMotion<TMData>.CreateMotion(roleControl, out motion, data);
+    }
 
     #region IAIStep
 

@@ -1,3 +1,4 @@
+using UnityEngine.UI;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using UnityEngine;

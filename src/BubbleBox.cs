@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityStandardAssets.CrossPlatformInput;
 using OBRERIX.CW;
 
 public class BubbleBox : MonoBehaviour {

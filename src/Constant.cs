@@ -36,7 +36,6 @@ public enum GameTagEnum {
     MoveTerrace,
     FightingWall,
     FightingHide,
-    FightingRGB,
     Monster,
     GameSetting,
 
@@ -51,7 +50,8 @@ public enum GameTagEnum {
     bg02,
     ForeGround,
 
-    MovieEventScene
+    MovieEventScene,
+    FightingRGB
 }
 
 /// <summary>

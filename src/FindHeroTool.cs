@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assertions = UnityEngine.Assertions;
 using System.Diagnostics.CodeAnalysis;
 using OBRERIX.CW;
 

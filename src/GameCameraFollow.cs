@@ -746,7 +746,14 @@ public class GameCameraFollow : CacheGobjTranComponent
         }
     }
 
-    private void HeroControl_OnChangeGroundState() { HeroControl_OnChangeGroundState(false); } // parameterless form for the Action event
+    /// <summary>
+    /// The parameterless form for the Action event
+    /// </summary>
+    private void HeroControl_OnChangeGroundState()
+    {
+        HeroControl_OnChangeGroundState(false);
+    }
+
     private void HeroControl_OnChangeGroundState(bool force = false)
     {
         if (_targetType != TargetTypeEnum.Hero)

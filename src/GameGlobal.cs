@@ -11,7 +11,7 @@ public class GameDefine
     private static bool _HadCheckLayerSetting;
 
     /// <summary>
-    /// Bits for both Floor and OneWayPlatforms. Each shift uses the enum value as a Unity layer
+    /// Bits for both Ground and Terrace. Each shift uses the enum value as a Unity layer
     /// index, so the enum must match the project's layers; CheckAndSetLayerSetting checks this.
     /// </summary>
     public static readonly int FloorLayer = (1 << (int)GameLayerEnum.Ground) | (1 << (int)GameLayerEnum.Terrace);
@@ -98,19 +98,19 @@ public class GameDefine
             return;
         }
 
-        //Player layer              => Player, Monster, HeroDetectRange, OneWayPlatforms
+        //Player layer              => Player, Enemies, HeroDetectRange, Terrace
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Player, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Enemies, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.HeroDetectRange, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Player, (int)GameLayerEnum.Terrace, true);
 
-        //Monster layer             => Player, Monster, HeroDetectRange, LocalLoadTrigger
+        //Enemies layer             => Player, Enemies, HeroDetectRange, LocalLoadTrigger
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.Player, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.Enemies, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.HeroDetectRange, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Enemies, (int)GameLayerEnum.LocalLoadTrigger, true);
 
-        //HeroDetectRange layer     => Player, Monster, HeroDetectRange, Floor, OneWayPlatforms, LocalLoadTrigger, Default
+        //HeroDetectRange layer     => Player, Enemies, HeroDetectRange, Ground, Terrace, LocalLoadTrigger, Default
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Player, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.Enemies, true);
         Physics2D.IgnoreLayerCollision((int)GameLayerEnum.HeroDetectRange, (int)GameLayerEnum.HeroDetectRange, true);
@@ -136,14 +136,14 @@ public class GameDefine
                 Physics2D.IgnoreLayerCollision((int)GameLayerEnum.Unkillable, tmpLayer, true);
             }
 
-            // FloorLastOneWayPlatforms keeps colliding only with Floor.
+            // FloorLastOneWayPlatforms keeps colliding only with Ground.
             if (tmpLayer != (int)GameLayerEnum.Ground)
             {
                 //FloorLastOneWayPlatforms layer => tmpLayer
                 Physics2D.IgnoreLayerCollision((int)GameLayerEnum.FloorLastOneWayPlatforms, tmpLayer, true);
             }
 
-            // MonsterHurtRange keeps colliding only with Player, Monster and HeroDetectRange.
+            // MonsterHurtRange keeps colliding only with Player, Enemies and HeroDetectRange.
             if (   tmpLayer != (int)GameLayerEnum.Player
                 && tmpLayer != (int)GameLayerEnum.Enemies
                 && tmpLayer != (int)GameLayerEnum.HeroDetectRange)

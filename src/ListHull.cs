@@ -23,7 +23,13 @@ public class ListHull<TVal>
     public bool ListIsNull { get { return list == null; } }
 	// OK
 	public int Count { get { return list == null ? 0 : list.Count; } }
-	public IEnumerator<TVal> GetEnumerator() { return (list ?? Array.Empty<TVal>()).GetEnumerator(); } // foreach; a null list yields nothing
+	/// <summary>
+	/// For foreach; a null list yields nothing
+	/// </summary>
+	public IEnumerator<TVal> GetEnumerator()
+	{
+		return (list ?? Array.Empty<TVal>()).GetEnumerator();
+	}
 	// OK
 	public TVal this[int index]
 	{

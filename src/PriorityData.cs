@@ -239,7 +239,12 @@ public abstract class PriorityData<TSource,TVal>
 public class PriorityData_StrBool : PriorityData<string,bool>
 {
     public PriorityData_StrBool(string desc, UnityEngine.Object logObj = null) : base(desc, logObj) { }
-    public bool setData(string source, int priority) { return setData(source, priority, true); } // two-argument form sets the flag on
+    /// <summary>
+    /// The two-argument form sets the flag on
+    /// </summary>
+    public bool setData(string source, int priority) {
+        return setData(source, priority, true);
+    }
     protected override bool checkEquals(bool a, bool b) { 
         return a == b;
     }

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity 7.x (Facebook.Unity: FB, AccessToken, ILoginResult,
 // IShareResult): no sign-in service is reached. Login answers at once as the local user of this
-// machine, a share succeeds at once and is recorded in FB.SharedLinks.
+// machine, a share succeeds at once.
 using System;
 using System.Collections.Generic;
 
@@ -49,9 +49,6 @@ namespace Facebook.Unity
             public string PostId { get; set; }
         }
 
-        // Stand-in only: the links shared so far (content URL, or null when none was given).
-        public static readonly List<Uri> SharedLinks = new List<Uri>();
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
@@ -82,7 +79,6 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
-            SharedLinks.Add(contentURL);
             if (callback != null)
             {
                 callback(new Result());

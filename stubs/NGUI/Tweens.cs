@@ -49,14 +49,6 @@ public class EventDelegate
         return del;
     }
 
-    // Clears the list and puts callback alone in it.
-    public static void Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return;
-        list.Clear();
-        list.Add(new EventDelegate(callback));
-    }
-
     public static bool Remove(List<EventDelegate> list, EventDelegate del)
     {
         if (list == null || del == null) return false;
@@ -84,8 +76,8 @@ public class EventDelegate
     }
 }
 
-// Moves tweenFactor from 0 to 1 (or back) over duration seconds after delay, on the player's
-// frames (unscaled time when ignoreTimeScale), and hands the factor to OnUpdate. A Once tween
+// Moves its factor from 0 to 1 (or back) over duration seconds after delay, on the player's
+// frames (unscaled time), and hands the factor to OnUpdate. A Once tween
 // that reaches its end disables itself, then runs onFinished with UITweener.current set to it.
 public abstract class UITweener : MonoBehaviour
 {
@@ -101,7 +93,6 @@ public abstract class UITweener : MonoBehaviour
     public Style style = Style.Once;
     // Kept for the game's assignments; the stand-in samples linearly.
     public AnimationCurve animationCurve;
-    public bool ignoreTimeScale = true;
     public float delay;
     public float duration = 1f;
     public GameObject eventReceiver;
@@ -128,17 +119,11 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = System.Math.Clamp(value, 0f, 1f); }
-    }
-
     protected abstract void OnUpdate(float factor, bool isFinished);
 
     void Update()
     {
-        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float delta = Time.unscaledDeltaTime;
         if (!mStarted)
         {
             mStarted = true;
@@ -224,27 +209,12 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public void PlayForward()
-    {
-        Play(true);
-    }
-
-    public void PlayReverse()
-    {
-        Play(false);
-    }
-
     // Puts the factor back at the start of the current direction and applies it.
     public void ResetToBeginning()
     {
         mStarted = false;
         mFactor = amountPerDelta < 0f ? 1f : 0f;
         Sample(mFactor, false);
-    }
-
-    public void SetOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Set(onFinished, del);
     }
 
     public void AddOnFinished(EventDelegate.Callback del)

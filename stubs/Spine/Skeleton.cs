@@ -1,6 +1,6 @@
 // Stand-in for Spine.Skeleton and Spine.Bone (spine-csharp runtime): the posed instance of a
 // SkeletonData. Bones keep their setup position; world positions are the sum of the local positions
-// up the parent chain, mirrored by FlipX/FlipY, and are computed by UpdateWorldTransform.
+// up the parent chain, mirrored by FlipX, and are computed by UpdateWorldTransform.
 using System;
 using System.Collections.Generic;
 
@@ -36,7 +36,6 @@ namespace Spine
         public SkeletonData Data { get; }
         public Skin Skin { get; private set; }
         public bool FlipX { get; set; }
-        public bool FlipY { get; set; }
         public float R { get; set; }
         public float G { get; set; }
         public float B { get; set; }
@@ -81,7 +80,7 @@ namespace Spine
                 float px = b.Parent == null ? 0f : b.Parent.WorldX;
                 float py = b.Parent == null ? 0f : b.Parent.WorldY;
                 b.WorldX = px + (FlipX ? -b.X : b.X);
-                b.WorldY = py + (FlipY ? -b.Y : b.Y);
+                b.WorldY = py + b.Y;
             }
         }
     }

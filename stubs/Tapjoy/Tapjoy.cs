@@ -20,9 +20,6 @@ namespace TapjoyUnity
 
         public static bool IsConnected { get; private set; }
 
-        // Stand-in only: the id given to SetUserID.
-        public static string UserID { get; private set; }
-
         public static void Connect()
         {
             IsConnected = true;
@@ -30,7 +27,6 @@ namespace TapjoyUnity
 
         public static void SetUserID(string userId)
         {
-            UserID = userId;
         }
 
         public static void TrackEvent(string category, string name, long value)

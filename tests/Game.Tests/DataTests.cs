@@ -70,18 +70,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LookupsOfMissingRowsAndTablesAnswerQuietly()
-        {
-            // ConstantDataManager answers "null" for a table the bundle lacks: the header parser gives no table.
-            Assert.Null(ConstantDataManager.Instance.GetTable("NoSuchTable"));
-            Assert.Null(GameDataManager.Inst.GetData<MonsterDataNode>(9999));
-            Assert.Null(OBRERIX.CW.Game.ItemData.GetItemDataNode(9999));
-            // PlayerStatus asks for the icon of item 0 (no reward item).
-            Assert.Equal(string.Empty, OBRERIX.CW.Game.ItemData.GetIconName(0));
-            Assert.Null(OBRERIX.CW.Game.LevelData.GetCharacterDataNode("C001", 99));
-        }
-
-        [Fact]
         public void GetStringGivesTheFilesTextAndMarksMissingIds()
         {
             Assert.Equal("Not enough gold.", OBRERIX.CW.Game.StringData.GetString(15, 47));

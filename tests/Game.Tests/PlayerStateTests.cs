@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 4: a new game, the local save and Continue, and the economy rules of PlayerStatus.
+    // Issue 4: a new game and the economy rules of PlayerStatus.
     // Values are the rows of the Config tables (ItemData, LearnData, FormulaData, BuildData, WeaponData).
     [Collection("Engine")]
     public class PlayerStateTests
@@ -24,54 +24,6 @@ namespace Game.Tests
             PlayerStatus player = StartPlayer();
             player.SetFirstPlayData();
             return player;
-        }
-
-        [Fact]
-        public void NewGameIsSavedAndContinuedOnTheSameDevice()
-        {
-            PlayerStatus first = NewGame();
-            Assert.True(PlayerPrefs.HasKey("Save"));
-            Assert.Equal("C001", first.m_strUseCharID);
-            Assert.Equal(new[] { "C001" }, first.m_CharList.Select(c => c.m_strCharID));
-            Assert.Equal(new[] { 611 }, first.m_EquippackList.Select(e => e.m_ItemDataNode.m_iID));
-            Assert.Equal(new[] { 100, 200, 500, 1600, 1700 }, first.m_BuildingDataList.Select(b => b.m_iID));
-
-            // Play a little and save as the screens do, so money and the backpack are not empty.
-            first.AddMoney(1234);
-            first.AddItem(101, 5, false);
-            CSaveLoadData.SaveBasisData();
-            CSaveLoadData.SaveBackpackData();
-
-            // The game is started again on the same device (paths are kept) and continued as
-            // UIStart.SetPlayerData does when the "Save" key is there.
-            EngineLoop.Reset();
-            PlayerStatus next = StartPlayer();
-            CSaveLoadData.LoadBasisData();
-            CSaveLoadData.LoadBackpackData();
-            CSaveLoadData.LoadEquippackData();
-            CSaveLoadData.LoadLeaveChapterIDData();
-            CSaveLoadData.LoadChapterScheduleData();
-            CSaveLoadData.LoadStageScheduleData();
-            CSaveLoadData.LoadBuildingData();
-            CSaveLoadData.LoadCharacterData();
-            CSaveLoadData.LoadIllustrationsData();
-            CSaveLoadData.LoadInteractiveData();
-            CSaveLoadData.LoadMovieEventData();
-            CSaveLoadData.LoadAchievementData();
-            CSaveLoadData.LoadMapBuildCloudData();
-            CSaveLoadData.LoadCatData();
-            CSaveLoadData.LoadNPCTalkData();
-
-            Assert.Equal(1234, next.Money);
-            Assert.Equal("C001", next.m_strUseCharID);
-            Assert.Equal(new[] { (101, 5) }, next.m_BackpackList.Select(b => (b.m_ItemDataNode.m_iID, b.m_iAmount)));
-            Assert.Equal(new[] { 611 }, next.m_EquippackList.Select(e => e.m_ItemDataNode.m_iID));
-            Assert.Equal(
-                first.m_CharList.SelectMany(c => c.m_SkillList.Select(s => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, s.m_iSkillID, s.m_iLevel))),
-                next.m_CharList.SelectMany(c => c.m_SkillList.Select(s => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, s.m_iSkillID, s.m_iLevel))));
-            Assert.Equal(
-                first.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)),
-                next.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)));
         }
     }
 

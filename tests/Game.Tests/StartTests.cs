@@ -154,8 +154,18 @@ namespace Game.Tests
                 TitleScene.PressStartAndPatch();
                 TitleScene.Press("cFormStart", "BtnContinuation");
 
-                Assert.NotSame(earlier, PlayerStatus.m_Instance);
-                Assert.Equal(4321, PlayerStatus.m_Instance.Money);
+                PlayerStatus next = PlayerStatus.m_Instance;
+                Assert.NotSame(earlier, next);
+                Assert.Equal(4321, next.Money);
+                Assert.Equal("C001", next.m_strUseCharID);
+                Assert.Equal(new[] { (101, 5) }, next.m_BackpackList.Select(b => (b.m_ItemDataNode.m_iID, b.m_iAmount)));
+                Assert.Equal(new[] { 611 }, next.m_EquippackList.Select(e => e.m_ItemDataNode.m_iID));
+                Assert.Equal(
+                    earlier.m_CharList.SelectMany(c => c.m_SkillList.Select(k => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, k.m_iSkillID, k.m_iLevel))),
+                    next.m_CharList.SelectMany(c => c.m_SkillList.Select(k => (c.m_strCharID, c.m_iLevel, c.m_iWeaponLevel, k.m_iSkillID, k.m_iLevel))));
+                Assert.Equal(
+                    earlier.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)),
+                    next.m_BuildingDataList.Select(b => (b.m_iID, b.m_iLv, b.m_bOpen, b.m_iType)));
                 Assert.True(TitleScene.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST000"), 1000), "ST000 was not loaded");
             });
         }
@@ -217,8 +227,18 @@ namespace Game.Tests
                 // The first phone: signed in, played, uploaded from the system menu (its version
                 // check reads the local patch source's version file).
                 CloudSaveTests.NewDevice();
-                PlayerStatus.m_Instance.SetFirstPlayData();
-                PlayerStatus.m_Instance.AddMoney(2345);
+                PlayerStatus player = PlayerStatus.m_Instance;
+                player.SetFirstPlayData();
+                player.AddMoney(2345);
+                player.AddExp(player.GetChar("C001"), 150);
+                player.AddCharacterData("C002");
+                player.AddItem(101, 60, false);
+                player.AddItem(402, 5, false);
+                player.AddEquip(1, 612, false);
+                new NBCommandAddNewbieSchedule("Teaching3").Execute();
+                new NBCommandAddNewbieSchedule("Teaching1004").Execute();
+                string[] equips = Equips(player);
+                Assert.Equal(2, equips.Length);
                 LoginManager.Inst.LoginThirdPartyAccount(null);
                 CloudSaveTests.Login();
                 // The earlier game has left its stage: the system menu uploads only outside a battle.
@@ -245,9 +265,17 @@ namespace Game.Tests
                 TitleScene.Press("cFormStart", "Button-ErrorMessage");
                 CloudSaveTests.RunUntil(() => EngineLoop.LoadedLevels.Count > 0);
 
-                // The money only the server's save holds; that game had not done Teaching1, so
+                // What only the server's save holds; that game had not done Teaching1, so
                 // StartGame begins it.
-                Assert.Equal(2345, PlayerStatus.m_Instance.Money);
+                player = PlayerStatus.m_Instance;
+                Assert.Equal(2345, player.Money);
+                Assert.Equal(new[] { "C001", "C002" }, player.m_CharList.Select(c => c.m_strCharID));
+                Assert.Equal(150, player.GetChar("C001").m_iExp);
+                Assert.Equal(2, player.GetChar("C001").m_iLevel);
+                Assert.Equal(new[] { "101x60", "402x5" }, player.m_BackpackList.Select(b => b.m_ItemDataNode.m_iID + "x" + b.m_iAmount));
+                Assert.Equal(equips, Equips(player));
+                Assert.Equal(new[] { "Teaching3", "Teaching1004" }, OBRERIX.CW.Game.NewbieCommand.GetFinishNewbieIDList());
+                Assert.Equal(1, PlayerPrefs.GetInt("Save"));
                 Assert.Equal(new[] { "ST500" }, EngineLoop.LoadedLevels);
             }
         }
@@ -288,8 +316,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A save left on a fresh device by an earlier session (a new game with some money and the
-        /// first tutorial done), written by the game's own save code; then a new session starts.
+        /// A save left on a fresh device by an earlier session (a new game with some money, an item
+        /// and the first tutorial done), written by the game's own save code; then a new session starts.
         /// </summary>
         private static PlayerStatus WriteSave(int money)
         {
@@ -298,11 +326,20 @@ namespace Game.Tests
             PlayerStatus player = new GameObject("GameSetting").AddComponent<PlayerStatus>();
             player.SetFirstPlayData();
             player.AddMoney(money);
+            player.AddItem(101, 5, false);
             CSaveLoadData.SaveBasisData();
+            CSaveLoadData.SaveBackpackData();
             PlayerPrefs.SetInt("Teaching1", 1);
             EngineLoop.Reset();
             OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
             return player;
+        }
+
+        // Equipment with its rolled bonuses (612 is rolled by AddEquip's type 1).
+        private static string[] Equips(PlayerStatus player)
+        {
+            return player.m_EquippackList.Select(b => string.Join(",", b.m_ItemDataNode.m_iID, b.m_iIncreaseHP,
+                b.m_iIncreaseMP, b.m_iIncreaseDef, b.m_iIncreaseMDef)).ToArray();
         }
 
         /// <summary>

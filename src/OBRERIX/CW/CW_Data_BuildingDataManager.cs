@@ -39,7 +39,17 @@ namespace OBRERIX.CW
 	
 	public class BuildingGroupNode
 	{
-		public enum eType { HP = 3, MP, DEF, MDEF } // m_iType of the stat buildings (PlayerStatus adds 3 to HP, 4 to MP)
+		/// <summary>
+		/// m_iType of the stat buildings (PlayerStatus adds 3 to HP, 4 to MP)
+		/// </summary>
+		public enum eType
+		{
+			HP = 3,
+			MP,
+			DEF,
+			MDEF
+		}
+
 		public int m_iID;
 		public string m_strName;
 		public int m_iType;

@@ -10,7 +10,14 @@ namespace OBRERIX.CW
 {
     public class Game : UnityEngine.MonoBehaviour
     {
-        public enum DataName { Extra = 15 } // string table ids; Extra is the common UI text table
+        /// <summary>
+        /// String table ids; Extra is the common UI text table
+        /// </summary>
+        public enum DataName
+        {
+            Extra = 15
+        }
+
         //---直接讀取場景用Delegate宣告(實際讀取場景後呼叫)---
         public delegate void LoadSenceOnFinish();
         public static LoadSenceOnFinish LoadLevelOnFinish;

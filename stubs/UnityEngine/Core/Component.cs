@@ -109,11 +109,6 @@ namespace UnityEngine
             m_GameObject.SendMessage(methodName, options);
         }
 
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
         // Whether the component should currently be "on" (receives OnEnable and per-frame messages).
         internal virtual bool WantsEnabled
         {

@@ -282,18 +282,6 @@ namespace UnityEngine
             }
         }
 
-        // Stand-in only: tells every script the application was paused/resumed (OnApplicationPause(bool)).
-        public static void SendApplicationPause(bool paused)
-        {
-            SendToAll("OnApplicationPause", paused, true);
-        }
-
-        // Stand-in only: OnApplicationFocus(bool) to every script.
-        public static void SendApplicationFocus(bool focused)
-        {
-            SendToAll("OnApplicationFocus", focused, true);
-        }
-
         // --- coroutines ---
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {

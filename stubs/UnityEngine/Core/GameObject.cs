@@ -321,36 +321,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            Broadcast(methodName, parameter, ref received);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        void Broadcast(string methodName, object parameter, ref bool received)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (c is Behaviour && !c.m_Destroyed && Messages.Find(c.GetType(), methodName) != null)
-                {
-                    received = true;
-                    Messages.Call(c, methodName, parameter, parameter != null);
-                }
-            }
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-            {
-                child.m_GameObject.Broadcast(methodName, parameter, ref received);
-            }
-        }
-
         public static GameObject Find(string name)
         {
             if (string.IsNullOrEmpty(name))

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AnimationCurve and UnityEngine.Keyframe (Unity engine): Hermite curve over keys, clamped outside.
+// Stand-in for UnityEngine.AnimationCurve and UnityEngine.Keyframe (Unity engine): a curve's keys, held; nothing evaluates them.
 using System;
 
 namespace UnityEngine
@@ -7,23 +7,11 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
 
         public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
         }
     }
 
@@ -53,47 +41,5 @@ namespace UnityEngine
         }
 
         public int length { get { return m_Keys.Length; } }
-
-        public float Evaluate(float time)
-        {
-            int n = m_Keys.Length;
-            if (n == 0)
-            {
-                return 0f;
-            }
-            if (time <= m_Keys[0].time)
-            {
-                return m_Keys[0].value;
-            }
-            if (time >= m_Keys[n - 1].time)
-            {
-                return m_Keys[n - 1].value;
-            }
-            int i = 1;
-            while (m_Keys[i].time < time)
-            {
-                i++;
-            }
-            Keyframe k0 = m_Keys[i - 1];
-            Keyframe k1 = m_Keys[i];
-            float dt = k1.time - k0.time;
-            if (dt <= 0f)
-            {
-                return k1.value;
-            }
-            // An infinite tangent makes a step, as in Unity's "constant" keys.
-            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
-            {
-                return k0.value;
-            }
-            float s = (time - k0.time) / dt;
-            float s2 = s * s;
-            float s3 = s2 * s;
-            float h00 = 2f * s3 - 3f * s2 + 1f;
-            float h10 = s3 - 2f * s2 + s;
-            float h01 = -2f * s3 + 3f * s2;
-            float h11 = s3 - s2;
-            return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
     }
 }

@@ -65,11 +65,9 @@ namespace UnityEngine
     public static class Physics2D
     {
         private static readonly bool[,] s_IgnoreLayers = new bool[32, 32];
-        private static readonly HashSet<(int, int)> s_IgnorePairs = new HashSet<(int, int)>();
         private static Dictionary<(int, int), Contact> s_Contacts = new Dictionary<(int, int), Contact>();
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers { get; set; } = true;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook()
@@ -92,29 +90,10 @@ namespace UnityEngine
             return s_IgnoreLayers[layer1, layer2];
         }
 
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
-        {
-            if (collider1 == null || collider2 == null)
-            {
-                throw new ArgumentNullException(collider1 == null ? "collider1" : "collider2");
-            }
-            if (ignore)
-            {
-                s_IgnorePairs.Add(Key(collider1, collider2));
-            }
-            else
-            {
-                s_IgnorePairs.Remove(Key(collider1, collider2));
-            }
-        }
-
+        // Nothing in the game sets a pair of colliders to ignore each other, so no pair is ignored.
         public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
         {
-            if (collider1 == null || collider2 == null)
-            {
-                return false;
-            }
-            return s_IgnorePairs.Contains(Key(collider1, collider2));
+            return false;
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -198,7 +177,7 @@ namespace UnityEngine
             var list = new List<Collider2D>();
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
             {
-                if (c == null || !c.IsLive || (!queriesHitTriggers && c.isTrigger))
+                if (c == null || !c.IsLive)
                 {
                     continue;
                 }
@@ -334,8 +313,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!LayersCollide(a.Collider.gameObject.layer, b.Collider.gameObject.layer)
-                        || s_IgnorePairs.Contains(Key(a.Collider, b.Collider)))
+                    if (!LayersCollide(a.Collider.gameObject.layer, b.Collider.gameObject.layer))
                     {
                         continue;
                     }

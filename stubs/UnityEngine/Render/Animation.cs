@@ -47,18 +47,6 @@ namespace UnityEngine
             }
         }
 
-        // Unity's way to give the component a clip (the inspector's list is engine content).
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            AnimationState state = Find(newName);
-            if (state == null)
-            {
-                state = new AnimationState(newName, GetInstanceID());
-                States.Add(state);
-            }
-            state.clip = clip;
-        }
-
         public bool Play()
         {
             if (clip == null)
@@ -72,7 +60,13 @@ namespace UnityEngine
                     return Play(s.name);
                 }
             }
-            AddClip(clip, clip.name);
+            AnimationState state = Find(clip.name);
+            if (state == null)
+            {
+                state = new AnimationState(clip.name, GetInstanceID());
+                States.Add(state);
+            }
+            state.clip = clip;
             return Play(clip.name);
         }
 

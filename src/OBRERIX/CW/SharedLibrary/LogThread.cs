@@ -116,14 +116,7 @@ namespace OBRERIX.CW.SharedLibrary
 				return;
 			foreach (var batch in batches)
 			{
-				try
-				{
-					handler(batch.Key, batch.Value);
-				}
-				catch (Exception)
-				{
-					// A batch that cannot be written is dropped; the log must not stop the game.
-				}
+				handler(batch.Key, batch.Value);
 			}
 		}
 	}

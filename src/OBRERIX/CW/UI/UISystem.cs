@@ -9,7 +9,14 @@ namespace OBRERIX.CW.UI
 {
     public class UISystem : UILayer
     {
-        public enum MsgBoardType { Info = 0 } // message box types of SetMsg; Info is MSGType.MTYPE_Msg
+        /// <summary>
+        /// Message box types of SetMsg; Info is MSGType.MTYPE_Msg
+        /// </summary>
+        public enum MsgBoardType
+        {
+            Info = 0
+        }
+
         private const string m_strCheckConnectUrl = "https://google.com";
         private const float m_fCheckVerTimeOut = 5f;
         private const string m_strDownloadUrl = "https://play.google.com/store/apps/details?id=com.obrerix.velreren.wga";
