@@ -32,8 +32,7 @@ namespace Game.Tests
 
         public static void LoadMovieEvents()
         {
-            string url = "file://" + Path.Combine(TestWorld.AssetsPath, "StreamingAssets/Android/MovieEventXml/1/Android/movieeventxml.pk");
-            OBRERIX.CW.Game.AssetBundle.AddAssetBundle("movieeventxml.pk", WWW.LoadFromCacheOrDownload(url, 1).assetBundle);
+            TestWorld.LoadBundle("MovieEventXml");
         }
 
         public static void MainCamera()
@@ -93,6 +92,29 @@ namespace Game.Tests
             Child(movie, "MovieTextureLoad").AddComponent<UITexture>();
             movie.SetActive(false);
             return form.AddComponent<UIMovieEvent>();
+        }
+
+        /// <summary>
+        /// The town's talk box (cFormTalk): its parts under a hidden "Group"; Background takes the taps.
+        /// </summary>
+        public static UITalk TalkForm()
+        {
+            GameObject form = Form("cFormTalk");
+            GameObject box = Child(form, "Group");
+            Child(box, "LabelTalk").AddComponent<UILabel>().gameObject.AddComponent<AudioSource>();
+            Child(box, "NextPage").AddComponent<UISprite>();
+            GameObject background = Child(box, "Background");
+            background.AddComponent<UISprite>();
+            background.AddComponent<BoxCollider>();
+            Child(box, "LabelNameLeft").AddComponent<UILabel>();
+            Child(box, "NameBaseLeft").AddComponent<UISprite>();
+            Child(box, "LabelNameRight").AddComponent<UILabel>();
+            Child(box, "NameBaseRight").AddComponent<UISprite>();
+            Child(box, "BtnSkip").AddComponent<UISprite>();
+            Child(box, "TalkHead1").AddComponent<UITexture>();
+            Child(box, "TalkHead2").AddComponent<UITexture>();
+            box.SetActive(false);
+            return form.AddComponent<UITalk>();
         }
 
         /// <summary>The stage's move screen (cFormMove), its fade group hidden.</summary>

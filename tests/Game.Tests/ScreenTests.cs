@@ -109,5 +109,61 @@ namespace Game.Tests
             Assert.Equal(1000 - OBRERIX.CW.Game.LearnData.GetLearGroupNode("C001", 10500).m_LearnDataNodeList[0].m_iPoint, player.Money);
             Assert.Equal(1, player.GetSkillLevel("C001", 10500));
         }
+    
+        // The building screen as the smith's talk opens it (NPC 24's talk 2 ends with event 1, 3),
+        // with the icons of the shipped BuildIcon and Item bundles. Its first row is building 100
+        // (level 1 of 3, which asks 1000 gold and five 401 Ice Cicada for level 2).
+        static UIBuilding OpenBuilding(int gold, int iceCicadas)
+        {
+            PlayerStatus player = NewGame();
+            TestWorld.LoadBundle("BuildIcon");
+            TestWorld.LoadBundle("Item");
+            PlayerPrefs.SetInt("Teaching6", 1);
+            player.AddMoney(gold);
+            player.AddItem(401, iceCicadas, false);
+            GameObject root = Town();
+            UIBuilding building = Building(root);
+            UITalk talk = EventWorld.TalkForm();
+            EngineLoop.RunFrame();
+
+            talk.Show(2, 0, 24, 0);   // as NpcData.TouchOpen shows NPC 24's talk
+            Tap(Part(talk, "Background"));   // the whole line at once
+            Tap(Part(talk, "Background"));   // the talk ends and runs its event
+            Assert.True(Part(building, "Group").activeSelf, "the talk did not open the building screen");
+            Assert.Equal("Shop", Part(building, "LabelName").GetComponent<UILabel>().text);
+            Assert.NotNull(Part(building, "BuildingImage").GetComponent<UITexture>().mainTexture);
+            return building;
+        }
+
+        [Fact]
+        public void LevellingABuildingUpTakesItsMaterialsAndMoney()
+        {
+            UIBuilding building = OpenBuilding(1000, 5);
+            PlayerStatus player = PlayerStatus.m_Instance;
+
+            Tap(Part(building, "BtnLevelUp"));
+            building.FX();   // the level-up effect's animation refreshes the details
+
+            Assert.Equal(2, player.GetBuildingLV(100));
+            Assert.Equal(0, player.Money);
+            Assert.Equal(0, player.GetItemAmount(401));
+            Assert.Equal("2", Part(building, "LabelNowLv").GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void LevelUpIsRefusedWithoutItsMaterialsOrMoney()
+        {
+            UIBuilding building = OpenBuilding(1000, 4);
+            Assert.False(Part(building, "BtnLevelUp").activeSelf);
+            Assert.True(Part(building, "BtnLevelUpClose").activeSelf);
+            Assert.Equal("[FF0011]4[-]", Part(building, "LabelHave").GetComponent<UILabel>().text);
+
+            building = OpenBuilding(999, 5);
+            Tap(Part(building, "BtnLevelUp"));
+            Assert.True(Part(building, "ErrorMessageGroup").activeInHierarchy);
+            Assert.Equal(1, PlayerStatus.m_Instance.GetBuildingLV(100));
+            Assert.Equal(999, PlayerStatus.m_Instance.Money);
+            Assert.Equal(5, PlayerStatus.m_Instance.GetItemAmount(401));
+        }
     }
 }

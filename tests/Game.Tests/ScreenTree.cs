@@ -9,8 +9,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// Does the engine's part for the town screens: the NGUI root with its camera, and the object
-    /// trees of the city menu, the store, the sell screen and the skill screen, named as their
-    /// AssignControl binds them (shared/screen-names.txt) with the index components they read.
+    /// trees of the city menu, the store, the sell screen, the skill screen and the building
+    /// screen, named as their AssignControl binds them (shared/screen-names.txt) with the index
+    /// components they read.
     /// Screens that open later (Group, dialogs, effects) start hidden as in the scene. Touches go
     /// to the objects the way NGUI's camera sends them.
     /// </summary>
@@ -216,6 +217,73 @@ namespace Game.Tests
                 Node(backdrop, "Msg" + id, typeof(UISprite));
             }
             return form.AddComponent<UISkill>();
+        }
+
+        /// <summary>
+        /// The building screen: 14 building rows, the chosen building's picture, level and lock
+        /// parts, three material slots, the level-up and build buttons (each with its sound) and
+        /// the error and item tips.
+        /// </summary>
+        public static UIBuilding Building(GameObject root)
+        {
+            GameObject form = Form(root, "cFormBuild");
+            GameObject group = Hidden(form, "Group");
+            TouchEffect(group);
+            Button(group, "BtnLevelUp").AddComponent<AudioSource>();
+            Node(group, "BtnLevelUpClose", typeof(UISprite));
+            Button(group, "BtnBuild").AddComponent<AudioSource>();
+            Button(group, "BtnReturn");
+            Node(group, "ScrollBar", typeof(UISlider));
+            foreach (string name in new[] { "BuildingBase", "BuildingBaseGray", "ConstructionImage" })
+            {
+                Node(group, name, typeof(UISprite));
+            }
+            Node(group, "BuildingImageGray", typeof(UITexture));
+            Node(group, "BuildingImage", typeof(UITexture));
+            Label(group, "LabelName");
+            Hidden(group, "LVUpEffect");
+            Hidden(group, "CreateEffect");
+            for (int i = 0; i < 14; i++)
+            {
+                GameObject row = Button(group, "BuildingItemBase");
+                row.AddComponent<BuildingData>().m_iIndex = i;
+                Text(row, "LabelBuildingName", i);
+                Image(row, "buildingNameBase", i);
+                Image(row, "NewImage", i);
+                Image(row, "SelectEffect", i);
+            }
+
+            GameObject attributes = Node(group, "AttributesGroup", typeof(UISprite));
+            Node(attributes, "LvMaxImage", typeof(UISprite));
+            Node(attributes, "AttributesImage", typeof(UISprite));
+            foreach (string name in new[] { "LabelMaxLv1", "LabelNowLv", "LabelNextLv", "LabelMaxLv2", "LabelAddItem", "LabelNewAttributes", "LabelOldAttributes" })
+            {
+                Label(attributes, name);
+            }
+            GameObject locked = Node(group, "LockGroup");
+            Label(locked, "LabelLock");
+            Node(locked, "LockBase", typeof(UISprite));
+            GameObject materials = Node(group, "MaterialGroup");
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject slot = Button(materials, "ItemBase");
+                slot.AddComponent<MaterialData>().m_iIndex = i;
+                Text(slot, "LabelCount", i);
+                Node(slot, "ItemIcon", typeof(UITexture)).AddComponent<ImageData>().m_iIndex = i;
+                Image(slot, "ItemSelect", i);
+                Text(slot, "LabelHave", i);
+            }
+            Label(materials, "LabelItemName");
+            Label(materials, "LabelMoney");
+
+            GameObject tip = Hidden(group, "TooltipGroup");
+            GameObject error = Hidden(tip, "ErrorMessageGroup");
+            Button(error, "BtnOk");
+            Hidden(error, "BtnOkDown", typeof(UISprite));
+            GameObject itemTip = Hidden(tip, "ItemTipGroup");
+            Button(itemTip, "ItemTipBase");
+            Label(itemTip, "LabelPlace");
+            return form.AddComponent<UIBuilding>();
         }
 
         /// <summary>

@@ -50,6 +50,17 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A shipped bundle folder of the local patch source, registered as the startup patch
+        /// registers its bundle.
+        /// </summary>
+        public static void LoadBundle(string folder)
+        {
+            string name = folder.ToLower() + ".pk";
+            string url = "file://" + Path.Combine(AssetsPath, "StreamingAssets/Android", folder, "1/Android", name);
+            OBRERIX.CW.Game.AssetBundle.AddAssetBundle(name, WWW.LoadFromCacheOrDownload(url, 1).assetBundle);
+        }
+
+        /// <summary>
         /// Looked for above this source file, then above the test binaries.
         /// </summary>
         private static string FindAssets([CallerFilePath] string source = "")

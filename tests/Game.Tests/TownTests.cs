@@ -72,7 +72,8 @@ namespace Game.Tests
 
         /// <summary>
         /// A cat the hero touches in stage 11101 hides and shows the HUD's "found" label; clearing the
-        /// stage records and saves it; on the next start the town shows that cat and hides the others.
+        /// stage records and saves it; on the next start the town shows that cat with its call and hides
+        /// the others.
         /// </summary>
         [Fact]
         public void CatTouchedInAStageIsSavedAndShownInTown()
@@ -113,6 +114,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             new GameObject("PlayerStatus").AddComponent<PlayerStatus>();
             CSaveLoadData.LoadCatData();
+            TestWorld.LoadBundle("SoundPack");
             GameObject[] cats = new GameObject[2];
             for (int i = 0; i < 2; i++)
             {
@@ -122,6 +124,7 @@ namespace Game.Tests
             }
             EngineLoop.RunFrame();
             Assert.True(cats[0].activeSelf, "the collected cat is not shown");
+            Assert.Equal("Cat3", cats[0].GetComponent<AudioSource>().clip.name);   // its call
             Assert.False(cats[1].activeSelf, "a cat not collected is shown");
         }
 
@@ -455,22 +458,7 @@ namespace Game.Tests
 
             Hud();
 
-            GameObject form = EventWorld.Form("cFormTalk");
-            GameObject box = EventWorld.Child(form, "Group");
-            EventWorld.Child(box, "LabelTalk").AddComponent<UILabel>().gameObject.AddComponent<AudioSource>();
-            EventWorld.Child(box, "NextPage").AddComponent<UISprite>();
-            GameObject background = EventWorld.Child(box, "Background");
-            background.AddComponent<UISprite>();
-            background.AddComponent<BoxCollider>();
-            EventWorld.Child(box, "LabelNameLeft").AddComponent<UILabel>();
-            EventWorld.Child(box, "NameBaseLeft").AddComponent<UISprite>();
-            EventWorld.Child(box, "LabelNameRight").AddComponent<UILabel>();
-            EventWorld.Child(box, "NameBaseRight").AddComponent<UISprite>();
-            EventWorld.Child(box, "BtnSkip").AddComponent<UISprite>();
-            EventWorld.Child(box, "TalkHead1").AddComponent<UITexture>();
-            EventWorld.Child(box, "TalkHead2").AddComponent<UITexture>();
-            box.SetActive(false);
-            form.AddComponent<UITalk>();
+            EventWorld.TalkForm();
             return true;
         }
     }

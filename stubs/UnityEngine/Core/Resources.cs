@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (Unity engine): Resources.Load reads
 // Assets/Resources/<path>.* under EngineLoop.DataPath: text files as TextAsset, images as a blank Texture2D of the
-// image's size, anything else (prefabs, ...) null.
+// image's size, a ".prefab" file as a blank prefab as AssetBundle makes it, anything else null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,6 +86,7 @@ namespace UnityEngine
                 string ext = Path.GetExtension(file).ToLowerInvariant();
                 bool isText = Array.IndexOf(s_TextExtensions, ext) >= 0;
                 bool isImage = Array.IndexOf(s_ImageExtensions, ext) >= 0;
+                bool isPrefab = ext == ".prefab";
                 if (isText && !systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
                 {
                     continue;
@@ -94,7 +95,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (!isText && !isImage)
+                if (isPrefab && !systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+                {
+                    continue;
+                }
+                if (!isText && !isImage && !isPrefab)
                 {
                     continue;
                 }
@@ -107,6 +112,10 @@ namespace UnityEngine
                 if (isText)
                 {
                     asset = new TextAsset(File.ReadAllBytes(file));
+                }
+                else if (isPrefab)
+                {
+                    asset = AssetBundle.Prefab(Path.GetFileNameWithoutExtension(file), AssetBundle.DecodeText(File.ReadAllBytes(file)));
                 }
                 else
                 {

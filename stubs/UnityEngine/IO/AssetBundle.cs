@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.AssetBundle (Unity engine): a bundle is a FOLDER of files named as the
 // assets the code asks for (or a single file, e.g. the platform manifest bundle). Names match
 // case-insensitively, with or without extension and folder; text files come back as TextAsset,
-// images as a blank Texture2D, a ".prefab" file as a blank prefab (an empty GameObject kept across
-// level loads), "AssetBundleManifest" as an AssetBundleManifest, anything else null.
+// images as a blank Texture2D, sounds as a silent AudioClip, a ".prefab" file as a blank prefab (a
+// GameObject kept across level loads, holding the components whose class names the file lists, one
+// a line), "AssetBundleManifest" as an AssetBundleManifest, anything else null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,8 @@ namespace UnityEngine
             new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".txt", ".xml", ".json", ".csv", ".bytes", ".html", ".htm", ".yaml", ".fnt" };
         private static readonly HashSet<string> ImageExtensions =
             new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".gif", ".psd", ".tif", ".tiff" };
+        private static readonly HashSet<string> AudioExtensions =
+            new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".wav", ".ogg", ".mp3" };
         private const string ManifestName = "AssetBundleManifest";
 
         private readonly List<Entry> _entries = new List<Entry>();
@@ -186,12 +189,14 @@ namespace UnityEngine
                 o = new Texture2D(w, h);
                 o.name = baseName;
             }
+            else if (AudioExtensions.Contains(ext))
+            {
+                o = new AudioClip();
+                o.name = baseName;
+            }
             else if (Eq(ext, ".prefab"))
             {
-                // Prefabs are engine content that is not written: the file stands for a blank one.
-                GameObject go = new GameObject(baseName);
-                DontDestroyOnLoad(go);
-                o = go;
+                o = Prefab(baseName, DecodeText(e.Read()));
             }
             else
             {
@@ -201,7 +206,33 @@ namespace UnityEngine
             return o;
         }
 
-        private static string DecodeText(byte[] b)
+        // Prefabs are engine content that is not written: the file stands for a blank one, with the
+        // components (class names, one a line) that the game reads from it.
+        internal static GameObject Prefab(string name, string components)
+        {
+            GameObject go = new GameObject(name);
+            DontDestroyOnLoad(go);
+            foreach (string line in components.Split('\n'))
+            {
+                string typeName = line.Trim();
+                if (typeName.Length == 0)
+                {
+                    continue;
+                }
+                foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type t = a.GetType(typeName);
+                    if (t != null && typeof(Component).IsAssignableFrom(t))
+                    {
+                        go.AddComponent(t);
+                        break;
+                    }
+                }
+            }
+            return go;
+        }
+
+        internal static string DecodeText(byte[] b)
         {
             int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
             return Encoding.UTF8.GetString(b, skip, b.Length - skip);
