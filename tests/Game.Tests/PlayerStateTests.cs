@@ -160,9 +160,9 @@ namespace Game.Tests
             OBRERIX.CW.UI.UIAchievement screen = SocialTests.AchievementScreen(ScreenTree.Town());
             EngineLoop.RunFrame();
             AchievementItemNode goldAchievement = player.m_AchievementList.Single(a => a.m_iPage == 3)
-                .m_AchievementItemList.Single(a => a.m_iID == 301);
+                .m_AchievementItemList.Single(a => a.m_iID == 9);
 
-            // 301 (sort 3, type 11): 10000 gold earned in all, spent or not; its reward is one 501 Star Gem.
+            // 9 (sort 3, type 11): 10000 gold earned in all, spent or not; its reward is one 501 Star Gem.
             player.AddMoney(9999);
             player.LessMoney(9999);
             Assert.False(goldAchievement.m_bReached);
