@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         /// <summary>
         /// Cutscene 100001 (MovieEventXml bundle): SaveMovieID, a camera zoom and follow, a dialogue
-        /// of talk 1 (two lines), a delay, then NextMovieID ends the show.
+        /// of talk 1 (two lines), OpenUI (NPC 23's store), a delay, then NextMovieID ends the show.
         /// </summary>
         [Fact]
         public void CutsceneRecordsItsIdAndEndsAfterTheDialogue()
@@ -23,6 +23,9 @@ namespace Game.Tests
             MovieEventCamera movieCamera = EventWorld.MovieActors();
             EngineLoop.RunFrame();
             UIMovieEvent ui = EventWorld.MovieEventForm();
+            player.BuildingOpenCheck();   // the item shop (building 300) is up, as after the first stage
+            PlayerPrefs.SetInt("Teaching1003", 1);   // the store's first-visit tutorial was played
+            UIStore store = ScreenTree.Store(ScreenTree.Town());
             EngineLoop.RunFrame();
             int ended = 0;
             ui.onEndMovie += () => ended++;
@@ -38,8 +41,10 @@ namespace Game.Tests
             EventWorld.Tap(ui, "Background");
             EventWorld.Tap(ui, "Background");
             Assert.Equal(OBRERIX.CW.Game.StringData.GetString(22, 2), talk.text);
+            Assert.False(ScreenTree.Part(store, "Group").activeSelf);
             EventWorld.Tap(ui, "Background");
             Assert.Equal(0, ended);
+            Assert.True(ScreenTree.Part(store, "ItemBackgroud").activeInHierarchy, "the store did not open");   // its first item
 
             // The delay (0.5 s), then the end; the camera left its zoom and followed the target.
             Assert.True(EventWorld.RunUntil(() => ended == 1, 60), "the cutscene did not end");

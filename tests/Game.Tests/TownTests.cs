@@ -68,6 +68,15 @@ namespace Game.Tests
             TalkLabels(talk, out string name, out string line);
             Assert.Equal("Welcome, traveller. Have a look at my goods.", line);   // talk 1's first line (message 1)
             Assert.Equal("Merchant", name);
+
+            // Talk 1's last line ends in event 1/1: the NPC's store (store 1) opens.
+            UIStore store = UnityEngine.Object.FindObjectOfType<UIStore>();
+            EventWorld.Tap(talk, "Background");   // the hero's line
+            EventWorld.Tap(talk, "Background");   // shown whole
+            Assert.False(ScreenTree.Part(store, "Group").activeSelf);
+            EventWorld.Tap(talk, "Background");   // the talk ends
+            Assert.False(player.m_bNpcTalk);
+            Assert.True(ScreenTree.Part(store, "ItemBackgroud").activeInHierarchy, "the store did not open");   // its first item
         }
 
         /// <summary>
@@ -425,7 +434,7 @@ namespace Game.Tests
         /// <summary>
         /// The town scene's objects for the talk: ground, main camera, the hero C001, NPC 23 (its
         /// trigger, the collider a tap hits on the Touch layer, the hidden talk mark), the HUD
-        /// (cFormControl, the parts its Start, Show and Hide reach) and the talk box (cFormTalk).
+        /// (cFormControl, the parts its Start, Show and Hide reach), the store and the talk box (cFormTalk).
         /// </summary>
         private static bool BuildTown()
         {
@@ -454,6 +463,9 @@ namespace Game.Tests
             npc.SetActive(true);
 
             Hud();
+            PlayerStatus.m_Instance.BuildingOpenCheck();   // the item shop (building 300) is up, as after the first stage
+            PlayerPrefs.SetInt("Teaching1003", 1);   // the store's first-visit tutorial was played
+            ScreenTree.Store(ScreenTree.Town());
 
             GameObject form = EventWorld.Form("cFormTalk");
             GameObject box = EventWorld.Child(form, "Group");
