@@ -127,6 +127,28 @@ namespace Game.Tests
             Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST500"), 300), "ST500 was not loaded");
         }
 
+        /// <summary>
+        /// A new hero (C003) joins: closing the system menu's message about it, as the map shows it,
+        /// starts that hero's tutorial, whose stage is 501 in the scene ST501.
+        /// </summary>
+        [Fact]
+        public void NewHeroMessageStartsItsTutorialStage()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EventWorld.LoadingForm();
+            UISystem system = SocialTests.SystemMenu(ScreenTree.Town());
+            EngineLoop.RunFrame();
+
+            player.AddCharacterData("C003");
+            system.Show();
+            system.SetMsg(string.Format(OBRERIX.CW.Game.StringData.GetString(15, 178), OBRERIX.CW.Game.StringData.GetString(11, 3)), (int)MSGType.MTYPE_Alert);
+            ScreenTree.Tap(ScreenTree.Part(system, "BtnBreak"));
+
+            Assert.Equal("C003", player.m_strUseCharID);
+            Assert.Equal(501, GameGlobal.m_iStageID);
+            Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST501"), 300), "ST501 was not loaded");
+        }
+
         [Fact]
         public void ConsoleRunsTypedCommands()
         {

@@ -189,7 +189,7 @@ namespace Game.Tests
         /// The system menu: its background with the settings button, the treasure counters, the
         /// message box and the settings panel (volume and quality choices, bind, upload, links).
         /// </summary>
-        static UISystem SystemMenu(GameObject root)
+        internal static UISystem SystemMenu(GameObject root)
         {
             GameObject form = ScreenTree.Node(root, "cFormSystem", typeof(UIPanel));
             form.tag = "cForm";
