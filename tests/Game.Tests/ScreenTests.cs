@@ -6,8 +6,9 @@ using static Game.Tests.ScreenTree;
 
 namespace Game.Tests
 {
-    // Issue 5: the town screens (store, sell, skill) run on their object trees, pressed as a
-    // player presses them. Values are the rows of ItemData, StoreData (store 1), LearnData.
+    // Issue 5: the town screens (store, sell, skill, the map and a chapter's stages) run on their
+    // object trees, pressed as a player presses them. Values are the rows of ItemData, StoreData
+    // (store 1), LearnData, BuildData, ChapterData and StageData.
     [Collection("Engine")]
     public class ScreenTests
     {
@@ -82,6 +83,36 @@ namespace Game.Tests
 
             Assert.Equal(OBRERIX.CW.Game.ItemData.GetItemDataNode(101).m_iSaleMoney, player.Money);
             Assert.False(player.CheckItemHave(101));
+        }
+
+        [Fact]
+        public void MapBuildingOpensTheWarriorsFirstChapterAndItsStage()
+        {
+            EventWorld.NewGame();
+            PlayerPrefs.SetInt("Teaching1", 1);   // the tutorials of the stage and the map were played
+            PlayerPrefs.SetInt("Teaching2", 1);
+            GameObject root = Town();
+            UIMap map = Map(root, 100, 200);
+            UIStage stage = Stage(root);
+            EventWorld.LoadingForm();
+            EngineLoop.RunFrame();
+
+            // Map slot 1 is building 200, which opens the warrior's chapter (slot 0 of the chapters left off, 111).
+            Tap(Part(map, "BtnMap", 1));
+            Assert.True(Part(stage, "Group").activeSelf, "the stage page did not open");
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Contains("Forest Path " + (i + 1), Part(stage, "LabelName", i).GetComponent<UILabel>().text);
+            }
+            EngineLoop.RunFrames(60);   // the page scrolls open
+
+            // Its first stage, then Go: the battle starts in the stage's scene.
+            Tap(Part(stage, "BtnLevel", 0));
+            Assert.Equal("Watch out in Forest Path 1.", Part(stage, "LabelStage").GetComponent<UILabel>().text);
+            Tap(Part(stage, "BtnGo"));
+            Assert.Equal(11101, GameGlobal.m_iStageID);
+            Assert.Equal(111, GameGlobal.m_iChapterID);
+            Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST11101"), 300), "ST11101 was not loaded");
         }
 
         [Fact]

@@ -219,6 +219,93 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The world map: 16 building buttons under Drag/ScaleGroup (button i stands for
+        /// buildings[i], 0 for none), each with its glow, name plate, name and unbuilt image, and
+        /// the build effect, cloud sound and achievement parts its Start reaches.
+        /// </summary>
+        public static UIMap Map(GameObject root, params int[] buildings)
+        {
+            GameObject form = Form(root, "cFormMap");
+            GameObject group = Node(form, "Group");
+            GameObject scale = Node(Node(group, "Drag", typeof(UIPanel), typeof(UIScrollView), typeof(TweenPosition)), "ScaleGroup");
+            for (int i = 0; i < 16; i++)
+            {
+                BuildIndex button = Node(scale, "BtnMap", typeof(UITexture), typeof(BoxCollider)).AddComponent<BuildIndex>();
+                button.m_iIndex = i;
+                button.m_iBuildingID = i < buildings.Length ? buildings[i] : 0;
+                Hidden(button.gameObject, "BtnEffect", typeof(UITexture)).AddComponent<BtnIndex>().m_iIndex = i;
+                Image(button.gameObject, "NameBase", i);
+                Text(button.gameObject, "LabelBuildName", i);
+                Hidden(button.gameObject, "BuildingImage", typeof(UITexture)).AddComponent<ImageData>().m_iIndex = i;
+            }
+            Node(group, "BuildingEffect", typeof(UITexture), typeof(AudioSource), typeof(TweenPosition), typeof(TweenAlpha));
+            Node(group, "BuildCloud", typeof(AudioSource));
+            Hidden(group, "AchievementGroup", typeof(AudioSource));
+            return form.AddComponent<UIMap>();
+        }
+
+        /// <summary>
+        /// A chapter's stage page: the chapter's pictures, arrows and scroll (its end wired to
+        /// PlayScrollEnd as in the scene), three stage buttons, the three reward boxes on the
+        /// progress bar, the reward tip's five item icons, and the stage intro with its difficulty
+        /// button and Go.
+        /// </summary>
+        public static UIStage Stage(GameObject root)
+        {
+            GameObject form = Form(root, "cFormStage");
+            GameObject group = Hidden(form, "Group");
+            TouchEffect(group);
+            GameObject zoom = Node(group, "ZoomInGroup");
+            foreach (string name in new[] { "ChapterBackground", "ChapterWord", "PlaceImage" })
+            {
+                Node(zoom, name, typeof(UITexture), typeof(TweenAlpha));
+            }
+            Node(zoom, "ChapterWordBase", typeof(TweenPosition));
+            Button(zoom, "BtnReturn").AddComponent<TweenAlpha>();
+            foreach (string name in new[] { "BtnLeft", "BtnRight" })
+            {
+                Button(zoom, name).AddComponent<TweenPosition>();
+                Hidden(zoom, name + "Effect", typeof(UISprite), typeof(TweenAlpha));
+            }
+            TweenPosition scroll = Node(group, "ScrollGropu", typeof(AudioSource)).AddComponent<TweenPosition>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject level = Button(zoom, "BtnLevel");
+                level.AddComponent<BtnLevelData>().m_iIndex = i;
+                level.AddComponent<TweenAlpha>();
+                level.AddComponent<TweenPosition>();
+                Node(level, "StageImae", typeof(UITexture)).AddComponent<ImageData>().m_iIndex = i;
+                Text(level, "LabelName", i);
+                Image(level, "PassImage", i);
+                Hidden(level, "BtnLevelEffect", typeof(UISprite)).AddComponent<ImageData>().m_iIndex = i;
+                Node(group, "BtnBox" + (i + 1), typeof(UISprite), typeof(BoxCollider), typeof(TweenScale), typeof(BtnReward));
+                Hidden(group, "RewardEffect" + (i + 1), typeof(UISprite), typeof(TweenAlpha), typeof(TweenScale));
+            }
+            Node(group, "ScheduleBar", typeof(UISprite), typeof(TweenAlpha));
+            Hidden(group, "CloudGroup");
+            Hidden(group, "ProgressGroup", typeof(TweenAlpha));
+            Hidden(group, "TooltipChapter");
+            GameObject tip = Hidden(group, "TooltipLevel");
+            Label(tip, "LabelLevel");
+            GameObject reward = Hidden(group, "TooltipReward");
+            for (int i = 0; i < 5; i++)
+            {
+                Node(reward, "ItemIcon", typeof(UITexture)).AddComponent<ImageData>().m_iIndex = i;
+            }
+            GameObject intro = Hidden(group, "IntroGroup", typeof(TweenPosition));
+            foreach (string name in new[] { "LabelStage", "LabelBoss", "LabelProgress" })
+            {
+                Label(intro, name);
+            }
+            Button(intro, "BtnDifficulty").AddComponent<BtnLevelData>();
+            Button(intro, "BtnGo");
+            Hidden(intro, "BtnGoDown", typeof(UISprite));
+            UIStage stage = form.AddComponent<UIStage>();
+            scroll.AddOnFinished(stage.PlayScrollEnd);
+            return stage;
+        }
+
+        /// <summary>
         /// The nth object of that name in the screen's tree (depth first, in build order).
         /// </summary>
         public static GameObject Part(Component screen, string name, int nth = 0)
