@@ -175,6 +175,7 @@ namespace Game.Tests
             ScreenTree.Tap(ScreenTree.Part(screen, "AchievementBase", 0));
             Assert.True(goldAchievement.m_bReward);
             Assert.Equal(1, player.GetItemAmount(501));
+            Assert.Equal("You got Star Gem x1.", ScreenTree.Part(screen, "LabelMessage").GetComponent<UILabel>().text);
             ScreenTree.Tap(ScreenTree.Part(screen, "AchievementBase", 3));
             Assert.Equal(1, player.GetItemAmount(501));
         }

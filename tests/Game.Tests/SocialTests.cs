@@ -50,7 +50,7 @@ namespace Game.Tests
 
             Assert.False(Part(system, "MsgGroup").activeSelf);
             Assert.False(Part(system, "BindAccountGroup").GetComponent<BoxCollider>().enabled);
-            Assert.Equal(OBRERIX.CW.Game.StringData.GetString(15, 322), Part(system, "BindAccountLabel").GetComponent<UILabel>().text);
+            Assert.Equal("Account bound", Part(system, "BindAccountLabel").GetComponent<UILabel>().text);
 
             // A new device: the title signs in to the platform, then logs in.
             Launch();
