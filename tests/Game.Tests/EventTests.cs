@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         /// <summary>
         /// Cutscene 100001 (MovieEventXml bundle): SaveMovieID, a camera zoom and follow, a dialogue
-        /// of talk 1 (two lines), a delay, then NextMovieID ends the show.
+        /// of talk 1 (two lines), OpenUI (NPC 23's store), a delay, then NextMovieID ends the show.
         /// </summary>
         [Fact]
         public void CutsceneRecordsItsIdAndEndsAfterTheDialogue()
@@ -23,6 +23,9 @@ namespace Game.Tests
             MovieEventCamera movieCamera = EventWorld.MovieActors();
             EngineLoop.RunFrame();
             UIMovieEvent ui = EventWorld.MovieEventForm();
+            player.BuildingOpenCheck();   // the item shop (building 300) is up, as after the first stage
+            PlayerPrefs.SetInt("Teaching1003", 1);   // the store's first-visit tutorial was played
+            UIStore store = ScreenTree.Store(ScreenTree.Town());
             EngineLoop.RunFrame();
             int ended = 0;
             ui.onEndMovie += () => ended++;
@@ -38,8 +41,10 @@ namespace Game.Tests
             EventWorld.Tap(ui, "Background");
             EventWorld.Tap(ui, "Background");
             Assert.Equal(OBRERIX.CW.Game.StringData.GetString(22, 2), talk.text);
+            Assert.False(ScreenTree.Part(store, "Group").activeSelf);
             EventWorld.Tap(ui, "Background");
             Assert.Equal(0, ended);
+            Assert.True(ScreenTree.Part(store, "ItemBackgroud").activeInHierarchy, "the store did not open");   // its first item
 
             // The delay (0.5 s), then the end; the camera left its zoom and followed the target.
             Assert.True(EventWorld.RunUntil(() => ended == 1, 60), "the cutscene did not end");
@@ -120,6 +125,28 @@ namespace Game.Tests
             Assert.Equal("Teaching2", OBRERIX.CW.Game.NewbieCommand.GetNextNewbieID());
             Assert.Equal(500, GameGlobal.m_iStageID);
             Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST500"), 300), "ST500 was not loaded");
+        }
+
+        /// <summary>
+        /// A new hero (C003) joins: closing the system menu's message about it, as the map shows it,
+        /// starts that hero's tutorial, whose stage is 501 in the scene ST501.
+        /// </summary>
+        [Fact]
+        public void NewHeroMessageStartsItsTutorialStage()
+        {
+            PlayerStatus player = EventWorld.NewGame();
+            EventWorld.LoadingForm();
+            UISystem system = SocialTests.SystemMenu(ScreenTree.Town());
+            EngineLoop.RunFrame();
+
+            player.AddCharacterData("C003");
+            system.Show();
+            system.SetMsg(string.Format(OBRERIX.CW.Game.StringData.GetString(15, 178), OBRERIX.CW.Game.StringData.GetString(11, 3)), (int)MSGType.MTYPE_Alert);
+            ScreenTree.Tap(ScreenTree.Part(system, "BtnBreak"));
+
+            Assert.Equal("C003", player.m_strUseCharID);
+            Assert.Equal(501, GameGlobal.m_iStageID);
+            Assert.True(EventWorld.RunUntil(() => EngineLoop.LoadedLevels.Contains("ST501"), 300), "ST501 was not loaded");
         }
 
         [Fact]
