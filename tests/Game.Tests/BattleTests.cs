@@ -9,6 +9,7 @@ namespace Game.Tests
     public class BattleTests
     {
         private const int Physical = 10100, Magic = 10200, Poison = 10300;   // hero skills, data rows id + level 1
+        private const int Down = 10900, Up = 11100, Big = 11000;   // C001's skills learnt later: down, up and big
 
         [Fact]
         public void HeroHitLowersMonsterHpByFormulaRowOne()
@@ -336,6 +337,61 @@ namespace Game.Tests
             Assert.Equal(def, status.m_iDef);
         }
 
+        [Fact]
+        public void LearntDownUpAndBigSkillsCostTheirRowsMpAndTheIllusionsBigSkillShowsTheCutIn()
+        {
+            PlayerStatus player = BattleWorld.Begin(29);
+            TownTests.Hud();
+            OBRERIX.CW.UI.UICutIn cutIn = BattleWorld.CutIn();
+            HeroControl hero = BattleWorld.Hero(Down, Up, Big);
+            BattleWorld.Body("SC001", "HidePlayer");
+            player.GetCharacter();             // the stage's UIMove picks the hero bodies as it wakes (hiding them)
+            hero.gameObject.SetActive(true);   // and the stage shows C001
+            NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);
+            GameGlobal.OnStartBattle();
+            BattleWorld.Frames(0.5f);   // the hero lands and shows the HUD
+            CharacterBaseNode c001 = player.GetChar("C001");
+            foreach (int skill in new[] { Down, Up, Big })
+            {
+                player.LearnSkill(c001, skill);   // as the skill screen's Learn does
+            }
+            Animator animator = hero.GetComponent<Animator>();
+            MonsterStatus status = monster.monsterStatus;
+
+            // Down + attack, up + attack, up + defence: each costs its level-1 row's MP and its hit uses that row.
+            // The animator's state behaviours (DownAtk, UpAtk, GatherAtk) end each move at its clip's end.
+            var moves = new (KeyCode, KeyCode, int, string, StateMachineBehaviour)[]
+            {
+                (KeyCode.S, KeyCode.LeftArrow, Down, "AtkDown", ScriptableObject.CreateInstance<DownAtk>()),
+                (KeyCode.W, KeyCode.LeftArrow, Up, "AtkUp", ScriptableObject.CreateInstance<UpAtk>()),
+                (KeyCode.W, KeyCode.DownArrow, Big, "GatherAtk", ScriptableObject.CreateInstance<GatherAtk>()),
+            };
+            foreach (var (dir, button, skill, state, end) in moves)
+            {
+                player.AddMp(player.m_iMaxMp);
+                int mp = player.m_iNowMp;
+                Press(dir, button);
+                Assert.True(animator.GetBool(state), state);
+                Assert.Equal(mp - OBRERIX.CW.Game.SkillData.GetConsumeMP(skill + 1), player.m_iNowMp);
+                BattleWorld.Strike(hero, skill);
+                BattleWorld.Frames(0.1f);
+                Assert.Equal(skill + 1, status.getLastHurtData(ColliderOf(hero, skill)).skillData.ID);
+                end.OnStateUpdate(animator, new AnimatorStateInfo(1f), 0);
+                BattleWorld.Frames(0.5f);
+            }
+
+            // Once the stage that opens the illusion is cleared: down + defence changes the hero, and the big skill button shows the cut-in.
+            c001.m_bCanUnreal = true;
+            Press(KeyCode.S, KeyCode.DownArrow);
+            Assert.True(player.m_bChange);
+            ScriptableObject.CreateInstance<ChangeEnd>().OnStateUpdate(animator, new AnimatorStateInfo(1f), 0);
+            BattleWorld.Frames(1.5f);
+            Assert.True(GameObject.Find("BtnBigSkill").activeSelf);
+            Press(KeyCode.DownArrow);
+            Assert.True(cutIn.transform.Find("Group/SC001").gameObject.activeInHierarchy);
+            GameGlobal.m_bChangeBigSkill = false;
+        }
+
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
         // row 1's damage (at least 1). Returns the formula's damage before that minimum.
         private static int AssertHit(int skill, float damageAmount, int seed, bool crit)
@@ -397,6 +453,26 @@ namespace Game.Tests
                 damages.Add(System.Math.Max(1, (int)(d * (1f + p[6]))));
             }
             return damages;
+        }
+
+        // Keys pressed together for a frame, then let go.
+        private static void Press(params KeyCode[] keys)
+        {
+            foreach (KeyCode key in keys)
+            {
+                Input.SetKey(key, true);
+                EngineLoop.RunFrame();
+            }
+            foreach (KeyCode key in keys)
+            {
+                Input.SetKey(key, false);
+            }
+            EngineLoop.RunFrame();
+        }
+
+        private static ColliderData ColliderOf(HeroControl hero, int skill)
+        {
+            return hero.transform.Find("TCD-" + skill).GetComponent<ColliderData>();
         }
 
         // A seed whose damage roll is followed by a crit roll under the hero's crit rate.

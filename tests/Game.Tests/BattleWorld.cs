@@ -60,7 +60,13 @@ namespace Game.Tests
         /// </summary>
         public static HeroControl Hero(params int[] skillIds)
         {
-            GameObject go = Inactive("C001", "Player");
+            return Body("C001", "Player", skillIds);
+        }
+
+        /// <summary>The body of another hero ("C002".., tag Player) or of a hero's illusion ("SC001".., tag HidePlayer), built as Hero builds C001's.</summary>
+        public static HeroControl Body(string id, string tag, params int[] skillIds)
+        {
+            GameObject go = Inactive(id, tag);
             go.layer = (int)GameLayerEnum.Player;
             go.transform.position = new Vector3(HeroX, 0.05f, 0f);
             go.AddComponent<Rigidbody2D>().gravityScale = 3f;
@@ -90,7 +96,7 @@ namespace Game.Tests
                 ColliderData cd = dataGo.AddComponent<ColliderData>();
                 Set(cd, "m_iSkillID", skillId);
                 cd.colliderGo = box;
-                cd.m_strAttacker = "C001";
+                cd.m_strAttacker = id.Substring(id.Length - 4);
                 cd.m_fActiveTime = 0.3f;
                 cd.m_iDamageTime = 1;
                 cd.m_fDamageAmount = 1f;
@@ -233,6 +239,23 @@ namespace Game.Tests
             lineOut[0].GetComponent<TweenPosition>().AddOnFinished(warning.BossLineOut);
             form.SetActive(true);
             return warning;
+        }
+
+        /// <summary>The stage's cut-in screen (cFormCutIn): its group (with the voice's AudioSource) and the four heroes' pictures "SC001".. hidden; the spawned monsters' "MonsterGroup".</summary>
+        public static OBRERIX.CW.UI.UICutIn CutIn()
+        {
+            new GameObject("MonsterGroup").tag = "MonsterGroup";
+            GameObject form = Inactive("cFormCutIn", "cForm");
+            GameObject group = Child(form, "Group", Vector3.zero);
+            group.AddComponent<AudioSource>();
+            for (int i = 1; i <= 4; i++)
+            {
+                Child(group, "SC00" + i, Vector3.zero).SetActive(false);
+            }
+            group.SetActive(false);
+            OBRERIX.CW.UI.UICutIn cutIn = form.AddComponent<OBRERIX.CW.UI.UICutIn>();
+            form.SetActive(true);
+            return cutIn;
         }
 
         /// <summary>The patch's "Fx" bundle holding the named effect prefabs (blank: the engine's art is not written).</summary>

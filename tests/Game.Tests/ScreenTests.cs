@@ -88,7 +88,7 @@ namespace Game.Tests
         public void LearningASkillSpendsItsCostAndTheSkillIsLearnt()
         {
             PlayerStatus player = NewGame();
-            // 10500 (row 9 of C001's list) needs hero level 3 and 10100 at level 2; it costs 500.
+            // 10500 (row 5 of C001's list) needs hero level 3 and 10100 at level 2; it costs 500.
             CharacterBaseNode hero = player.GetChar("C001");
             player.AddExp(hero, 300);
             player.LevelUpSkill(hero, 10100);
@@ -100,7 +100,7 @@ namespace Game.Tests
 
             // Choosing the skill plays its preview; the hero's animator state calls back at the
             // clip's end (the ShowSkill behaviour of the engine's controller).
-            Tap(Part(skill, "SkillBase", 9));
+            Tap(Part(skill, "SkillBase", 5));
             ShowSkill clipEnd = ScriptableObject.CreateInstance<ShowSkill>();
             clipEnd.m_strEndEvent = "idle";
             clipEnd.OnStateUpdate(Part(skill, "C001").GetComponent<Animator>(), new AnimatorStateInfo(1f), 0);

@@ -331,7 +331,7 @@ namespace Game.Tests
         /// The HUD (cFormControl) with the parts its Start, Show and Hide reach, the buttons and effects
         /// the tutorial points raise, and the "found" label (its fade and rise tweens).
         /// </summary>
-        private static UIControl Hud()
+        internal static UIControl Hud()
         {
             GameObject hud = EventWorld.Form("cFormControl");
             GameObject group = EventWorld.Child(hud, "Group");
@@ -342,7 +342,7 @@ namespace Game.Tests
                 EventWorld.Child(group, name).AddComponent<UISprite>();
             }
             foreach (string name in new[] { "BtnRightEffect", "BtnUpEffect", "BtnLfetEffect", "BtnDownEffect", "BtnAtkEffect",
-                "BtnJumpEffect", "BtnSkillEffect", "BossHead" })
+                "BtnJumpEffect", "BtnSkillEffect", "BtnBigSkillEffect", "BossHead" })
             {
                 GameObject effect = EventWorld.Child(group, name);
                 effect.AddComponent<UITexture>();
