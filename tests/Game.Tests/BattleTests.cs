@@ -341,6 +341,7 @@ namespace Game.Tests
         public void LearntDownUpAndBigSkillsCostTheirRowsMpAndTheIllusionsBigSkillShowsTheCutIn()
         {
             PlayerStatus player = BattleWorld.Begin(29);
+            BattleWorld.FxBundle("C001_FXE110");   // the illusion's effect
             TownTests.Hud();
             OBRERIX.CW.UI.UICutIn cutIn = BattleWorld.CutIn();
             HeroControl hero = BattleWorld.Hero(Down, Up, Big);
@@ -390,6 +391,38 @@ namespace Game.Tests
             Press(KeyCode.DownArrow);
             Assert.True(cutIn.transform.Find("Group/SC001").gameObject.activeInHierarchy);
             GameGlobal.m_bChangeBigSkill = false;
+        }
+
+        [Fact]
+        public void HeroChosenOnTheChangeScreenTakesOverAndHitsWithItsOwnSkillRows()
+        {
+            PlayerStatus player = BattleWorld.Begin(31);
+            player.AddCharacterData("C002");   // as the console's addchar or a new game's data gives it
+            BattleWorld.FxBundle("C002_FXE110F");   // the change's effect
+            TownTests.Hud();
+            OBRERIX.CW.UI.UIChangeCharacter change = ScreenTree.ChangeCharacter(new GameObject("UI Root"));
+            HeroControl c001 = BattleWorld.Hero();
+            HeroControl c002 = BattleWorld.Body("C002", "Player", 20100);
+            BattleWorld.Body("SC002", "HidePlayer");
+            player.GetCharacter();
+            c001.gameObject.SetActive(true);
+            NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);
+            BattleWorld.Frames(0.5f);
+
+            change.Show();
+            ScreenTree.Tap(ScreenTree.Part(change, "BtnCharacter", 1));
+            ScreenTree.Tap(ScreenTree.Part(change, "BtnYes"));
+            BattleWorld.Frames(1.5f);
+            Assert.Equal("C002", player.m_strUseCharID);
+            Assert.True(c002.gameObject.activeSelf && !c001.gameObject.activeSelf);
+
+            Press(KeyCode.LeftArrow);
+            Assert.True(c002.GetComponent<Animator>().GetBool("Atk"));
+            int hp = monster.monsterStatus.m_iNowHp;
+            BattleWorld.Strike(c002, 20100);
+            BattleWorld.Frames(0.1f);
+            Assert.True(monster.monsterStatus.m_iNowHp < hp);
+            Assert.Equal(20101, monster.monsterStatus.getLastHurtData(ColliderOf(c002, 20100)).skillData.ID);
         }
 
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be

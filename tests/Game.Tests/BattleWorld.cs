@@ -84,6 +84,8 @@ namespace Game.Tests
             Child(go, "Shadow", Vector3.zero);
             Child(go, "FX_Defense", Vector3.zero);
             HeroControl hero = go.AddComponent<HeroControl>();
+            hero.m_Weapon = Child(go, "Weapon", Vector3.zero);   // the weapon carried beside the body (C003's ball), put away
+            hero.m_Weapon.SetActive(false);
             foreach (int skillId in skillIds)
             {
                 GameObject box = Child(go, HitBox + skillId, new Vector3(1.5f, 1f, 0f));

@@ -219,6 +219,33 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The stage's hero change screen: the portrait, name and confirm button, and per hero a button
+        /// (shown by Start for an owned hero) with its press effect, level label and lock.
+        /// </summary>
+        public static UIChangeCharacter ChangeCharacter(GameObject root)
+        {
+            GameObject form = Form(root, "cFormChangeCharacter");
+            GameObject group = Hidden(form, "Group");
+            TouchEffect(group);
+            Node(group, "HeadImage", typeof(UISprite));
+            Node(group, "NameImage", typeof(UISprite));
+            Node(group, "CharacterImage", typeof(UITexture));
+            Button(group, "BtnYes");
+            Hidden(group, "BtnYesDown", typeof(UISprite));
+            for (int i = 0; i < Heroes.Length; i++)
+            {
+                GameObject hero = Hidden(group, "BtnCharacter", typeof(UISprite), typeof(BoxCollider));
+                BtnIndex index = hero.AddComponent<BtnIndex>();
+                index.m_iIndex = i;
+                index.m_strMsg = Heroes[i];
+                Hidden(group, "BtnEffect", typeof(UISprite)).AddComponent<ImageData>().m_iIndex = i;
+                Text(group, "LabelLV", i);
+                Node(group, "BtnCharacterClose", typeof(UISprite)).AddComponent<BtnIndex>().m_iIndex = i;
+            }
+            return form.AddComponent<UIChangeCharacter>();
+        }
+
+        /// <summary>
         /// The nth object of that name in the screen's tree (depth first, in build order).
         /// </summary>
         public static GameObject Part(Component screen, string name, int nth = 0)

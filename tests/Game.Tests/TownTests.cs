@@ -329,7 +329,7 @@ namespace Game.Tests
 
         /// <summary>
         /// The HUD (cFormControl) with the parts its Start, Show and Hide reach, the buttons and effects
-        /// the tutorial points raise, and the "found" label (its fade and rise tweens).
+        /// the tutorial points raise, the seven buff icons, and the "found" label (its fade and rise tweens).
         /// </summary>
         internal static UIControl Hud()
         {
@@ -351,6 +351,13 @@ namespace Game.Tests
             foreach (string name in new[] { "LabelPlayerLV", "LabelAmount1", "LabelAmount2" })
             {
                 EventWorld.Child(group, name).AddComponent<UILabel>();
+            }
+            for (int i = 0; i < 7; i++)
+            {
+                GameObject buff = EventWorld.Child(group, "BuffIcon");
+                buff.AddComponent<UISprite>();
+                buff.AddComponent<TweenAlpha>().enabled = false;
+                buff.AddComponent<BuffData>().m_iIndex = i;
             }
             EventWorld.Child(group, "ItemIcon1").AddComponent<UITexture>();
             EventWorld.Child(group, "ItemIcon2").AddComponent<UITexture>();
