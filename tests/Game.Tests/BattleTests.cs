@@ -425,6 +425,48 @@ namespace Game.Tests
             Assert.Equal(20101, monster.monsterStatus.getLastHurtData(ColliderOf(c002, 20100)).skillData.ID);
         }
 
+        [Fact]
+        public void BattleItemsRestoreTheirSkillRowsHpAndMpWaitForTheCooldownAndTheTonicRaisesAttack()
+        {
+            PlayerStatus player = BattleWorld.Begin(37);
+            OBRERIX.CW.UI.UIControl hud = TownTests.Hud();
+            HeroControl hero = BattleWorld.Hero();
+            player.m_goPlayer = hero.gameObject;   // as the stage's move screen records it on waking
+            player.AddItem(101, 3, false);
+            player.AddItem(102, 2, false);
+            player.AddItem(201, 1, false);
+            CharacterBaseNode c001 = player.GetChar("C001");
+            System.Func<int, int> slot = id => player.m_BackpackList.FindIndex(b => b.m_ItemDataNode.m_iID == id);
+            c001.m_iBattleItem1 = slot(101);   // as the backpack's Use puts battle items in the two slots
+            c001.m_iBattleItem2 = slot(102);
+            BattleWorld.Frames(0.5f);   // the hero lands and shows the HUD
+
+            // 101: HP back by its skill row, then nothing until the row's cooldown has passed.
+            SkillDataNode potion = OBRERIX.CW.Game.SkillData.GetSkillDataNode(OBRERIX.CW.Game.ItemData.GetItemDataNode(101).m_iSkillID);
+            player.m_iNowHp = 10;
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(10 + potion.m_iHP, player.m_iNowHp);
+            Assert.Equal(2, player.m_BackpackList[slot(101)].m_iAmount);
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(2, player.m_BackpackList[slot(101)].m_iAmount);
+            BattleWorld.Frames(potion.m_fCDTime + 0.1f);
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(10 + 2 * potion.m_iHP, player.m_iNowHp);
+
+            // 102: MP back.
+            SkillDataNode ether = OBRERIX.CW.Game.SkillData.GetSkillDataNode(OBRERIX.CW.Game.ItemData.GetItemDataNode(102).m_iSkillID);
+            player.m_iNowMp = 0;
+            EventWorld.Tap(hud, "ItemIcon2");
+            Assert.Equal(ether.m_iMP, player.m_iNowMp);
+
+            // 201 put in the second slot: its row's share of the level's attack, for its duration.
+            BattleWorld.Frames(ether.m_fCDTime + 0.1f);
+            c001.m_iBattleItem2 = slot(201);
+            EventWorld.Tap(hud, "ItemIcon2");
+            Assert.Equal((int)(OBRERIX.CW.Game.LevelData.GetCharacterDataNode("C001", c001.m_iLevel).m_iAtk * 0.1f), player.m_iBuffAddAtk);
+            Assert.Single(player.m_BuffList);
+        }
+
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
         // row 1's damage (at least 1). Returns the formula's damage before that minimum.
         private static int AssertHit(int skill, float damageAmount, int seed, bool crit)
