@@ -467,6 +467,26 @@ namespace Game.Tests
             Assert.Single(player.m_BuffList);
         }
 
+        [Fact]
+        public void SerpentBossRunsItsTableIntentCarryingTheFightingWallsAndUsesItsSkills()
+        {
+            BattleWorld.Begin(41);
+            GameObject[] walls = BattleWorld.FightingWalls();
+            BattleWorld.Hero();
+            NewMonsterControl boss = BattleWorld.Monster(322399, -10f, true);   // AI group "322399": intent BB012
+            BaseBattleSkillData bite = boss.getSkillData(0, true);   // 3301, on the prefab's "SD-01"
+            GameGlobal.m_bFighting = true;   // as the stage's boss point starts the fight
+            BattleWorld.Frames(4.5f);
+
+            Assert.IsType<AIIntent_BB012>(boss.aiControl.nowAiRow.intent);
+            Assert.True(boss.transform.position.x > -9f, "the serpent does not run: " + boss.transform.position.x);
+            float wall = boss.transform.position.x + 6f;   // 6 ahead of the running serpent (as of the last physics step)
+            Assert.InRange(walls[0].transform.position.x, wall - 0.3f, wall);
+            Assert.Equal(walls[0].transform.position.x, GameCameraFollow.Inst.minFightingX);
+            Assert.True(bite.lastExecuteTime > 0f, "its first skill was not used");
+            GameGlobal.m_bFighting = false;
+        }
+
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
         // row 1's damage (at least 1). Returns the formula's damage before that minimum.
         private static int AssertHit(int skill, float damageAmount, int seed, bool crit)
