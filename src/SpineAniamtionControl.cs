@@ -555,12 +555,13 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
 
     #region 強制撥放將中斷List內的所有動畫
     // Unhooking HandleEnd and clearing the name makes the assignment below restart the animation
-    // even when the name is the same. HandleEnd is attached again only when the state object
-    // changes.
+    // even when the name is the same, without reporting the cleared one. HandleEnd is attached
+    // again for the animation that follows.
     if( param.resetWhenSameAnim )
     {
       _animation.state.End -= HandleEnd;
       _animation.AnimationName = null;
+      _animation.state.End += HandleEnd;
     }
     #endregion
 

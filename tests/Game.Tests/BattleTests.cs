@@ -181,6 +181,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChestHitWithItsItemAtHandTakesTheItemAndStartsItsFight()
+        {
+            PlayerStatus player = BattleWorld.Begin(43);
+            GameGlobal.OnStartBattle();
+            GameObject[] walls = BattleWorld.FightingWalls();
+            HeroControl hero = BattleWorld.Hero(Physical);
+            InteractiveControl chest = BattleWorld.MapObject(2, 434343, 2.5f);   // UseItem "301,1" -> Monster "4"
+            BattleWorld.Frames(0.6f);
+
+            BattleWorld.Strike(hero, Physical);   // without the coin the hit only plays its hit animation
+            BattleWorld.Frames(0.2f);
+            Assert.False(chest.hadExecuted);
+
+            player.AddItem(301, 1, false);
+            BattleWorld.Strike(hero, Physical);
+            BattleWorld.Frames(2f);
+            Assert.True(chest.hadExecuted);
+            Assert.False(player.UseQuestItemByID(301, 1));   // the coin is taken (from the backpack when the stage ends)
+            Assert.True(GameGlobal.m_bFighting, "the fight did not start");
+            Assert.True(walls[0].GetComponent<BoxCollider2D>().enabled);
+            GameGlobal.m_bFighting = false;
+        }
+
+        [Fact]
         public void MonsterSkillHitCutsHeroHpUnlessDefendedAndTheLastHpKillsHero()
         {
             PlayerStatus player = BattleWorld.Begin(3);
