@@ -205,6 +205,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThunderBallPointDropsItsDefaultMonsterWhichBlowsUpWithItsSkill()
+        {
+            BattleWorld.Begin(47);
+            BattleWorld.MonsterBundle(16);
+            BattleWorld.Terraces();
+            MapUtility.ClearTerraceData();
+            GameObject scene = GameObject.Find("Scene_01");   // the stage's shown sub-scene
+            BattleWorld.Hero();
+            GameObject area = new GameObject("ThunderBallPoint");
+            area.SetActive(false);
+            area.transform.parent = scene.transform;
+            area.transform.position = new Vector3(2f, 3f, 0f);
+            area.AddComponent<BoxCollider2D>().size = new Vector2(4f, 1f);
+            area.AddComponent<ThunderBallPoint>();   // the scene's point with its default monster id
+            area.SetActive(true);
+
+            NewMonsterControl ball = null;
+            Assert.True(EventWorld.RunUntil(() => (ball = Object.FindObjectOfType<NewMonsterControl>()) != null, 400), "no ball fell");
+            Assert.Equal(16, ball.monsterID);
+            BaseBattleSkillData blowUp = ball.getSkillData(0, true);
+            BattleWorld.Frames(3.5f);
+            Assert.Equal(3001, blowUp.skillData.ID);
+            Assert.True(blowUp.lastExecuteTime > 0f, "the ball did not blow up");
+        }
+
+        [Fact]
         public void MonsterSkillHitCutsHeroHpUnlessDefendedAndTheLastHpKillsHero()
         {
             PlayerStatus player = BattleWorld.Begin(3);
