@@ -9,6 +9,7 @@ namespace Game.Tests
     public class BattleTests
     {
         private const int Physical = 10100, Magic = 10200, Poison = 10300;   // hero skills, data rows id + level 1
+        private const int Down = 10900, Up = 11100, Big = 11000;   // C001's skills learnt later: down, up and big
 
         [Fact]
         public void HeroHitLowersMonsterHpByFormulaRowOne()
@@ -180,6 +181,56 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChestHitWithItsItemAtHandTakesTheItemAndStartsItsFight()
+        {
+            PlayerStatus player = BattleWorld.Begin(43);
+            GameGlobal.OnStartBattle();
+            GameObject[] walls = BattleWorld.FightingWalls();
+            HeroControl hero = BattleWorld.Hero(Physical);
+            InteractiveControl chest = BattleWorld.MapObject(2, 434343, 2.5f);   // UseItem "301,1" -> Monster "4"
+            BattleWorld.Frames(0.6f);
+
+            BattleWorld.Strike(hero, Physical);   // without the coin the hit only plays its hit animation
+            BattleWorld.Frames(0.2f);
+            Assert.False(chest.hadExecuted);
+
+            player.AddItem(301, 1, false);
+            BattleWorld.Strike(hero, Physical);
+            BattleWorld.Frames(2f);
+            Assert.True(chest.hadExecuted);
+            Assert.False(player.UseQuestItemByID(301, 1));   // the coin is taken (from the backpack when the stage ends)
+            Assert.True(GameGlobal.m_bFighting, "the fight did not start");
+            Assert.True(walls[0].GetComponent<BoxCollider2D>().enabled);
+            GameGlobal.m_bFighting = false;
+        }
+
+        [Fact]
+        public void ThunderBallPointDropsItsDefaultMonsterWhichBlowsUpWithItsSkill()
+        {
+            BattleWorld.Begin(47);
+            BattleWorld.MonsterBundle(16);
+            BattleWorld.Terraces();
+            MapUtility.ClearTerraceData();
+            GameObject scene = GameObject.Find("Scene_01");   // the stage's shown sub-scene
+            BattleWorld.Hero();
+            GameObject area = new GameObject("ThunderBallPoint");
+            area.SetActive(false);
+            area.transform.parent = scene.transform;
+            area.transform.position = new Vector3(2f, 3f, 0f);
+            area.AddComponent<BoxCollider2D>().size = new Vector2(4f, 1f);
+            area.AddComponent<ThunderBallPoint>();   // the scene's point with its default monster id
+            area.SetActive(true);
+
+            NewMonsterControl ball = null;
+            Assert.True(EventWorld.RunUntil(() => (ball = Object.FindObjectOfType<NewMonsterControl>()) != null, 400), "no ball fell");
+            Assert.Equal(16, ball.monsterID);
+            BaseBattleSkillData blowUp = ball.getSkillData(0, true);
+            BattleWorld.Frames(3.5f);
+            Assert.Equal(3001, blowUp.skillData.ID);
+            Assert.True(blowUp.lastExecuteTime > 0f, "the ball did not blow up");
+        }
+
+        [Fact]
         public void MonsterSkillHitCutsHeroHpUnlessDefendedAndTheLastHpKillsHero()
         {
             PlayerStatus player = BattleWorld.Begin(3);
@@ -336,6 +387,156 @@ namespace Game.Tests
             Assert.Equal(def, status.m_iDef);
         }
 
+        [Fact]
+        public void LearntDownUpAndBigSkillsCostTheirRowsMpAndTheIllusionsBigSkillShowsTheCutIn()
+        {
+            PlayerStatus player = BattleWorld.Begin(29);
+            BattleWorld.FxBundle("C001_FXE110");   // the illusion's effect
+            TownTests.Hud();
+            OBRERIX.CW.UI.UICutIn cutIn = BattleWorld.CutIn();
+            HeroControl hero = BattleWorld.Hero(Down, Up, Big);
+            BattleWorld.Body("SC001", "HidePlayer");
+            player.GetCharacter();             // the stage's UIMove picks the hero bodies as it wakes (hiding them)
+            hero.gameObject.SetActive(true);   // and the stage shows C001
+            NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);
+            GameGlobal.OnStartBattle();
+            BattleWorld.Frames(0.5f);   // the hero lands and shows the HUD
+            CharacterBaseNode c001 = player.GetChar("C001");
+            foreach (int skill in new[] { Down, Up, Big })
+            {
+                player.LearnSkill(c001, skill);   // as the skill screen's Learn does
+            }
+            Animator animator = hero.GetComponent<Animator>();
+            MonsterStatus status = monster.monsterStatus;
+
+            // Down + attack, up + attack, up + defence: each costs its level-1 row's MP and its hit uses that row.
+            // The animator's state behaviours (DownAtk, UpAtk, GatherAtk) end each move at its clip's end.
+            var moves = new (KeyCode, KeyCode, int, string, StateMachineBehaviour)[]
+            {
+                (KeyCode.S, KeyCode.LeftArrow, Down, "AtkDown", ScriptableObject.CreateInstance<DownAtk>()),
+                (KeyCode.W, KeyCode.LeftArrow, Up, "AtkUp", ScriptableObject.CreateInstance<UpAtk>()),
+                (KeyCode.W, KeyCode.DownArrow, Big, "GatherAtk", ScriptableObject.CreateInstance<GatherAtk>()),
+            };
+            foreach (var (dir, button, skill, state, end) in moves)
+            {
+                player.AddMp(player.m_iMaxMp);
+                int mp = player.m_iNowMp;
+                Press(dir, button);
+                Assert.True(animator.GetBool(state), state);
+                Assert.Equal(mp - OBRERIX.CW.Game.SkillData.GetConsumeMP(skill + 1), player.m_iNowMp);
+                BattleWorld.Strike(hero, skill);
+                BattleWorld.Frames(0.1f);
+                Assert.Equal(skill + 1, status.getLastHurtData(ColliderOf(hero, skill)).skillData.ID);
+                end.OnStateUpdate(animator, new AnimatorStateInfo(1f), 0);
+                BattleWorld.Frames(0.5f);
+            }
+
+            // Once the stage that opens the illusion is cleared: down + defence changes the hero, and the big skill button shows the cut-in.
+            c001.m_bCanUnreal = true;
+            Press(KeyCode.S, KeyCode.DownArrow);
+            Assert.True(player.m_bChange);
+            ScriptableObject.CreateInstance<ChangeEnd>().OnStateUpdate(animator, new AnimatorStateInfo(1f), 0);
+            BattleWorld.Frames(1.5f);
+            Assert.True(GameObject.Find("BtnBigSkill").activeSelf);
+            Press(KeyCode.DownArrow);
+            Assert.True(cutIn.transform.Find("Group/SC001").gameObject.activeInHierarchy);
+            GameGlobal.m_bChangeBigSkill = false;
+        }
+
+        [Fact]
+        public void HeroChosenOnTheChangeScreenTakesOverAndHitsWithItsOwnSkillRows()
+        {
+            PlayerStatus player = BattleWorld.Begin(31);
+            player.AddCharacterData("C002");   // as the console's addchar or a new game's data gives it
+            BattleWorld.FxBundle("C002_FXE110F");   // the change's effect
+            TownTests.Hud();
+            OBRERIX.CW.UI.UIChangeCharacter change = ScreenTree.ChangeCharacter(new GameObject("UI Root"));
+            HeroControl c001 = BattleWorld.Hero();
+            HeroControl c002 = BattleWorld.Body("C002", "Player", 20100);
+            BattleWorld.Body("SC002", "HidePlayer");
+            player.GetCharacter();
+            c001.gameObject.SetActive(true);
+            NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);
+            BattleWorld.Frames(0.5f);
+
+            change.Show();
+            ScreenTree.Tap(ScreenTree.Part(change, "BtnCharacter", 1));
+            ScreenTree.Tap(ScreenTree.Part(change, "BtnYes"));
+            BattleWorld.Frames(1.5f);
+            Assert.Equal("C002", player.m_strUseCharID);
+            Assert.True(c002.gameObject.activeSelf && !c001.gameObject.activeSelf);
+
+            Press(KeyCode.LeftArrow);
+            Assert.True(c002.GetComponent<Animator>().GetBool("Atk"));
+            int hp = monster.monsterStatus.m_iNowHp;
+            BattleWorld.Strike(c002, 20100);
+            BattleWorld.Frames(0.1f);
+            Assert.True(monster.monsterStatus.m_iNowHp < hp);
+            Assert.Equal(20101, monster.monsterStatus.getLastHurtData(ColliderOf(c002, 20100)).skillData.ID);
+        }
+
+        [Fact]
+        public void BattleItemsRestoreTheirSkillRowsHpAndMpWaitForTheCooldownAndTheTonicRaisesAttack()
+        {
+            PlayerStatus player = BattleWorld.Begin(37);
+            OBRERIX.CW.UI.UIControl hud = TownTests.Hud();
+            HeroControl hero = BattleWorld.Hero();
+            player.m_goPlayer = hero.gameObject;   // as the stage's move screen records it on waking
+            player.AddItem(101, 3, false);
+            player.AddItem(102, 2, false);
+            player.AddItem(201, 1, false);
+            CharacterBaseNode c001 = player.GetChar("C001");
+            System.Func<int, int> slot = id => player.m_BackpackList.FindIndex(b => b.m_ItemDataNode.m_iID == id);
+            c001.m_iBattleItem1 = slot(101);   // as the backpack's Use puts battle items in the two slots
+            c001.m_iBattleItem2 = slot(102);
+            BattleWorld.Frames(0.5f);   // the hero lands and shows the HUD
+
+            // 101: HP back by its skill row, then nothing until the row's cooldown has passed.
+            SkillDataNode potion = OBRERIX.CW.Game.SkillData.GetSkillDataNode(OBRERIX.CW.Game.ItemData.GetItemDataNode(101).m_iSkillID);
+            player.m_iNowHp = 10;
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(10 + potion.m_iHP, player.m_iNowHp);
+            Assert.Equal(2, player.m_BackpackList[slot(101)].m_iAmount);
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(2, player.m_BackpackList[slot(101)].m_iAmount);
+            BattleWorld.Frames(potion.m_fCDTime + 0.1f);
+            EventWorld.Tap(hud, "ItemIcon1");
+            Assert.Equal(10 + 2 * potion.m_iHP, player.m_iNowHp);
+
+            // 102: MP back.
+            SkillDataNode ether = OBRERIX.CW.Game.SkillData.GetSkillDataNode(OBRERIX.CW.Game.ItemData.GetItemDataNode(102).m_iSkillID);
+            player.m_iNowMp = 0;
+            EventWorld.Tap(hud, "ItemIcon2");
+            Assert.Equal(ether.m_iMP, player.m_iNowMp);
+
+            // 201 put in the second slot: its row's share of the level's attack, for its duration.
+            BattleWorld.Frames(ether.m_fCDTime + 0.1f);
+            c001.m_iBattleItem2 = slot(201);
+            EventWorld.Tap(hud, "ItemIcon2");
+            Assert.Equal((int)(OBRERIX.CW.Game.LevelData.GetCharacterDataNode("C001", c001.m_iLevel).m_iAtk * 0.1f), player.m_iBuffAddAtk);
+            Assert.Single(player.m_BuffList);
+        }
+
+        [Fact]
+        public void SerpentBossRunsItsTableIntentCarryingTheFightingWallsAndUsesItsSkills()
+        {
+            BattleWorld.Begin(41);
+            GameObject[] walls = BattleWorld.FightingWalls();
+            BattleWorld.Hero();
+            NewMonsterControl boss = BattleWorld.Monster(322399, -10f, true);   // AI group "322399": intent BB012
+            BaseBattleSkillData bite = boss.getSkillData(0, true);   // 3301, on the prefab's "SD-01"
+            GameGlobal.m_bFighting = true;   // as the stage's boss point starts the fight
+            BattleWorld.Frames(4.5f);
+
+            Assert.IsType<AIIntent_BB012>(boss.aiControl.nowAiRow.intent);
+            Assert.True(boss.transform.position.x > -9f, "the serpent does not run: " + boss.transform.position.x);
+            float wall = boss.transform.position.x + 6f;   // 6 ahead of the running serpent (as of the last physics step)
+            Assert.InRange(walls[0].transform.position.x, wall - 0.3f, wall);
+            Assert.Equal(walls[0].transform.position.x, GameCameraFollow.Inst.minFightingX);
+            Assert.True(bite.lastExecuteTime > 0f, "its first skill was not used");
+            GameGlobal.m_bFighting = false;
+        }
+
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
         // row 1's damage (at least 1). Returns the formula's damage before that minimum.
         private static int AssertHit(int skill, float damageAmount, int seed, bool crit)
@@ -397,6 +598,26 @@ namespace Game.Tests
                 damages.Add(System.Math.Max(1, (int)(d * (1f + p[6]))));
             }
             return damages;
+        }
+
+        // Keys pressed together for a frame, then let go.
+        private static void Press(params KeyCode[] keys)
+        {
+            foreach (KeyCode key in keys)
+            {
+                Input.SetKey(key, true);
+                EngineLoop.RunFrame();
+            }
+            foreach (KeyCode key in keys)
+            {
+                Input.SetKey(key, false);
+            }
+            EngineLoop.RunFrame();
+        }
+
+        private static ColliderData ColliderOf(HeroControl hero, int skill)
+        {
+            return hero.transform.Find("TCD-" + skill).GetComponent<ColliderData>();
         }
 
         // A seed whose damage roll is followed by a crit roll under the hero's crit rate.
