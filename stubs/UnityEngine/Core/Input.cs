@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input and Touch (Unity engine): reports no key, button or touch unless a caller sets one (stand-in setters below).
+// Stand-in for UnityEngine.Input and Touch (Unity engine): reports no mouse button, and no key or touch unless a caller sets one (stand-in setters below).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,13 +18,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_NextHeld = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_NextUp = new HashSet<KeyCode>();
-        static readonly bool[] s_Button = new bool[3];
-        static readonly bool[] s_ButtonDown = new bool[3];
-        static readonly bool[] s_ButtonUp = new bool[3];
-        static readonly bool[] s_NextButton = new bool[3];
-        static readonly bool[] s_NextButtonDown = new bool[3];
-        static readonly bool[] s_NextButtonUp = new bool[3];
-        static Vector3 s_MousePosition;
         static Touch[] s_Touches = new Touch[0];
 
         public static bool GetKey(KeyCode key)
@@ -44,17 +37,17 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button >= 0 && button < 3 && s_ButtonDown[button];
+            return false;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return button >= 0 && button < 3 && s_ButtonUp[button];
+            return false;
         }
 
         public static Vector3 mousePosition
         {
-            get { return s_MousePosition; }
+            get { return new Vector3(0f, 0f, 0f); }
         }
 
         public static int touchCount
@@ -89,26 +82,6 @@ namespace UnityEngine
             }
         }
 
-        // Stand-in only: presses or releases mouse button 0..2 (same frame rules as SetKey).
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            if (pressed && !s_NextButton[button])
-            {
-                s_NextButtonDown[button] = true;
-            }
-            else if (!pressed && s_NextButton[button])
-            {
-                s_NextButtonUp[button] = true;
-            }
-            s_NextButton[button] = pressed;
-        }
-
-        // Stand-in only: where the mouse is, in screen pixels (seen at once).
-        public static void SetMousePosition(Vector3 position)
-        {
-            s_MousePosition = position;
-        }
-
         // Stand-in only: the touches reported from now on (none: no arguments).
         public static void SetTouches(params Touch[] touches)
         {
@@ -120,14 +93,6 @@ namespace UnityEngine
             Swap(s_Held, s_NextHeld, false);
             Swap(s_Down, s_NextDown, true);
             Swap(s_Up, s_NextUp, true);
-            for (int i = 0; i < 3; i++)
-            {
-                s_Button[i] = s_NextButton[i];
-                s_ButtonDown[i] = s_NextButtonDown[i];
-                s_ButtonUp[i] = s_NextButtonUp[i];
-                s_NextButtonDown[i] = false;
-                s_NextButtonUp[i] = false;
-            }
         }
 
         static void Swap(HashSet<KeyCode> current, HashSet<KeyCode> next, bool clearNext)
@@ -148,12 +113,6 @@ namespace UnityEngine
             s_NextHeld.Clear();
             s_NextDown.Clear();
             s_NextUp.Clear();
-            for (int i = 0; i < 3; i++)
-            {
-                s_Button[i] = s_ButtonDown[i] = s_ButtonUp[i] = false;
-                s_NextButton[i] = s_NextButtonDown[i] = s_NextButtonUp[i] = false;
-            }
-            s_MousePosition = new Vector3(0f, 0f, 0f);
             s_Touches = new Touch[0];
         }
     }
