@@ -74,6 +74,9 @@ public class AIIntent_BB018 : BaseAIIntent {
 
     private void NewMonsterControl_OnBossDeadAndPlayedGroundAnim() {
         NewMonsterControl.OnBossDeadAndPlayedGroundAnim -= NewMonsterControl_OnBossDeadAndPlayedGroundAnim;
+        if (monsterControl == null || monsterControl.CacheGameObject == null) {
+            return;
+        }
         // Runs on the player object because this boss is inactive and cannot run coroutines.
         PlayerStatus.m_Instance.StartCoroutine(playSwitchAnim());
     }
