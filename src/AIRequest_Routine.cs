@@ -66,7 +66,7 @@ public class AIRequest_Routine : BaseAIRequest {
     protected override void _onAiDisable() {
 
         //取消註冊在物件上的事件
-        _waitSec = Time.time - _lastTime;
+        _waitSec = _lastTime + _waitSec - Time.time;
         aiRow.aiControl.onFixedUpdateEvent -= AiRow_onFixedUpdate;
     }
 
