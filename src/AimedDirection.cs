@@ -39,17 +39,18 @@ public class AimedDirection : CacheGobjTranComponent {
             _lastPoss.RemoveAt(0);
         }
 
-        // Averages step angles in degrees; angles near ±180 can average to an unexpected
-        // direction.
+        // Averages step directions as unit vectors, then converts the result to degrees.
         float sum = 0;
+        Vector2 dirSum = Vector2.zero;
         for (int i = 1; i < _lastPoss.Count; i++) {
-            sum += Mathf.Atan2(_lastPoss[i].y - _lastPoss[i - 1].y,
-                _lastPoss[i].x - _lastPoss[i - 1].x) * Mathf.Rad2Deg;
+            dirSum += new Vector2(_lastPoss[i].x - _lastPoss[i - 1].x,
+                _lastPoss[i].y - _lastPoss[i - 1].y).normalized;
         }
         // With one or two points there is at most one angle, so no division is needed.
         if (_lastPoss.Count > 2) {
-            sum /= _lastPoss.Count - 1;
+            dirSum /= _lastPoss.Count - 1;
         }
+        sum = Mathf.Atan2(dirSum.y, dirSum.x) * Mathf.Rad2Deg;
         // With under two stored points the sum is zero and the rotation resets to 0.
         CacheTransform.localRotation = Quaternion.Euler(0, 0, sum);
     }
