@@ -83,6 +83,7 @@ public class AnimationControl : CacheGobjTranComponent, IAnimationControl
         UnityAnimationEventHandler evn = CacheGameObject.GetComponent<UnityAnimationEventHandler>();
         if (evn != null)
         {
+            evn.onEvent -= this.UnityAnimEvenHandler_onEvent;
             evn.onEvent += this.UnityAnimEvenHandler_onEvent;
         }
 
@@ -91,9 +92,9 @@ public class AnimationControl : CacheGobjTranComponent, IAnimationControl
         {
             foreach (AnimationState state in _animation)
             {
-                // Dictionary.Add throws on a duplicate key, so calling initData twice on the same
-                // component would throw on the second call.
-                _animMap_name_state.Add(state.name, state);
+                // The indexer replaces an existing entry, so calling initData twice on the same
+                // component does not throw.
+                _animMap_name_state[state.name] = state;
             }
         }
     }
@@ -106,9 +107,13 @@ public class AnimationControl : CacheGobjTranComponent, IAnimationControl
         {
             _onAnimEndTime = -1f;
 
-            // When there is no end callback, _playingAnimParam stays set and isPlaying keeps
-            // returning true after the clip ends.
-            if (_playingAnimParam.onPlayEnd != null)
+            // When there is no end callback, _playingAnimParam is cleared directly so isPlaying
+            // returns false after the clip ends.
+            if (_playingAnimParam.onPlayEnd == null)
+            {
+                _playingAnimParam = null;
+            }
+            else
             {
                 string animName = _playingAnimParam.animName;
                 OnAnimationEndDelegate onEnd = _playingAnimParam.onPlayEnd;
@@ -342,7 +347,7 @@ public class AnimationControl : CacheGobjTranComponent, IAnimationControl
             ctrl = targetGo.AddComponent<AnimationControl>();
         }
         // initData runs every time Create is called, even when the component already exists, and
-        // it subscribes to the event handler again each time.
+        // it removes its earlier event subscription before subscribing again.
         ctrl.initData();
         return ctrl ;
     }
