@@ -76,7 +76,7 @@ public class AudioSourceData : MonoBehaviour
         AudioListener audioListener = gameObject.GetComponent<AudioListener>();
         if (audioListener != null)
         {
-            if (PlayerStatus.m_Instance.m_iMusicStatus == 0)
+            if (PlayerStatus.m_Instance != null && PlayerStatus.m_Instance.m_iMusicStatus == 0)
             {
                 if (m_AudioSource.clip == null)
                 {
@@ -100,7 +100,7 @@ public class AudioSourceData : MonoBehaviour
         }
         else
         {
-            if (PlayerStatus.m_Instance.m_iMusicStatus == 0)
+            if (PlayerStatus.m_Instance != null && PlayerStatus.m_Instance.m_iMusicStatus == 0)
                 m_AudioSource.mute = false;
             else
                 m_AudioSource.mute = true;
