@@ -101,8 +101,10 @@ public class BallMove : MonoBehaviour {
         {
             m_SkeletonAnimation.state.SetAnimation(0, strAniName, bLooop);
 
-            // Handlers are added on every call and removed only on completion, so calling again
-            // before completion subscribes them twice.
+            // Handlers from any earlier call are removed first, so each is subscribed once.
+            m_SkeletonAnimation.state.Event -= HandleEvent;
+            m_SkeletonAnimation.state.Complete -= HandleComplete;
+            m_SkeletonAnimation.state.Complete -= SkillHandleComplete;
             m_SkeletonAnimation.state.Event += HandleEvent;
             m_SkeletonAnimation.state.Complete += SkillHandleComplete;
         }
@@ -136,6 +138,9 @@ public class BallMove : MonoBehaviour {
         {
             m_SkeletonAnimation.state.SetAnimation(0 , strAniName , bLooop);
 
+            m_SkeletonAnimation.state.Event -= HandleEvent;
+            m_SkeletonAnimation.state.Complete -= HandleComplete;
+            m_SkeletonAnimation.state.Complete -= SkillHandleComplete;
             m_SkeletonAnimation.state.Event += HandleEvent;
             m_SkeletonAnimation.state.Complete += HandleComplete;
             
