@@ -725,6 +725,7 @@ public abstract class BaseMapObjControl : CacheGobjTranComponent
         }
 
         viewColliderCtrlProxy.setControl(tNew);
+        __viewColliders = null;
 
         if ( onChangeView != null ) {
             onChangeView(tOld);
@@ -970,8 +971,8 @@ public abstract class BaseMapObjControl : CacheGobjTranComponent
                     return null;
                 }
 
-                // The colliders are cached on first use. A later view change does not refresh this
-                // array.
+                // The colliders are cached on first use. A view change clears this array so it is
+                // read again.
                 __viewColliders = viewColliderCtrlProxy.control.GetComponents<Collider2D>();
             }
             return __viewColliders;
