@@ -359,6 +359,16 @@ public partial class BaseRoleControl
             tmSize.y = SmallerSize.y + 0.1f;
 		_hitGroundCollider.size = tmSize;
 
+        if (_biggerHitGroundCollider != null)
+            Destroy(_biggerHitGroundCollider);
+        if (_smallerHitGroundCollider != null)
+        {
+            _smallerHitGroundCollider.onTriggerEnter_ground -= _smallerHitGroundCollider_onTriggerEnter_ground;
+            _smallerHitGroundCollider.onTriggerExit_ground -= _smallerHitGroundCollider_onTriggerExit_ground;
+            Destroy(_smallerHitGroundCollider.CacheGameObject);
+            _smallerColliderIsEnterGround = false;
+        }
+
         // A new trigger box is added on every view change, extended down by BiggerSize.y, so its
         // bottom sits 0.2 below the main box.
         _biggerHitGroundCollider = CacheGameObject.AddComponent<BoxCollider2D>();
