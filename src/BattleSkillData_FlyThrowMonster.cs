@@ -88,7 +88,7 @@ public class BattleSkillData_FlyThrowMonster : BaseBattleSkillData
 		}
 		else
 		{
-			endExecute(true);
+			endExecute(false);
 		}
 	}
 
