@@ -83,6 +83,23 @@ public class BattleSkillData_Swallow : BaseBattleSkillData
 		// 漸變判斷失敗時，恢復回來
 		GameGlobal.m_bCameraMove = false;
 
+		// The hero was swallowed but the vomit ending did not restore everything.
+		if(this._hadEatHero)
+		{
+			if(this._heroCtrlOnHide != null && this._heroCtrlOnHide.CacheGameObject.activeSelf == false)
+			{
+				this._heroCtrlOnHide.CacheGameObject.SetActive(true);
+			}
+			if(GameCameraFollow.Inst.enabled == false)
+			{
+				GameCameraFollow.Inst.enabled = true;
+			}
+			if(this._step != StepEnum.Vomit && this._uiCtrl != null)
+			{
+				this._uiCtrl.Show();
+			}
+		}
+
 		this.owner.animCtrl.color = Color.white;
 		this.monsterOwner.canTurnRoundVal.removeData (_DescKey);
 		this.owner.viewScaleVal.RemoveVal(_DescKey);
