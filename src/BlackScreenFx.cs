@@ -23,7 +23,8 @@ public class BlackScreenFx : CacheGobjTranComponent
     /// </summary>
     public bool claimFadeIn { get; private set; }
     /// <summary>
-    /// Callbacks are added with += and are all run, then cleared, when the matching slide ends.
+    /// Callbacks are added with += and are all run, then cleared, when the matching slide ends,
+    /// or at once when the panel is already in that end state.
     /// </summary>
     private System.Action onFadeInEndInvokeOneTime;
     private System.Action onFadeOutEndInvokeOneTime;
@@ -60,7 +61,16 @@ public class BlackScreenFx : CacheGobjTranComponent
         Vector3 startPos;
         if (claimFadeIn)
         {
-            if (_state == StateEnum.FadedIn) return;
+            if (_state == StateEnum.FadedIn)
+            {
+                if (onFadeInEndInvokeOneTime != null)
+                {
+                    System.Action tempFunc = onFadeInEndInvokeOneTime;
+                    onFadeInEndInvokeOneTime = null;
+                    tempFunc();
+                }
+                return;
+            }
 
             _state = StateEnum.FadeIning;
             startPos = fadeInStrPos;
@@ -72,7 +82,16 @@ public class BlackScreenFx : CacheGobjTranComponent
         }
         else
         {
-            if (_state == StateEnum.FadedOut) return;
+            if (_state == StateEnum.FadedOut)
+            {
+                if (onFadeOutEndInvokeOneTime != null)
+                {
+                    System.Action tempFunc = onFadeOutEndInvokeOneTime;
+                    onFadeOutEndInvokeOneTime = null;
+                    tempFunc();
+                }
+                return;
+            }
 
             _state = StateEnum.FadeOuting;
             startPos = fadeInEndPos;
