@@ -97,11 +97,13 @@ public class BossPoint : MonoBehaviour
 				GameGlobal.m_bUncontrollable = false;
 				GameGlobal.m_bUncontrollable = false;
 				if (m_AudioSource_This == null) {
-					m_AudioSource_MainCamera.volume = 1.0f;
+					if (m_AudioSource_MainCamera != null)
+						m_AudioSource_MainCamera.volume = 1.0f;
 
 				} else {
 					m_AudioSource_This.Play ();
-					m_AudioSource_MainCamera.volume = 0.0f;
+					if (m_AudioSource_MainCamera != null)
+						m_AudioSource_MainCamera.volume = 0.0f;
 				}
 
 			} else {
