@@ -79,9 +79,9 @@ public class BubbleBox : MonoBehaviour {
 			float sizeX = Mathf.Abs(m_BoxCollider2D.size.x * m_BoxCollider2D.transform.lossyScale.x);
 			Rect rect = new Rect();
 			rect.size = new Vector2(sizeX, sizeY);
-			// The rect is centered on the box's localPosition, and bubble positions are set before
-			// parenting, so they are interpreted in the parent's space.
-			rect.center = new Vector2(m_BoxCollider2D.transform.localPosition.x, m_BoxCollider2D.transform.localPosition.y);
+			// The rect is centered on the box's world position, and bubble positions are set before
+			// parenting, so they are interpreted in world space.
+			rect.center = new Vector2(m_BoxCollider2D.transform.position.x, m_BoxCollider2D.transform.position.y);
 
 			go = Instantiate(m_goBubble, Vector3.zero, Quaternion.identity) as GameObject;
 			go.name = m_goBubble.name;
