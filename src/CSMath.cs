@@ -4,12 +4,11 @@ using System;
 public class CSMath
 {
 	/// <summary>
-	/// Both sbyte fields hold SByte.MinValue, and both byte fields hold Byte.MinValue, which is
-	/// zero.
+	/// The sbyte and byte fields hold the upper and lower bounds of their types.
 	/// </summary>
-	public static sbyte sbyteMax = SByte.MinValue;
+	public static sbyte sbyteMax = SByte.MaxValue;
 	public static sbyte sbyteMin = SByte.MinValue;
-	public static byte byteMax = Byte.MinValue;
+	public static byte byteMax = Byte.MaxValue;
 	public static byte byteMin = Byte.MinValue;
 
 	public static short shortMin = Int16.MinValue;
@@ -164,14 +163,14 @@ public class CSMath
 
 	public static float		   Bezier(float from, float to, float seg, float time)
 	{
-		// For example, from=0, to=10, seg=5 at time 0.5 gives 0 + 5 + 10*0.25 = 7.5. The endpoints
+		// For example, from=0, to=10, seg=5 at time 0.5 gives 0 + 5 + 0*0.25 = 5. The endpoints
 		// hold at time 0 and 1.
-		return from * (1.0f - time) + to * time + (from + seg * 2.0f) * time * (1.0f - time);
+		return from * (1.0f - time) + to * time + (seg * 2.0f - from - to) * time * (1.0f - time);
 	}
 
 	public static Vector3 	   BezierVector3(Vector3 from, Vector3 to, Vector3 seg, float time)
 	{
-		return from * (1.0f - time) + to * time + (from + seg * 2.0f) * time * (1.0f - time);
+		return from * (1.0f - time) + to * time + (seg * 2.0f - from - to) * time * (1.0f - time);
 	}
 
 	/// <summary>
