@@ -155,10 +155,10 @@ public class GameDataManager : DataSingleton<GameDataManager>
 						
 						try
 						{
-							// Convert.ChangeType uses the current culture, so "1.5" in a float
-							// column depends on the device locale. A failed cell is logged and the
+							// Convert.ChangeType uses the invariant culture, so "1.5" in a float
+							// column parses the same on every device locale. A failed cell is logged and the
 							// rest of the row still loads.
-							fieldInfo.SetValue(gameData, Convert.ChangeType(cellData, fieldInfo.FieldType));
+							fieldInfo.SetValue(gameData, Convert.ChangeType(cellData, fieldInfo.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 						}
 						catch (Exception ex)
 						{
