@@ -98,6 +98,7 @@ public class CameraFocusManager : MonoSingletonA<CameraFocusManager>
                     onFocusFunc(target, () => { });
                 // Tasks already queued are dropped without their callbacks.
                 this._waitFocusTasks.Clear();
+                GameGlobal.m_bUncontrollable = this._beforeUncontrollable;
                 return;
             }
 
@@ -110,7 +111,7 @@ public class CameraFocusManager : MonoSingletonA<CameraFocusManager>
             this._nowScene = this._beforeFocusScene;
             this._beforeCameraPos = GameCameraFollow.Inst.CacheTransform.position;
             this._beforeCameraIsFollowTarget = GameCameraFollow.Inst.isFollowTarget;
-            this._beforeHeroGo = MapUtility.HeroCtrl.CacheGameObject;
+            this._beforeHeroGo = MapUtility.HeroCtrl != null ? MapUtility.HeroCtrl.CacheGameObject : null;
             if (MapUtility.HeroCtrl != null)
             {
                 Animator anim = MapUtility.HeroCtrl.CacheGameObject.GetComponent<Animator>();
@@ -266,7 +267,7 @@ public class CameraFocusManager : MonoSingletonA<CameraFocusManager>
             GameCameraFollow.Inst.StartFollowHero();
 
             //設定回運鏡前的狀態
-            Vector3 heroPos = GameCameraFollow.Inst.getTargetFocusPos(this._beforeHeroGo.transform.position, false, true);
+            Vector3 heroPos = this._beforeHeroGo != null ? GameCameraFollow.Inst.getTargetFocusPos(this._beforeHeroGo.transform.position, false, true) : this._beforeCameraPos;
             GameCameraFollow.Inst.CacheTransform.position = heroPos;
 
             GameCameraFollow.Inst.isFollowTarget = this._beforeCameraIsFollowTarget;
@@ -297,7 +298,7 @@ public class CameraFocusManager : MonoSingletonA<CameraFocusManager>
         {
             //運鏡回主角
             float timeOut = Time.time + 1f;
-            Vector3 heroPos = GameCameraFollow.Inst.getTargetFocusPos(this._beforeHeroGo.transform.position, false, true);
+            Vector3 heroPos = this._beforeHeroGo != null ? GameCameraFollow.Inst.getTargetFocusPos(this._beforeHeroGo.transform.position, false, true) : this._beforeCameraPos;
             TweenPosition tween = TweenPosition.Begin(GameCameraFollow.Inst.CacheGameObject, 0.3f, heroPos);
             while (GameCameraFollow.Inst.CacheTransform.position != heroPos)
             {
