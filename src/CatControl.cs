@@ -79,6 +79,10 @@ public class CatControl : MonoBehaviour
 					gameObject.SetActive( true );
 					Walk();
 				}
+				else
+				{
+					gameObject.SetActive( false );
+				}
 			}
 			else
 			{
