@@ -262,12 +262,12 @@ public class ColliderUtility : MonoBehaviour
 
         float minX, maxX;
         GetColliderMinMaxX(collider, out minX, out maxX);
-        if (worldPoint.x < minX) return false;
-        if (worldPoint.x > maxX) return false;
+        if (worldPoint.x < Mathf.Min(minX, maxX)) return false;
+        if (worldPoint.x > Mathf.Max(minX, maxX)) return false;
 
         float offsetY = collider.size.y * 0.5f * tf.lossyScale.y;
 
-        float minY = pos.y + collider.offset.y - offsetY;
+        float minY = pos.y + collider.offset.y * tf.lossyScale.y - offsetY;
         // A positive distance tests the segment from y up to y + distance; zero or a negative
         // distance tests y + distance up to y. Example: y 0, distance 2 and a box at 1..3 give a
         // hit.
@@ -281,7 +281,7 @@ public class ColliderUtility : MonoBehaviour
         }
 
 
-        float maxY = pos.y + collider.offset.y + offsetY;
+        float maxY = pos.y + collider.offset.y * tf.lossyScale.y + offsetY;
         if (worldDistance > 0)
         {
             if (worldPoint.y > maxY) return false;
