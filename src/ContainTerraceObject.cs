@@ -67,7 +67,7 @@ public class ContainTerraceObject : CacheGobjTranComponent
             // 如過停用的話，要把玩家子物件重新放到 Scene 下，以免一起停用
             string playerTag = GameTagEnum.Player.ToString();
             string hidePlayerTag = GameTagEnum.HidePlayer.ToString();
-            for (int i = 0; i < this.CacheTransform.childCount; i++)
+            for (int i = this.CacheTransform.childCount - 1; i >= 0; i--)
             {
                 var item = this.CacheTransform.GetChild(i);
                 if (item.tag == playerTag || item.tag == hidePlayerTag)
