@@ -145,7 +145,7 @@ public class DebugSetting : MonoBehaviour
         }
         else if (_patchSelect == 2)
         {
-            OBRERIX.CW.AssetBundlesManager.Singleton.m_PatchUrl = OBRERIX.CW.AssetBundlesManager.Singleton.m_PatchUrl_Tw;
+            OBRERIX.CW.AssetBundlesManager.Singleton.m_PatchUrl = OBRERIX.CW.AssetBundlesManager.Singleton.m_PatchUrl_En;
         }
         else if (_patchSelect == 3)
         {
