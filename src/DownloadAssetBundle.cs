@@ -51,8 +51,7 @@ public class DownloadAssetBundle : MonoBehaviour
 		// failed download never sets saved, so this stays false.
 		if(www.isDone && saved)
 		{
-			// The coroutine was started from an IEnumerator, so stopping it by name string has no
-			// effect on it.
+			// The coroutine was started by name, so stopping it by name string ends it.
 			this.StopCoroutine("DownloadAndCache");
 			return true;
 		}
@@ -75,7 +74,7 @@ public class DownloadAssetBundle : MonoBehaviour
 		assetName = abNode.PkName;
 		version = newVersion;
 		saved = false;
-		this.StartCoroutine(DownloadAndCache());
+		this.StartCoroutine("DownloadAndCache");
 	}	
 
 	public void StopDownload()
