@@ -84,11 +84,11 @@ public class FlyEffect : MonoBehaviour
             UnityEngine.Debug.LogError("抓不到特效");
             return;
         }
-        // The effect is placed at the world origin, not at the projectile's position.
+        // The effect is placed at the projectile's position.
         golFxGO = GameObject.Instantiate(golEffect, Vector3.zero, Quaternion.identity) as GameObject;
         golFxGO.name = golEffect.name;
         golFxGO.transform.parent = null;
-        golFxGO.transform.localPosition = Vector3.zero;
+        golFxGO.transform.localPosition = this.transform.position;
 
         golFxGO.SetActive(false);
         // Toggling active off and on makes the new effect's enable logic run again.
