@@ -281,8 +281,8 @@ public class HitCollider : MonoBehaviour
 		{			
 			if(!isHurtHero)
 			{
-				// Buff bonuses are added to the stored fields, so they pile up on each call until
-				// SetData or HitMonster reloads the attack values.
+				// Buff bonuses are added to the stored fields; HitMonster puts the attack values
+				// back after each hit, so they do not pile up.
 				if(PlayerStatus.m_Instance.m_BuffList.Count != 0)
 				{
 					m_iAtk += PlayerStatus.m_Instance.m_iBuffAddAtk;
@@ -564,6 +564,8 @@ public class HitCollider : MonoBehaviour
 						{
 							ShowSkillEffect();
 							
+							m_bFrist			=	false;
+							
 							// A debuff is rolled only on the first hit of an activation, against a
 							// 0 to 100 percent rate.
 							if(m_SkillDataNode.m_iAdditionType != 0 && !PlayerStatus.m_Instance.m_bCantDeBuff)
@@ -719,6 +721,9 @@ public class HitCollider : MonoBehaviour
 		m_iTargetMDef		=	monsterControl.monsterStatus.m_iMDef;
 		
 		bool isCrit;
+		int iBaseAtk		=	m_iAtk;
+		int iBaseMAtk		=	m_iMAtk;
+		float fBaseCritRate	=	m_fCriticalRate;
 		int damage			= 	ComputeHurt( vecPos, out isCrit, false );
 		
 		// Flee mobs always take 1 damage unless the one-hit flag is set, and they skip the combo
@@ -787,6 +792,9 @@ public class HitCollider : MonoBehaviour
 			bhd							= 	new BattleHurtData(MapUtility.HeroCtrl, monsterControl, m_SkillDataNode, m_ColliderData, m_iExecuteCount, damage, m_fCriticalRate, isCrit, effectPos);
 		}
 		monsterControl.monsterStatus.SetHurtValue(bhd);
+		m_iAtk				=	iBaseAtk;
+		m_iMAtk				=	iBaseMAtk;
+		m_fCriticalRate		=	fBaseCritRate;
 		
 		//增加hero對怪物身上的buff
 		if(!monsterControl.isBoss && !monsterControl.isFleeMob && bhd.monsterVictim)
