@@ -121,6 +121,10 @@ public class InteractiveBehavior_DragToTarget : BaseInteractiveBehavior
 
         _control.isKinematicVal.removeData(_SetTriggerAndKinematicDesc);
         _control.isTriggerVal.removeData(_SetTriggerAndKinematicDesc);
+        if (_static == DragStatic.Carrying)
+        {
+            _HeroCarring = false;
+        }
         base._onDestroy();
     }
 
