@@ -121,6 +121,8 @@ public class InteractiveControl : BaseMapObjControl
         {
             _heroRigidbody.velocity = _orgHeroVelocity;
         }
+        _heroTrans = null;
+        _heroRigidbody = null;
     }
     #endregion
 
