@@ -101,6 +101,7 @@ public class InteractiveResult_Drop : BaseInteractiveResult
 			if (_onEndFunc != null)
 			{
 				_onEndFunc (this);
+				_onEndFunc = null;
 			}
 			return;
 		}
@@ -145,6 +146,7 @@ public class InteractiveResult_Drop : BaseInteractiveResult
 					if (_onEndFunc != null)
 					{
 						_onEndFunc (this);
+						_onEndFunc = null;
 					}
 				}
 			}
