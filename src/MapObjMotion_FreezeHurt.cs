@@ -31,6 +31,11 @@ public class MapObjMotion_FreezeHurt : BaseMapObjMotion<BaseAIData>
 
     protected override MapObjCheckResult _onCheckRequest(StringBuilder log)
     {
+        if (monsterControl == null)
+        {
+            return AddRequestLog(log, this, MapObjCheckResult.Fail, "非怪物物件，待修改成角色物件！");
+        }
+
         if (!monsterControl.isHurting)
         {
             return AddRequestLog(log, this, MapObjCheckResult.Fail, "非受擊狀態");
@@ -40,11 +45,6 @@ public class MapObjMotion_FreezeHurt : BaseMapObjMotion<BaseAIData>
         if (monsterControl.isFalling)
         {
             return AddRequestLog(log, this, MapObjCheckResult.Fail, "被擊倒狀態");
-        }
-
-        if (monsterControl == null)
-        {
-            return AddRequestLog(log, this, MapObjCheckResult.Fail, "非怪物物件，待修改成角色物件！");
         }
 
         if (!monsterControl.monsterStatus.haveBuff(_FreezeType))
