@@ -73,11 +73,14 @@ public class MapObjMotion_PalsyFall : BaseMapObjMotion<BaseAIData>
     }
 
     /// <summary>
-    /// Runs when hit-down ends, whether finished or cancelled; switches to the ground loop and
-    /// starts the shake effect only once, so repeated ends do not stack effects.
+    /// Runs when hit-down ends, whether finished or cancelled; once the motion is disabled it does
+    /// nothing. Otherwise it switches to the ground loop and starts the shake effect only once, so
+    /// repeated ends do not stack effects.
     /// </summary>
     private void onAnimPlayEnd_hitDown(IAnimationControl ctrl, string animName, bool isCancle)
     {
+        if (!enable)
+        { return; }
         roleControl.animCtrl.playAnimation(_animParam_ground);
         if (_fx == null)
         { _fx = _HurtShakeFx.PlayHurtShake(roleControl.CacheGameObject); }
