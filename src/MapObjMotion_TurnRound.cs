@@ -93,12 +93,12 @@ public class MapObjMotion_TurnRound : BaseMapObjMotion<MapObjMotion_TurnRound.Da
     }
 
     /// <summary>
-    /// endFunc runs here as well as in onAnimEnd, so a turn that finishes its animation and is then
-    /// disabled calls endFunc twice.
+    /// endFunc runs here only while the turn is still going, so a turn whose animation already
+    /// ended, and called endFunc in onAnimEnd, does not end twice.
     /// </summary>
     protected override void _onDisable()
     {
-        if (data.endFunc != null)
+        if (data.endFunc != null && roleControl.turnRounding)
         { data.endFunc(); }
     }
     /// <summary>
