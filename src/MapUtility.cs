@@ -20,6 +20,7 @@ public class MapUtility {
         _TerracesOnFighting = null;
         _TerracesMap_obj_rect.Clear();
         _SceneMap_Name_TerracesData.Clear();
+        _CachedNowSceneTerracesData = null;
     }
     public static ListHull<TerraceData> TerracesOnFighting {
         get {
