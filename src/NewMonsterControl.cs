@@ -823,6 +823,7 @@ public class NewMonsterControl : BaseRoleControl
     /// -1 means not dead. Status_onDead stores the death time here.
     /// </summary>
     float _onDeadTime = -1;
+    bool _bossDeadEventRaised;
     public override bool isDead
     {
         get
@@ -1203,7 +1204,7 @@ public class NewMonsterControl : BaseRoleControl
             {
                 this.setCantHurt(true, "已陣亡");
             }
-            if (isBoss && isDead)
+            if (isBoss && isDead && !_bossDeadEventRaised)
             {
                 if (OnBossDeadAndPlayedGroundAnim != null)
                 {
@@ -1226,8 +1227,10 @@ public class NewMonsterControl : BaseRoleControl
                     }
                     if (!invoked && Time.time - _onDeadTime > 5f)
                     {
+                        invoked = true;
                         OnBossDeadAndPlayedGroundAnim();
                     }
+                    _bossDeadEventRaised = invoked;
                 }
             }
 
