@@ -49,6 +49,7 @@ public class NewbieDataNode
 	{
 		NewbieDataNode newbieDataNode = new NewbieDataNode(this.m_strID);
 		newbieDataNode.m_iNowIndex = this.m_iNowIndex;
+		newbieDataNode.commands.Clear();
 		foreach(NBCommand commands in this.commands)
 		{
 			// The same command instances are added to the new list, so both nodes share them.
