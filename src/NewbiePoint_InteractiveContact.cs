@@ -125,15 +125,17 @@ public class NewbiePoint_InteractiveContact : MonoBehaviour
 			_HeroControl.StopAllAnimation();
 		}
 
+		m_iNowStep = 0;
 		GetComponent<BoxCollider2D>().enabled = false;
 		m_WallGroup.SetActive(true);
-		m_iNowStep = 0;
 	}
 
 	void OnTriggerExit2D(Collider2D other)
 	{
 		Debug.Log("OnTriggerExit2D");
 		if (!other.gameObject.tag.Equals("Player"))
+			return;
+		if (m_iNowStep != -1)
 			return;
 
 		// Leaving the trigger area removes the point, and OnDestroy cleans up the UI.
