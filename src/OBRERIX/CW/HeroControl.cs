@@ -2652,7 +2652,7 @@ namespace OBRERIX.CW
                 m_Shadow.localScale = new Vector3(fDevalue, fDevalue, fDevalue);
             }
 
-            if (Input.GetKeyDown(KeyCode.E))
+            if (PlayerStatus.m_Instance.m_bTest && Input.GetKeyDown(KeyCode.E))
             {
                 KoFlyDown(false, 200000, 5, false);
             }
