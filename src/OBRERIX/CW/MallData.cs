@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -173,21 +174,21 @@ namespace OBRERIX.CW
                     sData = sLine.Split('\t');
                     MobGroupDataNode Data = new MobGroupDataNode();
                     Data.m_iID = int.Parse(sData[0]);
-                    Data.m_fRate = float.Parse(sData[1]);
+                    Data.m_fRate = float.Parse(sData[1], CultureInfo.InvariantCulture);
                     //回合寶箱
                     List<int> iBoxIDList = new List<int>();
                     List<float> fBoxRateList = new List<float>();
                     iBoxIDList.Add(int.Parse(sData[2]));
-                    fBoxRateList.Add(float.Parse(sData[3]));
+                    fBoxRateList.Add(float.Parse(sData[3], CultureInfo.InvariantCulture));
 
                     iBoxIDList.Add(int.Parse(sData[4]));
                     // The box rates are stored as running totals, so a roll can take the first box
                     // whose value exceeds it. For example, raw rates 0.2, 0.3 and 0.1 are stored
                     // as 0.2, 0.5 and 0.6.
-                    fBoxRateList.Add(float.Parse(sData[5]) + float.Parse(sData[3]));
+                    fBoxRateList.Add(float.Parse(sData[5], CultureInfo.InvariantCulture) + float.Parse(sData[3], CultureInfo.InvariantCulture));
 
                     iBoxIDList.Add(int.Parse(sData[6]));
-                    fBoxRateList.Add(float.Parse(sData[7]) + float.Parse(sData[5]) + float.Parse(sData[3]));
+                    fBoxRateList.Add(float.Parse(sData[7], CultureInfo.InvariantCulture) + float.Parse(sData[5], CultureInfo.InvariantCulture) + float.Parse(sData[3], CultureInfo.InvariantCulture));
 
                     for (int i = 0; i < iBoxIDList.Count; i++)
                     {
@@ -206,7 +207,7 @@ namespace OBRERIX.CW
                             continue;
                         BoutDataNode oBoutData = new BoutDataNode();
                         oBoutData.m_strMonstrID = sData[i];
-                        oBoutData.m_fProduceTime = float.Parse(sData[i + 1]);
+                        oBoutData.m_fProduceTime = float.Parse(sData[i + 1], CultureInfo.InvariantCulture);
                         oBoutData.m_strMonsterAmount = sData[i + 2];
                         Data.m_BoutDataNodeList.Add(oBoutData);
                     }
