@@ -351,9 +351,9 @@ namespace OBRERIX.CW
 				}
 			}
 			m_iNowHp = hp;
-			// A positive minHp replaces the result outright, even when it lies above the computed
-			// HP.
-			if (minHp > 0) {
+			// A positive minHp acts as a floor: the result is raised to it only when it lies below
+			// that minimum.
+			if (minHp > 0 && m_iNowHp < minHp) {
 				m_iNowHp = minHp;
 			}
 			// While immortal, HP stops at 1 and the death branch cannot run.
