@@ -1636,7 +1636,7 @@ namespace OBRERIX.CW
             }
             else
             {
-                if (m_DeBuffNode != null && m_DeBuffNode.m_iType != 6)
+                if (m_DeBuffNode == null || m_DeBuffNode.m_iType != 6)
                 {
                     Vector3 _vector = m_goHidePlayer.transform.localScale;
                     m_goHidePlayer.transform.localScale = new Vector3(_vector.x * 0.5f, _vector.y * 0.5f, _vector.z * 0.5f);
