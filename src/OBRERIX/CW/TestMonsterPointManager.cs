@@ -69,7 +69,7 @@ namespace OBRERIX.CW
                 try
                 {
                     // 解析 col
-                    string[] cols = line.Split("\t"[0]);
+                    string[] cols = line.TrimEnd('\r').Split("\t"[0]);
                     // PointID, PointData
 
                     // 新增一個TestMonsterPointNode
