@@ -2017,7 +2017,7 @@ namespace OBRERIX.CW.UI
                     this.ReSetWearingImageVisible();
                     // The item description is refreshed for the new character only when a backpack
                     // cell, not an equip slot, is selected.
-                    if (!this.m_bCheckLeft)
+                    if (!this.m_bCheckLeft && (this.m_iBackpackIndex >= 0) && (this.m_iBackpackIndex < PlayerStatus.m_Instance.m_BackpackList.Count))
                     {
                         this.SetSelectData();
                     }
