@@ -665,6 +665,7 @@ namespace OBRERIX.CW.UI
 				m_MaterialItemNodeList[i].m_ItemIcon.GetComponent<UITexture>().mainTexture = icon;
 				m_MaterialItemNodeList[i].m_LabelCount.Text = _BuildingLevelDataNode.m_BuildingMaterialNodeList[i].m_iAmount.ToString();
 				m_MaterialItemNodeList[i].m_ItemBase.GetComponent<MaterialData>().m_iID = _BuildingLevelDataNode.m_BuildingMaterialNodeList[i].m_iMaterialID;
+				m_MaterialItemNodeList[i].m_ItemBase.GameObject.SetActive(true);
 
 				string str = string.Empty;
 				if ( iHaveAmount < _BuildingLevelDataNode.m_BuildingMaterialNodeList[i].m_iAmount )
@@ -680,6 +681,15 @@ namespace OBRERIX.CW.UI
 				}
 
 				m_MaterialItemNodeList[i].m_LabelHave.Text = str;
+			}
+
+			for ( int i = _BuildingLevelDataNode.m_BuildingMaterialNodeList.Count ; i < m_MaterialItemNodeList.Count ; i++ )
+			{
+				m_MaterialItemNodeList[i].m_ItemIcon.Texture = null;
+				m_MaterialItemNodeList[i].m_LabelCount.Text = string.Empty;
+				m_MaterialItemNodeList[i].m_LabelHave.Text = string.Empty;
+				m_MaterialItemNodeList[i].m_ItemBase.GetComponent<MaterialData>().m_iID = 0;
+				m_MaterialItemNodeList[i].m_ItemBase.GameObject.SetActive(false);
 			}
 
 			if ( bIsVisual )
