@@ -185,6 +185,11 @@ namespace OBRERIX.CW.UI
 			m_bCantUse = true;
 			m_HeadImage.GetComponent<UISprite>().color = new Color(0.31f,0.31f,0.31f);
 		}
+		else
+		{
+			m_bCantUse = false;
+			m_HeadImage.GetComponent<UISprite>().color = Color.white;
+		}
 
 		for(int i=0;i<PlayerStatus.m_Instance.m_CharList.Count;i++)
 		{
