@@ -36,6 +36,11 @@ namespace OBRERIX.CW.UI
         //成就提示開關
         private bool m_bAchievementPrompt;
 
+        //成就與怪物按鈕原始位置
+        private Vector3 m_vAchievementPos;
+        private Vector3 m_vMonsterPos;
+        private bool m_bBtnPosSaved;
+
         #region Awake
         protected override void Awake()
         {
@@ -144,6 +149,15 @@ namespace OBRERIX.CW.UI
 			{
 				m_BtnAchievement.GameObject.SetActive(true);
 				m_BtnMonster.GameObject.SetActive(true);
+				
+				if(!m_bBtnPosSaved)
+				{
+					m_vAchievementPos = m_BtnAchievement.GameObject.transform.localPosition;
+					m_vMonsterPos = m_BtnMonster.GameObject.transform.localPosition;
+					m_bBtnPosSaved = true;
+				}
+				m_BtnAchievement.GameObject.transform.localPosition = m_vAchievementPos;
+				m_BtnMonster.GameObject.transform.localPosition = m_vMonsterPos;
 				
 				if(PlayerStatus.m_Instance.m_iUISkillType==1)
 				{
