@@ -585,6 +585,8 @@ namespace OBRERIX.CW.UI
 
             m_bOpen = false;
 
+            m_bSkip = false;
+
             m_bWait6 = false;
             m_fWaitTime6 = 0;
 
@@ -1020,6 +1022,7 @@ namespace OBRERIX.CW.UI
             Vector3 vec = Vector3.zero;
 
             m_strID = string.Empty;
+            m_iSpecialMoney = 0;
             /////給予道具///////////
 
             //金錢
@@ -1068,8 +1071,8 @@ namespace OBRERIX.CW.UI
             // The current money label is parsed back to an int, so it must still hold the plain
             // number written in ShowExpBase.
             int iOldMoney = int.Parse(m_LabelMoney.Text);
-            // m_iSpecialMoney is reset only in Show. An experience box after a money box adds the
-            // earlier money to the label again.
+            // m_iSpecialMoney is reset for each box in SetSpecialReward, so only this box's money
+            // is added to the label.
             m_LabelMoney.Text = (iOldMoney + m_iSpecialMoney).ToString();
 
             for (int i = 0; i < PlayerStatus.m_Instance.m_CharStatusList.Count; i++)
