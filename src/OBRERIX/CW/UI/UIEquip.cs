@@ -1535,15 +1535,16 @@ namespace OBRERIX.CW.UI
             {
                 if (m_BackPackRowNodeList[i].m_iIndex == go.GetComponent<BackpackRowData>().m_iIndex)
                 {
-                    // The first list position on this line, compared against m_iBackpackIndex to
-                    // place the selection frame.
+                    // The first list position on this line. The bag index shown at each position is
+                    // compared against m_iBackpackIndex to place the selection frame.
                     int iBackpack = (iRowIndex - 1) * m_iItemCount;
                     int j = 0;
 
                     for (j = 0; j < m_BackPackRowNodeList[i].m_SelectBoxList.Count; j++)
                     {
                         m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(false);
-                        if (m_iBackpackIndex == iBackpack + j)
+                        int iPos = iBackpack + m_BackPackRowNodeList[i].m_SelectBoxList[j].GetComponent<RowData>().m_iIndex;
+                        if (iPos < m_BackpackIndexList.Count && m_BackpackIndexList[iPos] == m_iBackpackIndex)
                         {
                             m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(true);
 
@@ -1834,6 +1835,15 @@ namespace OBRERIX.CW.UI
         }
 
         /// <summary>
+        /// An item's stat value as counted in the totals: base plus increase, or 0 when the base
+        /// is 0.
+        /// </summary>
+        private int GetEquipValue(int iBase, int iIncrease)
+        {
+            return iBase != 0 ? iBase + iIncrease : 0;
+        }
+
+        /// <summary>
         /// Compares swapping _BackpackNode into the selected slot with the current totals. The
         /// change is total - (worn item) + (candidate). Each label shows the absolute difference:
         /// red if lower, blue if higher, white if equal.
@@ -1867,10 +1877,10 @@ namespace OBRERIX.CW.UI
             // 80 + 120 = 540, so the label shows 40 in blue with an up arrow.
             if (tempBackpackNode != null)
             {
-                m_iChangeHp = m_iTotalHp - (tempBackpackNode.m_ItemDataNode.m_iHp + tempBackpackNode.m_iIncreaseHP);
-                m_iChangeMp = m_iTotalMp - (tempBackpackNode.m_ItemDataNode.m_iMp + tempBackpackNode.m_iIncreaseMP);
-                m_iChangeDef = m_iTotalDef - (tempBackpackNode.m_ItemDataNode.m_iDef + tempBackpackNode.m_iIncreaseDef);
-                m_iChangeMDef = m_iTotalMDef - (tempBackpackNode.m_ItemDataNode.m_iMDef + tempBackpackNode.m_iIncreaseMDef);
+                m_iChangeHp = m_iTotalHp - GetEquipValue(tempBackpackNode.m_ItemDataNode.m_iHp, tempBackpackNode.m_iIncreaseHP);
+                m_iChangeMp = m_iTotalMp - GetEquipValue(tempBackpackNode.m_ItemDataNode.m_iMp, tempBackpackNode.m_iIncreaseMP);
+                m_iChangeDef = m_iTotalDef - GetEquipValue(tempBackpackNode.m_ItemDataNode.m_iDef, tempBackpackNode.m_iIncreaseDef);
+                m_iChangeMDef = m_iTotalMDef - GetEquipValue(tempBackpackNode.m_ItemDataNode.m_iMDef, tempBackpackNode.m_iIncreaseMDef);
             }
             else
             {
@@ -1890,7 +1900,7 @@ namespace OBRERIX.CW.UI
                     m_LabelChangeList[i].Text = "0";
                     if (iEquipIndex == 0)
                     {
-                        m_iChangeHp += _BackpackNode.m_ItemDataNode.m_iHp + _BackpackNode.m_iIncreaseHP;
+                        m_iChangeHp += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iHp, _BackpackNode.m_iIncreaseHP);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeHp - m_iTotalHp)).ToString();
                         if (_BackpackNode.m_ItemDataNode.m_iHp != 0)
                         {
@@ -1903,7 +1913,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 1)
                     {
-                        m_iChangeMp += _BackpackNode.m_ItemDataNode.m_iMp + _BackpackNode.m_iIncreaseMP;
+                        m_iChangeMp += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iMp, _BackpackNode.m_iIncreaseMP);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeMp - m_iTotalMp)).ToString();
                         if (_BackpackNode.m_ItemDataNode.m_iMp != 0)
                         {
@@ -1916,7 +1926,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 2)
                     {
-                        m_iChangeDef += _BackpackNode.m_ItemDataNode.m_iDef + _BackpackNode.m_iIncreaseDef;
+                        m_iChangeDef += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iDef, _BackpackNode.m_iIncreaseDef);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeDef - m_iTotalDef)).ToString();
                         if (_BackpackNode.m_ItemDataNode.m_iDef != 0)
                         {
@@ -1929,7 +1939,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 3)
                     {
-                        m_iChangeMDef += _BackpackNode.m_ItemDataNode.m_iMDef + _BackpackNode.m_iIncreaseMDef;
+                        m_iChangeMDef += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iMDef, _BackpackNode.m_iIncreaseMDef);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeMDef - m_iTotalMDef)).ToString();
                         if (_BackpackNode.m_ItemDataNode.m_iMDef != 0)
                         {
@@ -1946,7 +1956,7 @@ namespace OBRERIX.CW.UI
 
                     if (iEquipIndex == 0)
                     {
-                        m_iChangeHp += _BackpackNode.m_ItemDataNode.m_iHp + _BackpackNode.m_iIncreaseHP;
+                        m_iChangeHp += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iHp, _BackpackNode.m_iIncreaseHP);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeHp - m_iTotalHp)).ToString();
                         if (m_iChangeHp < m_iTotalHp)
                         {
@@ -1963,7 +1973,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 1)
                     {
-                        m_iChangeMp += _BackpackNode.m_ItemDataNode.m_iMp + _BackpackNode.m_iIncreaseMP;
+                        m_iChangeMp += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iMp, _BackpackNode.m_iIncreaseMP);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeMp - m_iTotalMp)).ToString();
                         if (m_iChangeMp < m_iTotalMp)
                         {
@@ -1980,7 +1990,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 2)
                     {
-                        m_iChangeDef += _BackpackNode.m_ItemDataNode.m_iDef + _BackpackNode.m_iIncreaseDef;
+                        m_iChangeDef += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iDef, _BackpackNode.m_iIncreaseDef);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeDef - m_iTotalDef)).ToString();
                         if (m_iChangeDef < m_iTotalDef)
                         {
@@ -1997,7 +2007,7 @@ namespace OBRERIX.CW.UI
                     }
                     else if (iEquipIndex == 3)
                     {
-                        m_iChangeMDef += _BackpackNode.m_ItemDataNode.m_iMDef + _BackpackNode.m_iIncreaseMDef;
+                        m_iChangeMDef += GetEquipValue(_BackpackNode.m_ItemDataNode.m_iMDef, _BackpackNode.m_iIncreaseMDef);
                         m_LabelChangeList[i].Text = Mathf.Abs((m_iChangeMDef - m_iTotalMDef)).ToString();
                         if (m_iChangeMDef < m_iTotalMDef)
                         {
