@@ -335,9 +335,9 @@ public class UISkill : UILayer {
 		//初始化
 		m_bEffect = false;
 		m_bNotJump = false;
-		// Selection resets to row 1, and SelectCharacter resets it the same way. The row at this
+		// Selection resets to the first row, and SelectCharacter resets it the same way. The row at this
 		// index gets the selection box and the detail panel in SetSkillData.
-		m_iSelectIndex = 1;
+		m_iSelectIndex = 0;
 		m_iSelectID = 0;
 		// The current id is cleared so the next SelectCharacter call never returns early as "same
 		// hero". Without this, reopening on the same hero would skip the refresh.
@@ -403,7 +403,7 @@ public class UISkill : UILayer {
 		m_strCurrentSelectID = strID;
 		m_CharacterData = PlayerStatus.m_Instance.GetChar(strID);
 		//第一個技能為目前選擇技能
-		m_iSelectIndex = 1;
+		m_iSelectIndex = 0;
 		m_iSelectID = 0;
 		((UIScrollBar)m_ScrollBar.GetComponent<UIScrollBar>()).value = 0;
 		// Must run after m_CharacterData is set, because CheckCanLearn compares against this
