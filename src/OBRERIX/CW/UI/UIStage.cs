@@ -530,8 +530,8 @@ namespace OBRERIX.CW.UI
             //章節獎勵
             m_ChapterScheduleNode = PlayerStatus.m_Instance.GetChapterScheduleNode(m_iChapterID);
             
-          // A missing schedule node is only logged here, but SetScheduleBar, which runs next,
-          // reads its reward flags regardless.
+          // A missing schedule node is only logged here, and SetScheduleBar, which reads its
+          // reward flags, is then skipped.
           if(m_ChapterScheduleNode == null)
           {
               Debug.LogError("沒有玩家關卡進度資料");
@@ -553,7 +553,8 @@ namespace OBRERIX.CW.UI
           }
             
 
-            SetScheduleBar();
+            if (m_ChapterScheduleNode != null)
+                SetScheduleBar();
 
             //章節底圖
             Texture ChapterBaseTexture = Game.AssetBundle.Load("StageImage", _ChapterDataNode.m_strBaseImageName) as Texture;
@@ -896,12 +897,19 @@ namespace OBRERIX.CW.UI
         }
 
         /// <summary>
-        /// This fills one icon slot per drop entry. Slots past the drop count keep whatever was
-        /// shown before.
+        /// This fills one icon slot per drop entry. Slots past the drop count are hidden and their
+        /// labels cleared.
         /// </summary>
         void SetRewardData()
         {
             m_TooltipReward.GameObject.SetActive(true);
+
+            for (int i = m_DropDataNode.m_DropList.Count; i < m_ItemIconList.Count; i++)
+            {
+                m_ItemIconList[i].GameObject.SetActive(false);
+                m_LabelAmountList[i].Text = string.Empty;
+                m_LabelMoneyList[i].Text = string.Empty;
+            }
 
 
             for (int i = 0; i < m_DropDataNode.m_DropList.Count; i++)
@@ -1105,6 +1113,11 @@ namespace OBRERIX.CW.UI
                 else
                 {
                     ItemDataNode _ItemDataNode = Game.ItemData.GetItemDataNode(m_DropDataNode.m_DropList[i].m_iRewardID);
+                    if (_ItemDataNode == null)
+                    {
+                        Debug.LogError("抓不到道具資料 " + m_DropDataNode.m_DropList[i].m_iRewardID);
+                        continue;
+                    }
 
                     // An item of type 4 is added as a single piece of equipment, and the drop
                     // amount is not used. Other types are added with their amount.
@@ -2050,7 +2063,7 @@ namespace OBRERIX.CW.UI
                     m_LblRequirementList[i].Text = string.Format(Game.StringData.GetString(15, 149), strCharacterName);
                     m_LblProgressValueList[i].Text = "10";
 
-                    if (!_StageScheduleNode.m_bBoss)
+                    if (_StageScheduleNode == null || !_StageScheduleNode.m_bBoss)
                     {
                         m_LblProgressValueList[i].GameObject.SetActive(true);
                         m_CompleteImageList[i].GameObject.SetActive(false);
@@ -2066,12 +2079,13 @@ namespace OBRERIX.CW.UI
             }
 
             // Reached checkpoints replace their value with the completion tick.
-            for (int i = 0; i < _StageDataNode.m_strComplete.Length; i ++)
+            for (int i = 0; _StageScheduleNode != null && i < _StageScheduleNode.m_ScheduleNodeList.Count; i ++)
             {
-                if (_StageScheduleNode.m_ScheduleNodeList[i].m_bCheckPoint)
+                int iIndex = _StageScheduleNode.m_ScheduleNodeList[i].m_iIndex;
+                if (_StageScheduleNode.m_ScheduleNodeList[i].m_bCheckPoint && iIndex < _StageDataNode.m_strComplete.Length)
                 {
-                    m_LblProgressValueList[i].GameObject.SetActive(false);
-                    m_CompleteImageList[i].GameObject.SetActive(true);
+                    m_LblProgressValueList[iIndex].GameObject.SetActive(false);
+                    m_CompleteImageList[iIndex].GameObject.SetActive(true);
                 }
             }
         }
@@ -2235,7 +2249,7 @@ namespace OBRERIX.CW.UI
         /// </summary>
         void TouchMoveCloud()
         {
-            if (Input.GetTouch(0).phase == TouchPhase.Moved)
+            if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
             {
                 if (!m_bTouchMove)
                 {
