@@ -152,6 +152,12 @@ namespace OBRERIX.CW.UI
             PlayMove();
             m_fStartTime = Time.time;
 
+            // Captions restart from the first check time on every playback.
+            m_iCheckPoint = 0;
+            m_iWordIndex = 5;
+            m_LabelTip.Text = Game.StringData.GetPreString(1, m_iWordIndex);
+            m_LabelTip.GetComponent<TweenAlpha>().ResetToBeginning();
+
             //判斷文字顯示
             m_bCheckWord = true;
         }
