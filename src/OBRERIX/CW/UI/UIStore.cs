@@ -1921,6 +1921,7 @@ namespace OBRERIX.CW.UI
             StartCoroutine(SaveData());
             m_SelectIndexList1.Clear();
             m_SelectIndexList2.Clear();
+            m_SelectIndexList3.Clear();
             m_iTotalMoney = 0;
             GameGlobal.m_bUncontrollable = false;
             // Other forms are found by tag and name and restored when the store closes.
@@ -2214,6 +2215,11 @@ namespace OBRERIX.CW.UI
                     {
                         ReSetPage2Data();
                         SetBackpackData();
+                        m_iBackpackIndex = 0;
+                        m_iRowIndex = 0;
+                        m_iGridIndex = 0;
+                        ReSetSelectBoxVisible();
+                        SetSelectData();
                     }
 
                 }
