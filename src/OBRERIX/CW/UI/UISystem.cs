@@ -1670,9 +1670,14 @@ namespace OBRERIX.CW.UI
 
             //連到Dev server取得最新App版號
             m_UploadMask.GameObject.SetActive(true);
+            StartCoroutine(CheckVersionAndUpload());
+        }
+
+        private IEnumerator CheckVersionAndUpload()
+        {
             // The version request uses a timestamp query down to milliseconds so each request URL
-            // differs. The loop does not yield, so the frame waits until the request is done,
-            // fails, or 15 wall-clock seconds pass.
+            // differs. The loop yields each frame until the request is done, fails, or 15
+            // wall-clock seconds pass.
             DateTime timeOutTime = DateTime.Now.AddSeconds(15);
             bool bTimeOut = false;
             WWW requestVersion = new WWW(DataSingleton<LoginManager>.Inst.AppLatestVersionUrl + "?t="+ DateTime.Now.ToString("yyyyMMddHHmmssfff"));
@@ -1687,6 +1692,7 @@ namespace OBRERIX.CW.UI
                     bTimeOut = true;
                     break;
                 }
+                yield return null;
             }
             bool requestResultError = false;
             if (!bTimeOut && string.IsNullOrEmpty(requestVersion.error))
@@ -1719,7 +1725,7 @@ namespace OBRERIX.CW.UI
             {
                 SetMsg(StringDataManager.Singleton.GetString(15, 306), (int)MSGType.MTYPE_Alert);
                 m_iCloseType = 4;
-                return;
+                yield break;
             }
 
             // Versions are compared as exact strings. Any difference offers the store update
