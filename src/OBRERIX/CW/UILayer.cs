@@ -40,9 +40,9 @@ namespace OBRERIX.CW
             AssignControl(t);
             t.ForEach(x =>
             {
-                // Reads the Widget from the parent t, not from the child x. The child is handed to
-                // AssignWidget and AssignControl only when the parent has a Widget.
-                var widget = t.GetComponent<Widget>();
+                // A child with its own Widget is handed to AssignWidget and AssignControl, and its
+                // children are not walked.
+                var widget = x.GetComponent<Widget>();
                 //如果元件為空
 
                 if (widget == null)
