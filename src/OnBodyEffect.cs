@@ -82,7 +82,8 @@ public class OnBodyEffect : MonoBehaviour
                 }
                 else if (m_trParent.tag.Equals("Player"))
                 {
-                    m_bone = m_trParent.GetComponent<HeroControl>().FindBone(m_strAttachBone);
+                    HeroControl hero = m_trParent.GetComponent<HeroControl>();
+                    m_bone = hero != null ? hero.FindBone(m_strAttachBone) : m_trParent.GetComponent<SkillControl>().FindBone(m_strAttachBone);
                 }
             }
             else
