@@ -13,6 +13,7 @@ public class OnBodySpineBone : MonoBehaviour
     private Spine.Bone m_bone = null;
     private SkeletonAnimation m_skeletonAnimation = null;
     private bool bGet = false;
+    private float m_fBaseZ = 0f;
 
     public bool m_bGetOnStart = false;
     public string m_strAttachBone = string.Empty;
@@ -42,9 +43,9 @@ public class OnBodySpineBone : MonoBehaviour
         }
         else
         {
-            // X and Y are replaced by the bone position, but Z keeps adding the offset each frame,
-            // so a non-zero z offset drifts steadily.
-            transform.localPosition = new Vector3(m_bone.WorldX + m_vector3Offset.x, m_bone.WorldY + m_vector3Offset.y, transform.localPosition.z + m_vector3Offset.z);
+            // X and Y follow the bone position plus the offset, and Z is held at the object's own z
+            // (taken when it was first attached) plus the z offset.
+            transform.localPosition = new Vector3(m_bone.WorldX + m_vector3Offset.x, m_bone.WorldY + m_vector3Offset.y, m_fBaseZ + m_vector3Offset.z);
         }
     }
 
@@ -73,6 +74,10 @@ public class OnBodySpineBone : MonoBehaviour
 
         m_skeletonAnimation = skeleton;
         m_bone = m_skeletonAnimation.skeleton.FindBone(m_strAttachBone);
+        if (!bGet)
+        {
+            m_fBaseZ = transform.localPosition.z;
+        }
         bGet = true;
     }
 
