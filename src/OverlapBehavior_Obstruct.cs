@@ -8,8 +8,8 @@ public class OverlapBehavior_Obstruct : BaseInteractiveBehavior {
 
     protected override void _onInited() {
         // Only a param of "1" is treated specially here; any other value leaves the flag false.
-        if (_param != "1") {
-            _disableColliderWhenExecuted = false;
+        if (_param == "1") {
+            _disableColliderWhenExecuted = true;
         }
         base._onInited();   
     }
