@@ -27,6 +27,7 @@ public class OverlapBehavior_UseSkill : BaseInteractiveBehavior {
         _control.viewColliderCtrlProxy.onTriggerEnter_player -= _control_onPlayerEnterTrigger;
         _control.viewColliderCtrlProxy.onTriggerExit_player -= _control_onPlayerExitTrigger;
         _control.layerVal.removeData("OverlapBehavior_UseSkill 需求");
+        _userOverlaping = false;
     }
 
     /// <summary>
