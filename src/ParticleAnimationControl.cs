@@ -40,7 +40,7 @@ public class ParticleAnimationControl : CacheGobjTranComponent, IAnimationContro
 	//這是控制器給內部用的 做個體面
 	private Color _timeColor;	
 	
-	private float _timeColorEndTime;	//做個體面的時間
+	private float _timeColorEndTime = -1;	//做個體面的時間
 	
 	/// <summary>
 	/// -1 means no end callback is pending. Otherwise it holds the Time.time after which the clip
@@ -75,13 +75,14 @@ public class ParticleAnimationControl : CacheGobjTranComponent, IAnimationContro
 		UnityAnimationEventHandler eventHandler = CacheGameObject.GetComponent<UnityAnimationEventHandler>();
 		if(eventHandler != null)
 		{
+			eventHandler.onEvent -=  UnityAnimEvenHandler_onEvent;
 			eventHandler.onEvent +=  UnityAnimEvenHandler_onEvent;
 		}
 		
 		if(_animation != null)
 		{
 			foreach (AnimationState aniState in _animation) {
-				_animMap_name_state.Add(aniState.name, aniState);
+				_animMap_name_state[aniState.name] = aniState;
 			}
 		}
 		
@@ -119,6 +120,12 @@ public class ParticleAnimationControl : CacheGobjTranComponent, IAnimationContro
 	
 	void Update()
 	{
+		if(_timeColorEndTime != -1 && Time.time >= _timeColorEndTime)
+		{
+			_timeColorEndTime = -1;
+			checkAndSetColor();
+		}
+		
 		//播放動畫結束了的事件
 		if(_onAnimEndTime != -1 && Time.time >= _onAnimEndTime && !_animation.isPlaying)
 		{
