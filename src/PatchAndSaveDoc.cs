@@ -25,6 +25,8 @@ public class PatchAndSaveDoc : MonoBehaviour {
 	public float						m_CheckTimeOut = 15F;
 	//強制跳出
 	private bool						m_bTimeOut = false;
+	//目前的下載
+	private Coroutine					m_DownloadCoroutine;
 	
 	//事件
 	public event Action<EnumPatchErrorType, string, string> OnPatchDone;
@@ -60,7 +62,7 @@ public class PatchAndSaveDoc : MonoBehaviour {
 		m_UrlPath = url;
 		m_FileName = fileName;
 		Debug.LogWarning("fileSavePath:" + fileSavePath);
-		StartCoroutine(DownloadFileProcess(m_UrlPath + m_FileName, delegate(WWW www){
+		m_DownloadCoroutine = StartCoroutine(DownloadFileProcess(m_UrlPath + m_FileName, delegate(WWW www){
 			string content = string.Empty;
 			if(www == null)
 			{
@@ -124,16 +126,20 @@ public class PatchAndSaveDoc : MonoBehaviour {
 	{
 		if(OnPatchDone != null)
 		{
-			// Passes the stored m_FileName rather than strFileName; the parameter name shadows the
+			// Passes the caller's strFileName; the m_enumPatchErrorType parameter shadows the
 			// field, so the type given by the caller is what gets forwarded.
-			OnPatchDone(m_enumPatchErrorType,m_FileName,content);
+			OnPatchDone(m_enumPatchErrorType,strFileName,content);
 		}
 	}
 	
 	//暫停啟動
 	public void PauseDownload()
 	{
-		StopCoroutine("DownloadFileProcess");
+		if(m_DownloadCoroutine != null)
+		{
+			StopCoroutine(m_DownloadCoroutine);
+			m_DownloadCoroutine = null;
+		}
 	}
 	
 	#region 下載相關
