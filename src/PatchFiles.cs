@@ -252,16 +252,16 @@ public class PatchFiles : MonoBehaviour {
                     content = LoadFileContentText(fileSavePath);
 
                     www.Dispose();
-
-                    // With no server list and no cached copy there is nothing to patch from, so
-                    // this is the only path here that sets the error flag.
-                    if (null == content)
-                    {
-                        m_PatchError = true;
-                        m_PatchDone = true;
-                        return;
-                    }
                 }
+            }
+
+            // With no server list and no cached copy there is nothing to patch from, so the error
+            // flag is set and the stage ends.
+            if (null == content)
+            {
+                m_PatchError = true;
+                m_PatchDone = true;
+                return;
             }
 
             MakeFilesInfoList(content);
@@ -271,8 +271,8 @@ public class PatchFiles : MonoBehaviour {
 
     /// <summary>
     /// Downloads the folder's manifest bundle and expands info.DownloadList so dependencies sit
-    /// before the bundles that need them; m_PatchDone is set only on success, so a failed request
-    /// leaves the caller waiting.
+    /// before the bundles that need them; a failed request sets m_PatchError along with
+    /// m_PatchDone.
     /// </summary>
     public void DownloadBundleList(string url, string fileName, PatchFilesInfo info)
     {
@@ -319,16 +319,18 @@ public class PatchFiles : MonoBehaviour {
                                 //Add 相依性檔案進度條百分比
                                 if( m_NeedShowUIList.Contains(dependencies[i]) ) // 是否為需要顯示更新進度的UI的相依檔
                                 {                                                // 是的話給父檔的進度條百分比                                    
-                                    // Dictionary.Add throws if the same name was already added,
-                                    // for example a dependency shared by two bundles.
-                                    m_PatchProportionDict.Add(dependencies[i], info.PatchProportion);
+                                    // A name already recorded keeps its value, for example a
+                                    // dependency shared by two bundles.
+                                    if (!m_PatchProportionDict.ContainsKey(dependencies[i]))
+                                        m_PatchProportionDict.Add(dependencies[i], info.PatchProportion);
                                 }
                                 else
                                 {                                                // 否的話則將相依檔給0進度條百分比
                                     // 200 marks files outside the progress split; it is larger
                                     // than any share total used for the main bundles, so it cannot
                                     // be mistaken for one.
-                                    m_PatchProportionDict.Add(dependencies[i], 200);
+                                    if (!m_PatchProportionDict.ContainsKey(dependencies[i]))
+                                        m_PatchProportionDict.Add(dependencies[i], 200);
                                 }
                             }
 
@@ -344,7 +346,8 @@ public class PatchFiles : MonoBehaviour {
                             //Add 父級檔進度條百分比
                             /* 反正這個值目前只拿來給後面做比例分配
                              * 所以我使用超過主Bundle算的進度條百分比總和的數值避免數值衝突 */
-                            m_PatchProportionDict.Add(findName, 200);
+                            if (!m_PatchProportionDict.ContainsKey(findName))
+                                m_PatchProportionDict.Add(findName, 200);
                         }
                         else
                         {
@@ -356,12 +359,14 @@ public class PatchFiles : MonoBehaviour {
                                 if (m_NeedShowUIList.Contains(findName))
                                 {
                                     //Add 顯示進度條的更新UI檔，增加進度條百分比
-                                    m_PatchProportionDict.Add(findName, info.PatchProportion);
+                                    if (!m_PatchProportionDict.ContainsKey(findName))
+                                        m_PatchProportionDict.Add(findName, info.PatchProportion);
                                 }
                                 else
                                 {
                                     //Add 單一檔案，增加進度條百分比
-                                    m_PatchProportionDict.Add(findName, 200);   //同上理由
+                                    if (!m_PatchProportionDict.ContainsKey(findName))
+                                        m_PatchProportionDict.Add(findName, 200);   //同上理由
                                 }
                             }
                         }
@@ -377,6 +382,8 @@ public class PatchFiles : MonoBehaviour {
             else
             {
                 Debug.LogWarning("PatchFile.cs ERROR WWW download:" + www.error);
+                m_PatchError = true;
+                m_PatchDone = true;
             }
 
             www.Dispose();
