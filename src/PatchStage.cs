@@ -439,7 +439,12 @@ public class PatchStage
         }
         else
         {            
-            if (patchFiles.IsDone())
+            if (patchFiles.IsError())
+            {
+                bDownloading = false;
+                patchStage = PatchStage.patchStageError;
+            }
+            else if (patchFiles.IsDone())
             {
                 bDownloading = false;
                 patchStage = PatchStage.patchStageFileVer;
@@ -460,7 +465,12 @@ public class PatchStage
         }
         else
         {
-            if (patchFiles.IsDone())
+            if (patchFiles.IsError())
+            {
+                bDownloading = false;
+                patchStage = PatchStage.patchStageError;
+            }
+            else if (patchFiles.IsDone())
             {
                 patchVer = patchFiles.m_PatchVer;
 
@@ -494,6 +504,8 @@ public class PatchStage
             else if (patchFiles.IsDone())
             {
                 dirMax = patchFiles.m_FilesInfoList.Count;
+                // A retry after an error lists the folders again from the first one.
+                dirCount = 0;
                 bDownloading = false;
 
                 // An empty file list means nothing changed, so the bundle stages are skipped.
@@ -527,7 +539,12 @@ public class PatchStage
             }
             else
             {
-                if (patchFiles.IsDone())
+                if (patchFiles.IsError())
+                {
+                    bDownloading = false;
+                    patchStage = PatchStage.patchStageError;
+                }
+                else if (patchFiles.IsDone())
                 {
                     bDownloading = false;
                     bNextFrame = true;
