@@ -98,6 +98,7 @@ public partial class ServerService : MonoInstance<ServerService>
 		if( _commandResultMapping.TryGetValue(commandData.Command.GetType(), out var resultType) == false )
 		{
 			Debug.LogError(string.Format("找不到對應的Resutl(Command={0})", commandData.Command.GetType().Name));
+			_currentCommand = null;
 			yield break;
 		}
 			
