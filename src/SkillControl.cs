@@ -15,7 +15,7 @@ public class SkillControl : MonoBehaviour
     private SkeletonAnimator m_SkeletonAnimator = null;
 
 
-    private float m_fSurviveTime = 0.0f;
+    private float m_fSurviveTime = 3.0f;
     private GameObject m_goEffect = null;
 
     public bool m_bShowAni = false;
@@ -315,7 +315,7 @@ public class SkillControl : MonoBehaviour
                 //因為方向主要是跟C002轉向有關係，因此C002大絕時，方向會不對,因此加此判斷
                 //例如往左轉30度是210度，但是C002會右轉如果沒有這邊操作，那出來就會是-30度
                 //參考技能為'C002一鼓作氣斬'
-                m_goEffect.transform.localRotation = Quaternion.Euler(0,0, 0);
+                m_goEffect.transform.localRotation = Quaternion.Euler(0,0, fValue);
             }
 
         }
@@ -365,8 +365,8 @@ public class SkillControl : MonoBehaviour
         }
 
         Destroy (m_goEffect, m_fSurviveTime);
-        // Without EffectData, the life span is whatever was left here: 3 s after the first call,
-        // or 0 before any call.
+        // Without EffectData, the life span is whatever was left here: 3 s, including before any
+        // call.
         m_fSurviveTime = 3.0f;
         obj = null;
     }
