@@ -83,6 +83,8 @@ public class SlowDown : MonoBehaviour
 				}
 				
 				m_bTween = true;
+				
+				m_fStartTime = Time.time;
 			}
 			
 			if(m_bTween && Time.time - m_fStartTime >= m_fTweenTime)
