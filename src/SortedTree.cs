@@ -190,8 +190,8 @@ public class SortedTree<T>
 
         listRemove.Clear();
 
-        // Must run before any node is detached, because it reads parent and grandparent child
-        // counts while delNode is still attached.
+        // Must run before any node is detached, because it walks the tree while delNode is still
+        // attached and skips delNode's subtree.
         CalcDepthWhenRemove(delNode);
 
         // Post-order lists every descendant before its ancestor, so children are detached first
@@ -206,6 +206,10 @@ public class SortedTree<T>
             if (parent != null) {
                 parent.RemoveChild(node);
             }
+        }
+
+        if (delNode == root) {
+            root = null;
         }
 
         listRemove.Clear();
@@ -264,36 +268,32 @@ public class SortedTree<T>
     }
 
     /// <summary>
-    /// Removing the root empties the tree. Otherwise depth can drop only when delNode is its
-    /// parent's only child, and then becomes one above delNode's level.
+    /// Removing the root empties the tree. Otherwise depth becomes the deepest level of the nodes
+    /// left outside delNode's subtree.
     /// </summary>
     private void CalcDepthWhenRemove(TreeNode<T> delNode)
     {
-        int delDepth = delNode.Depth;
-
         if (delNode.IsRoot) {
             depth = 0;
             return;
         }
 
-        TreeNode<T> parent = delNode.Parent;
-        if (parent.ChildCount != 1) {
-            return;
-        }
+        depth = MaxDepth(root, delNode);
+    }
 
-        if (parent.IsRoot) {
-            depth = 1;
-            return;
-        }
-
-        TreeNode<T> grandParent = parent.Parent;
-        foreach (KeyValuePair<int, TreeNode<T>> pair in grandParent.GetChildList()) {
-            if (pair.Value.ChildCount > 1) {
-                return;
+    private int MaxDepth(TreeNode<T> node, TreeNode<T> skip)
+    {
+        int max = node.Depth;
+        foreach (KeyValuePair<int, TreeNode<T>> pair in node.GetChildList()) {
+            if (pair.Value != null && pair.Value != skip) {
+                int d = MaxDepth(pair.Value, skip);
+                if (d > max) {
+                    max = d;
+                }
             }
         }
 
-        depth = delDepth - 1;
+        return max;
     }
 
     private void PostOrder(TreeNode<T> startNode, List<TreeNode<T>> list)
