@@ -163,7 +163,7 @@ public class TerraceLinkData
 
 
             //---檢查跳到目的的最高地方是否還比自己高
-            float checkVelocityHeight = Math.Min(remoteTerrace.rect.yMax, localTerrace.rect.yMax) + jumpHeight;//---檢查用高度：目的平台高度 && (自己的高度+跳躍高度)
+            float checkVelocityHeight = Math.Max(remoteTerrace.rect.yMax, localTerrace.rect.yMax + jumpHeight);//---檢查用高度：目的平台高度 && (自己的高度+跳躍高度)
            
             // The result becomes this jump speed's least sky speed, which checkCanReach compares
             // with >=.
