@@ -211,11 +211,11 @@ public static class TextParser
                 //驗證是否剩餘字串
                 if (pos + iLength > strMsg.Length)
                 {
-                    rCmd.Add(strMsg.Substring(pos, strMsg.Length - pos));
+                    rCmd.Add(str + strMsg.Substring(pos, strMsg.Length - pos) + (str.Length > 0 ? "[-]" : string.Empty));
                 }
                 else
                 {
-                    rCmd.Add(strMsg.Substring(pos, iLength));
+                    rCmd.Add(str + strMsg.Substring(pos, iLength) + (str.Length > 0 ? "[-]" : string.Empty));
                 }
 
                 // This branch has no tags, so it makes plain fixed-width cuts. The last piece may
