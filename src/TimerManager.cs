@@ -92,9 +92,11 @@ public class TimerManager : MonoInstance<TimerManager>
     public void Update()
     {
 		if ((_timerPool == null) || (_timerPool.Count <= 0)) return;
-		// Adding a timer from inside a callback modifies the list during this foreach and throws.
-		foreach (var timer in _timerPool)
+		// Timers added from inside a callback are first updated on the next frame.
+		int count = _timerPool.Count;
+		for (int i = 0; i < count; i++)
         {
+            var timer = _timerPool[i];
             if (timer == null)
                 continue;
 
