@@ -161,7 +161,7 @@ public class XmlGameLoader : XmlLoader
             return (float)0.0;
         }
 
-        return (float)System.Convert.ToDouble(returnString);
+        return (float)System.Convert.ToDouble(returnString, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static double XmlLoadDouble(string attr)
@@ -173,7 +173,7 @@ public class XmlGameLoader : XmlLoader
             return (float)0.0;
         }
 
-        return System.Convert.ToDouble(returnString);
+        return System.Convert.ToDouble(returnString, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static bool XmlLoadBool(string attr)
