@@ -54,6 +54,8 @@ public class _HurtShakeFx : CacheGobjTranComponent
 	public void endFx (bool destroy = false)
 	{
 		enabled = false;
+		_pos = CacheTransform.position;
+		_pos.x -= _shakeOffsetX;
 		_shakeOffsetX = 0;
 		CacheTransform.position = _pos;
 		if (destroy) {
