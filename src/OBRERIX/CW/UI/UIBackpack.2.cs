@@ -1408,6 +1408,18 @@ namespace OBRERIX.CW.UI
                     }
                 }
             }
+            else
+            {
+                this.m_bCantUse = false;
+                for (int num1 = 0; num1 < this.m_BtnTabList.Count; num1++)
+                {
+                    if (this.m_BtnTabList[num1].GetComponent<BtnIndex>().m_iIndex == 1)
+                    {
+                        this.m_BtnTabList[num1].GetComponent<UISprite>().color = Color.white;
+                        break;
+                    }
+                }
+            }
             // Until the tutorial key is stored, one of item 0x65 is granted if none is held and
             // there is room. If the item then exists, the view switches to the battle-item filter
             // and the tutorial starts.

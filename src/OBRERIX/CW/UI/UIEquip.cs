@@ -805,6 +805,18 @@ namespace OBRERIX.CW.UI
                     }                   
                 }
             }
+            else
+            {
+                m_bCantUse = false;
+                for (int i = 0; i < m_BtnTabList.Count; i++)
+                {
+                    if (m_BtnTabList[i].GetComponent<BtnIndex>().m_iIndex == 1)
+                    {
+                        m_BtnTabList[i].GetComponent<UISprite>().color = Color.white;
+                        break;
+                    }
+                }
+            }
             // Tutorial path, entered until the "Teaching1001" key exists in PlayerPrefs. It gives
             // item 601 when the player owns none and the bag has room, then saves.
             if (!PlayerPrefs.HasKey("Teaching1001"))

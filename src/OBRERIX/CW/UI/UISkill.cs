@@ -355,6 +355,14 @@ public class UISkill : UILayer {
 					break;
 				}
 			}
+		} else {
+			m_bCantUse = false;
+			for (int i = 0; i < m_BtnTabList.Count; i++) {
+				if (m_BtnTabList[i].GetComponent<BtnIndex>().m_iIndex == 1) {
+					m_BtnTabList[i].GetComponent<UISprite>().color = Color.white;
+					break;
+				}
+			}
 		}
 	}
 	

@@ -307,6 +307,18 @@ namespace OBRERIX.CW.UI
 					}
 				}
 			}
+			else
+			{
+				m_bCantUse = false;
+				for(int i = 0; i < m_BtnTabList.Count; i++)
+				{
+					if(m_BtnTabList[i].GetComponent<BtnIndex>().m_iIndex == 1)
+					{
+						m_BtnTabList[i].GetComponent<UISprite>().color = Color.white;
+						break;
+					}
+				}
+			}
 		}
 		
 		// 判斷是否需要開啟介面
