@@ -640,7 +640,7 @@ namespace OBRERIX.CW.UI
                     while (num3 < this.m_BackPackRowNodeList[num2].m_SelectBoxList.Count)
                     {
                         this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(false);
-                        if (this.m_iBackpackIndex == (num5 + num3))
+                        if (((num5 + num3) < this.m_BackpackIndexList.Count) && (this.m_BackpackIndexList[num5 + num3] == this.m_iBackpackIndex))
                         {
                             this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(true);
                         }
