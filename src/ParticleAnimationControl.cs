@@ -130,9 +130,13 @@ public class ParticleAnimationControl : CacheGobjTranComponent, IAnimationContro
 		if(_onAnimEndTime != -1 && Time.time >= _onAnimEndTime && !_animation.isPlaying)
 		{
 			_onAnimEndTime = -1;
-			// With no onPlayEnd, _playingAnimParam stays set, so nowAnimName and isPlaying keep
-			// reporting this request.
-			if(_playingAnimParam.onPlayEnd != null)
+			// With no onPlayEnd, _playingAnimParam is cleared directly, so nowAnimName and
+			// isPlaying stop reporting this request.
+			if(_playingAnimParam.onPlayEnd == null)
+			{
+				_playingAnimParam = null;
+			}
+			else
 			{
 				var animName = _playingAnimParam.animName;
 				var action = _playingAnimParam.onPlayEnd;
