@@ -42,6 +42,7 @@ public class MapObjMotion_BB012 : BaseMapObjMotion<BaseAIData>
         // current HP and then unsubscribes.
         if (obj.row.ID != 1322398 && obj.row.ID != 322398) return;
         OBRERIX.CW.MonsterStatus.OnMonsterStartup -= MonsterStatus_OnMonsterStartup;
+        if (roleControl == null) return;
         obj.SetHp(roleControl.status.m_iNowHp, false, false, false);
     }
 
