@@ -830,9 +830,9 @@ namespace OBRERIX.CW.UI
 			if(m_SkeletonAnimation != null)
 			{
 				//設定清除特效
+				// The handler from an earlier call is removed first, so it is subscribed once.
+				m_SkeletonAnimation.state.Complete -= AniComplete;
 				m_SkeletonAnimation.state.Complete += AniComplete;
-				// A Complete handler is added on every call. Calling this more than once on the
-				// same animation makes AniComplete run once per added handler.
 				m_SkeletonAnimation.state.SetAnimation(0 , "break01" , false);
 
 				m_CloudAudioSource.Play();
