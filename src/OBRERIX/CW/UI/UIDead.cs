@@ -195,7 +195,7 @@ namespace OBRERIX.CW.UI
             {
                 Game.UI.Get<UIWarning>().SetSource(0);
             }
-            else
+            else if (Camera.main.GetComponent<AudioSource>() != null)
             {
                 Camera.main.GetComponent<AudioSource>().volume = 0f;
             }
@@ -439,7 +439,7 @@ namespace OBRERIX.CW.UI
                     {
                         Game.UI.Get<UIWarning>().SetSource(1);
                     }
-                    else
+                    else if (Camera.main.GetComponent<AudioSource>() != null)
                     {
                         Camera.main.GetComponent<AudioSource>().volume = 1f;
                     }

@@ -263,7 +263,8 @@ namespace OBRERIX.CW.UI
             m_MobGroupDataNode = Game.MobGroupData.GetMobGroupDataNode(iID);
             // Background music is silenced while the warning sound plays. Update restores it at
             // the end of the fight.
-            m_CameraAudioSource.volume = 0;
+            if (m_CameraAudioSource != null)
+                m_CameraAudioSource.volume = 0;
             m_WarningAudioSource.volume = 1;
             if (GameGlobal.m_bBoss)
             {
@@ -998,11 +999,13 @@ namespace OBRERIX.CW.UI
             if (m_bEnd)
             {
                 // 音量調整
-                m_CameraAudioSource.volume += 0.5f * Time.deltaTime;
+                if (m_CameraAudioSource != null)
+                    m_CameraAudioSource.volume += 0.5f * Time.deltaTime;
                 m_WarningAudioSource.volume -= 0.5f * Time.deltaTime;
-                if (m_CameraAudioSource.volume >= 1)
+                if (m_CameraAudioSource == null || m_CameraAudioSource.volume >= 1)
                 {
-                    m_CameraAudioSource.volume = 1;
+                    if (m_CameraAudioSource != null)
+                        m_CameraAudioSource.volume = 1;
                     m_WarningAudioSource.volume = 0;
                     m_bEnd = false;
                     m_bFleeMob = false;
