@@ -170,6 +170,10 @@ public class InteractiveBehavior_DragToOpenIllustration : BaseInteractiveBehavio
         _control.viewColliderCtrlProxy.removeOnMouseClickEvent(onMouseClick);
         _control.isKinematicVal.removeData(_SetTriggerAndKinematicDesc);
         _control.isTriggerVal.removeData(_SetTriggerAndKinematicDesc);
+        if (_static == DragStatic.Carrying)
+        {
+            _HeroCarring = false;
+        }
         base._onDestroy();
     }
 
