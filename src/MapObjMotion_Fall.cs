@@ -75,6 +75,10 @@ public class MapObjMotion_Fall : BaseMapObjMotion<BaseAIData>
 
     void onAnimPlayEnd_hitDown(IAnimationControl ctrl, string animName, bool isCancle)
     {
+        if (!enable)
+        {
+            return;
+        }
         roleControl.animCtrl.playAnimation(_animParam_ground);
     }
 }

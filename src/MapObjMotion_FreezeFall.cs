@@ -103,11 +103,13 @@ public class MapObjMotion_FreezeFall : BaseMapObjMotion<BaseAIData>
 
 
     /// <summary>
-    /// Fires when the knock-down clip ends and switches to the looping ground pose, which the
-    /// landed branch then leaves alone.
+    /// Fires when the knock-down clip ends and, unless the motion is disabled by then, switches to
+    /// the looping ground pose, which the landed branch then leaves alone.
     /// </summary>
     private void onAnimPlayEnd_hitDown(IAnimationControl ctrl, string animName, bool isCancle)
     {
+        if (!enable)
+        { return; }
         roleControl.animCtrl.playAnimation(_animParam_ground);
     }
 }
