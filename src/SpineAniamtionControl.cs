@@ -965,7 +965,7 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
   /// <summary> 時間修正顏色 </summary>
   private Color _timeColor;
   /// <summary> 時間修正顏色的結束時間 </summary>
-  private float _timeColorEndTime;
+  private float _timeColorEndTime = -1;
   #endregion
 }
 #region Spine事件常駐的資料
