@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -68,11 +69,11 @@ public class AIIntent_FleeMob : BaseAIIntent {
             setHadError("參數輸入錯誤：" + _param);
             return false;
         }
-        if (!float.TryParse(datas[0], out _param1_fleeSec)) {
+        if (!float.TryParse(datas[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _param1_fleeSec)) {
             setHadError("逃跑時間解析失敗：" + datas[0]);
             return false;
         }
-        if (!float.TryParse(datas[1], out _param2_leaveDistance)) {
+        if (!float.TryParse(datas[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _param2_leaveDistance)) {
             setHadError("離玩家距離解析失敗：" + datas[1]);
             return false;
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -35,7 +36,7 @@ public class AIIntent_MagicCage : BaseAIIntent {
             setHadError("參數輸入錯誤：" + _param);
             return false;
         }
-        if (!float.TryParse(datas[0], out _delaySecToUseSkill)) {
+        if (!float.TryParse(datas[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _delaySecToUseSkill)) {
             setHadError("時間解析失敗：" + datas[0]);
             return false;
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -24,10 +25,10 @@ public class AIIntent_Move : BaseAIIntent {
         if (!string.IsNullOrEmpty(_param)) {
             var datas = _param.Split(',');
             float tmp;
-            if (datas.Length >= 1 && float.TryParse(datas[0], out tmp)) {
+            if (datas.Length >= 1 && float.TryParse(datas[0], NumberStyles.Float, CultureInfo.InvariantCulture, out tmp)) {
                 targetPos.x = tmp;
             }
-            if (datas.Length >= 2 && float.TryParse(datas[1], out tmp)) {
+            if (datas.Length >= 2 && float.TryParse(datas[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tmp)) {
                 targetPos.y = tmp;
             }
         }

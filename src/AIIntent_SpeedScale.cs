@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -32,7 +33,7 @@ public class AIIntent_SpeedScale : BaseAIIntent {
     }
 
     protected override bool _onInited() {
-        if (!float.TryParse(_param, out _scale)) {
+        if (!float.TryParse(_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _scale)) {
             setHadError("無法解析速度倍率");
             return false;
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -71,14 +72,14 @@ public class AIRequest_AreaX : BaseAIRequest
 			return false;
         }
 
-		if (!float.TryParse(strs[0], out val))
+		if (!float.TryParse(strs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 		{
 			setHadError("參數0解析失敗：" + _param, false, true);
 			return false;
         }
 		_leftOffset = val;
 
-		if (!float.TryParse(strs[1], out val))
+		if (!float.TryParse(strs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 		{
 			setHadError("參數1解析失敗：" + _param, false, true);
 			return false;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -25,14 +26,14 @@ public class AIRequest_AreaY : BaseAIRequest
 			return false;
         }
 
-		if (!float.TryParse(strs[0], out val))
+		if (!float.TryParse(strs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 		{
 			setHadError("參數0解析失敗：" + _param, false, true);
 			return false;
         }
 		_btmOffset = val;
 
-		if (!float.TryParse(strs[1], out val))
+		if (!float.TryParse(strs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 		{
 			setHadError("參數1解析失敗：" + _param, false, true);
 			return false;

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -42,7 +43,7 @@ public class AIRequest_EndSkill : BaseAIRequest
 			return false;
 		}
 
-		if (!float.TryParse(strs[1], out _delaySec))
+		if (!float.TryParse(strs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _delaySec))
 		{
 			setHadError(typeof(AIRequest_EndSkill).Name + " 時間參數錯誤：" + _param, false, true);
 			return false;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Text;
 
 /// <summary>
@@ -53,7 +54,7 @@ public class AIRequest_HeroDis : BaseAIRequest {
     protected override bool _onInited() {
 
         //解析距離
-        if (!float.TryParse(_param, out _distance)) {
+        if (!float.TryParse(_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _distance)) {
             // A parameter that does not parse fails initialisation, so this request never checks
             // against a distance of 0.
             setHadError("無法解析距離" + _param);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Text;
 
 /// <summary>
@@ -34,7 +35,7 @@ public class AIRequest_Hp : BaseAIRequest {
     protected override bool _onInited() {
 
         //解析角色血量要求
-        if (!float.TryParse(_param, out _hpReq)) {
+        if (!float.TryParse(_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _hpReq)) {
             // A parameter that does not parse fails initialisation.
             setHadError("無法解析血量" + _param);
             return false;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Text;
 
 /// <summary>
@@ -36,7 +37,7 @@ public class AIRequest_Routine : BaseAIRequest {
     protected override bool _onInited() {
 
         //解析秒數
-        if (!float.TryParse(_param, out _sec)) {
+        if (!float.TryParse(_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _sec)) {
             // A parameter that does not parse fails initialisation.
             setHadError("無法解析時間：" + _param);
             return false;

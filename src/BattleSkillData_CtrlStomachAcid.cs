@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// 控制 胃液 的潮汐
@@ -31,17 +32,17 @@ public class BattleSkillData_CtrlStomachAcid : BaseBattleSkillData {
 				endExecute(true);
 				return;
 			}
-			if (!float.TryParse(skillParamAry[0], out _paramSec_highTide)) {
+			if (!float.TryParse(skillParamAry[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _paramSec_highTide)) {
 				Debug.LogError("技能參數錯誤：" + skillParams + ", skillID: " + skillData.ID);
 				endExecute(true);
 				return;
 			}
-			if (!float.TryParse(skillParamAry[1], out _paramSec_fullTide)) {
+			if (!float.TryParse(skillParamAry[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _paramSec_fullTide)) {
 				Debug.LogError("技能參數錯誤：" + skillParams + ", skillID: " + skillData.ID);
 				endExecute(true);
 				return;
 			}
-			if (!float.TryParse(skillParamAry[2], out _paramSec_lowTide)) {
+			if (!float.TryParse(skillParamAry[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _paramSec_lowTide)) {
 				Debug.LogError("技能參數錯誤：" + skillParams + ", skillID: " + skillData.ID);
 				endExecute(true);
 				return;

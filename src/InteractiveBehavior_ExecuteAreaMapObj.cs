@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,7 @@ public class InteractiveBehavior_ExecuteAreaMapObj : BaseInteractiveBehavior
             return;
         }
 
-        if (!float.TryParse(paramDatas[0], out _distance))
+        if (!float.TryParse(paramDatas[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _distance))
         {
             setHadError("距離解析失敗：" + paramDatas[0]);
             return;

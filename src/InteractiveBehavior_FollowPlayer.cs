@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -34,7 +35,7 @@ public class InteractiveBehavior_FollowPlayer : BaseInteractiveBehavior
             setHadError("參數錯誤：" + _param);
             return;
         }
-        if (!float.TryParse(paramDatas[0], out _startFollowDis))
+        if (!float.TryParse(paramDatas[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _startFollowDis))
         {
             setHadError("無法解析距離資料：" + paramDatas[0]);
             return;
@@ -42,7 +43,7 @@ public class InteractiveBehavior_FollowPlayer : BaseInteractiveBehavior
 
         _startFollowDisSqrt = _startFollowDis * _startFollowDis;
 
-        if (!float.TryParse(paramDatas[1], out _followSpeedMax))
+        if (!float.TryParse(paramDatas[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _followSpeedMax))
         {
             setHadError("無法解析速度資料：" + paramDatas[1]);
             return;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// 互動物件：需求：指定距離內
@@ -22,7 +23,7 @@ public class InteractiveRequest_HeroDis : BaseInteractiveRequest
 	protected override void _onInited ()
 	{
 		// Parsed before the base init; a bad parameter returns without calling base.
-		if (!float.TryParse (_param, out _distance))
+		if (!float.TryParse (_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _distance))
 		{
 			setHadError ("無法解析距離" + _param);
 			return;

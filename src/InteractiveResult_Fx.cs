@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 //互動物件：顯示特效
 public class InteractiveResult_Fx : BaseInteractiveResult
@@ -23,11 +24,11 @@ public class InteractiveResult_Fx : BaseInteractiveResult
 			sp = sp [1].Split (',');
 			if (sp.Length >= 1)
 			{
-				float.TryParse (sp [0], out _offsetX);
+				float.TryParse (sp [0], NumberStyles.Float, CultureInfo.InvariantCulture, out _offsetX);
 			}
 			if (sp.Length >= 2)
 			{
-				float.TryParse (sp [1], out _offsetY);
+				float.TryParse (sp [1], NumberStyles.Float, CultureInfo.InvariantCulture, out _offsetY);
 			}
 		}
 

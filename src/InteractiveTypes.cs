@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 延遲執行腳本
@@ -18,7 +19,7 @@ public class InteractiveBehavior_Delay : BaseInteractiveBehavior
     {
         // The parameter is the delay in seconds. Text that cannot be parsed marks the script as in
         // error.
-        if (!float.TryParse(_param, out _delaySec))
+        if (!float.TryParse(_param, NumberStyles.Float, CultureInfo.InvariantCulture, out _delaySec))
         {
             setHadError("無法解析秒數:" + _param);
             return;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 
@@ -66,7 +67,7 @@ public class MECommand {
 		{
 			return Vector3.zero;
 		}
-		Vector3 v3 = new Vector3(float.Parse(sArray[0]), float.Parse(sArray[1]), float.Parse(sArray[2]));
+		Vector3 v3 = new Vector3(float.Parse(sArray[0], CultureInfo.InvariantCulture), float.Parse(sArray[1], CultureInfo.InvariantCulture), float.Parse(sArray[2], CultureInfo.InvariantCulture));
 
 		return v3;
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -31,7 +32,7 @@ public class MECommandActorAnim : MECommand
         m_sCharacterID = GetInnerText( _XmlNode , "CharacterID" ,string.Empty);
         m_sAnimName = GetInnerText( _XmlNode , "AnimName" ,string.Empty);
         // A missing TimeScale parses to 0, not 1. Data should always supply it.
-        m_fTimeScale = float.Parse(GetInnerText( _XmlNode , "TimeScale" ,"0" ));
+        m_fTimeScale = float.Parse(GetInnerText( _XmlNode , "TimeScale" ,"0" ), CultureInfo.InvariantCulture);
         // The three flags are lowercased before XmlConvert.ToBoolean, which rejects "True" and
         // "False" in their capitalised form.
         m_bLoop = System.Xml.XmlConvert.ToBoolean(GetInnerText(_XmlNode, "IsLoop", "False").ToLower());

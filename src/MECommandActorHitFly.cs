@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -36,12 +37,12 @@ public class MECommandActorHitFly : MECommand
         {
             m_vForce = StringToVector3(sPosition);
         }
-        m_fY = float.Parse(GetInnerText(_XmlNode, "Y", "0"));
+        m_fY = float.Parse(GetInnerText(_XmlNode, "Y", "0"), CultureInfo.InvariantCulture);
         // Mass, Drag and Gravity all fall back to 0 when absent. A zero mass or gravity reaches
         // RunHitFly unchanged.
-        m_fMass = float.Parse(GetInnerText(_XmlNode, "Mass", "0"));
-        m_fDrag = float.Parse(GetInnerText(_XmlNode, "Drag", "0"));
-        m_fGravity = float.Parse(GetInnerText(_XmlNode, "Gravity", "0"));
+        m_fMass = float.Parse(GetInnerText(_XmlNode, "Mass", "0"), CultureInfo.InvariantCulture);
+        m_fDrag = float.Parse(GetInnerText(_XmlNode, "Drag", "0"), CultureInfo.InvariantCulture);
+        m_fGravity = float.Parse(GetInnerText(_XmlNode, "Gravity", "0"), CultureInfo.InvariantCulture);
     }
 
     public override void Execute()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -44,12 +45,12 @@ public class MECommandActorMove : MECommand
         }
         // A zero Time with a nonzero DelayTime still waits for the delay first, if the screen
         // honours DelayTime.
-        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"));
-        m_fDelayTime = float.Parse(GetInnerText(_XmlNode, "DelayTime", "0"));
+        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
+        m_fDelayTime = float.Parse(GetInnerText(_XmlNode, "DelayTime", "0"), CultureInfo.InvariantCulture);
         m_bDestroyFinally = System.Xml.XmlConvert.ToBoolean(GetInnerText(_XmlNode, "IsDestroyFinally", "False").ToLower());
         m_sAnimName = GetInnerText(_XmlNode, "AnimName", string.Empty);
         // As with ActorAnim, a missing TimeScale becomes 0 rather than normal speed.
-        m_fTimeScale = float.Parse(GetInnerText(_XmlNode, "TimeScale", "0"));
+        m_fTimeScale = float.Parse(GetInnerText(_XmlNode, "TimeScale", "0"), CultureInfo.InvariantCulture);
         m_bLoop = System.Xml.XmlConvert.ToBoolean(GetInnerText(_XmlNode, "IsLoop", "False").ToLower());
         m_iDir = int.Parse(GetInnerText(_XmlNode, "CharacterDirection", "0"));
     }

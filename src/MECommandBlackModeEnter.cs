@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -27,12 +28,12 @@ public class MECommandBlackModeEnter : MECommand {
 	/// </summary>
 	public MECommandBlackModeEnter(XmlNode _XmlNode)
 	{
-		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"));
+		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
 		// XML colors are 0 to 255 per channel, scaled to 0..1; e.g. 128 gives about 0.502. Alpha
 		// keeps the Color default of 1.
-		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0")) / 255f;
-		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0")) / 255f;
-		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0")) / 255f;
+		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0"), CultureInfo.InvariantCulture) / 255f;
 		m_Color = new Color(tempR, tempG, tempB);
 		// Lowercased because XmlConvert accepts only "true", "false", "1" or "0"; "False" would
 		// otherwise throw.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -26,12 +27,12 @@ public class MECommandBlackModeExit : MECommand {
 	/// </summary>
 	public MECommandBlackModeExit(XmlNode _XmlNode)
 	{
-		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"));
+		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
 		// 0 to 255 channel values divided by 255; e.g. 255 gives 1.0. Missing channels become 0,
 		// which is black.
-		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0")) / 255f;
-		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0")) / 255f;
-		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0")) / 255f;
+		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0"), CultureInfo.InvariantCulture) / 255f;
 		m_Color = new Color(tempR, tempG, tempB);
 		m_bOnFinishNotClose = (System.Xml.XmlConvert.ToBoolean(GetInnerText (_XmlNode, "OnFinishNotClose", "False").ToLower()));
 	}

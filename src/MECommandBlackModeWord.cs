@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -31,13 +32,13 @@ public class MECommandBlackModeWord : MECommand {
 		m_iMsgType = int.Parse (GetInnerText (_XmlNode, "MsgType", "0"));
 		m_iMsgID = int.Parse (GetInnerText (_XmlNode, "MsgID", "0"));
 		// A missing Time gives 0, not the field default of 1, because the XML default text is "0".
-		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"));
+		m_fTime = float.Parse (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
 		m_bOnFinishNotClose = (System.Xml.XmlConvert.ToBoolean(GetInnerText (_XmlNode, "OnFinishNotClose", "False").ToLower()));
 		
 		// Channels are 0 to 255, divided by 255; e.g. 51 gives 0.2.
-		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0")) / 255f;
-		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0")) / 255f;
-		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0")) / 255f;
+		float tempR = float.Parse (GetInnerText (_XmlNode, "ColorRed", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempG = float.Parse (GetInnerText (_XmlNode, "ColorGreen", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempB = float.Parse (GetInnerText (_XmlNode, "ColorBlue", "0"), CultureInfo.InvariantCulture) / 255f;
 		m_Color = new Color(tempR, tempG, tempB);
 		m_iLabelWordAlignment = int.Parse (GetInnerText (_XmlNode, "LabelWordAlignment", "0"));
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -26,11 +27,11 @@ public class MECommandCameraShake : MECommand
     {
         // Defaults in code are 1, but a missing XML field gives 0. A step with no Time or Power
         // values produces no shake.
-        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"));
+        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
         // Frequency is an integer, so "2.5" in the data throws instead of rounding.
         m_iFrequency = int.Parse(GetInnerText(_XmlNode, "Frequency", "0"));
-        m_fPowerY = float.Parse(GetInnerText(_XmlNode, "PowerY", "0"));
-        m_fPowerX = float.Parse(GetInnerText(_XmlNode, "PowerX", "0"));
+        m_fPowerY = float.Parse(GetInnerText(_XmlNode, "PowerY", "0"), CultureInfo.InvariantCulture);
+        m_fPowerX = float.Parse(GetInnerText(_XmlNode, "PowerX", "0"), CultureInfo.InvariantCulture);
     }
 
     public override void Execute()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -22,7 +23,7 @@ public class MECommandCameraTakeHeight : MECommand
     {
         // The XML fallbacks match the field defaults of 1 second and height 12, so omitting either
         // changes nothing.
-        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "1"));
+        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "1"), CultureInfo.InvariantCulture);
         // TakeHeight must be an integer string. "12.5" throws.
         m_iTakeHeight = int.Parse(GetInnerText(_XmlNode, "TakeHeight", "12"));
     }

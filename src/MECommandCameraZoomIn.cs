@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -20,7 +21,7 @@ public class MECommandCameraZoomIn : MECommand
     public MECommandCameraZoomIn(XmlNode _XmlNode)
     {
         // A missing Time gives 1 second, matching the field default.
-        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "1"));
+        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "1"), CultureInfo.InvariantCulture);
 
         string sPosition = GetInnerText(_XmlNode, "Position", string.Empty);
         // Without a Position, the zoom targets the origin.

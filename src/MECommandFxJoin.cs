@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -48,7 +49,7 @@ public class MECommandFxJoin : MECommand
             m_vScale = StringToVector3(sScaleSize);
         }
         
-        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"));
+        m_fTime = float.Parse(GetInnerText(_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
         // The fallback is the already-read FxID, so a missing FxIDChange repeats the main effect.
         // This line must stay after m_sFxID is set.
         m_sFxIDChange = GetInnerText(_XmlNode, "FxIDChange", m_sFxID);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -23,9 +24,9 @@ public class MECommandMusic : MECommand
         // XmlConvert.ToBoolean accepts only lowercase "true"/"false" or "1"/"0". ToLower lets data
         // written as "True" parse instead of throwing.
         m_bLoop = System.Xml.XmlConvert.ToBoolean(GetInnerText(_XmlNode, "IsLoop", "False").ToLower());
-        // float.Parse uses the current culture, so a decimal comma or point in the data depends on
-        // the device locale.
-        m_fMainCameraVolume = float.Parse(GetInnerText( _XmlNode , "MainCameraVolume" ,"0" ));
+        // float.Parse uses the invariant culture, so a decimal point in the data parses the same on
+        // every device locale.
+        m_fMainCameraVolume = float.Parse(GetInnerText( _XmlNode , "MainCameraVolume" ,"0" ), CultureInfo.InvariantCulture);
     }
 
     public override void Execute()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW.UI;
 using OBRERIX.CW;
@@ -25,7 +26,7 @@ public class MECommandShadowChange : MECommand
         // IsOpen defaults to false, so omitting it hides the shadow.
         m_bOpen = System.Xml.XmlConvert.ToBoolean(GetInnerText(_XmlNode, "IsOpen", "False").ToLower());
         // GroundY is a world Y value. A missing value puts the ground at 0.
-        m_fGroundY = float.Parse(GetInnerText(_XmlNode, "GroundY", "0"));
+        m_fGroundY = float.Parse(GetInnerText(_XmlNode, "GroundY", "0"), CultureInfo.InvariantCulture);
     }
 
     public override void Execute()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -33,12 +34,12 @@ public class MECommandTextureEnter : MECommand {
 		m_sBundleFolder = GetInnerText (_XmlNode, "BundleFolder", string.Empty);
 		m_sFile 		= GetInnerText (_XmlNode, "File", string.Empty);
 		// A missing Time parses as 0, overriding the field default of 3.
-		m_fTime 		= float.Parse  (GetInnerText (_XmlNode, "Time", "0"));
+		m_fTime 		= float.Parse  (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
 		// Tint channels are 0 to 255, divided by 255; e.g. 255,255,255 gives white, which means no
 		// tint.
-		float tempR 	= float.Parse  (GetInnerText (_XmlNode, "ColorRed", "0")) / 255f;
-		float tempG 	= float.Parse  (GetInnerText (_XmlNode, "ColorGreen", "0")) / 255f;
-		float tempB 	= float.Parse  (GetInnerText (_XmlNode, "ColorBlue", "0")) / 255f;
+		float tempR 	= float.Parse  (GetInnerText (_XmlNode, "ColorRed", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempG 	= float.Parse  (GetInnerText (_XmlNode, "ColorGreen", "0"), CultureInfo.InvariantCulture) / 255f;
+		float tempB 	= float.Parse  (GetInnerText (_XmlNode, "ColorBlue", "0"), CultureInfo.InvariantCulture) / 255f;
 		m_Color 		= new Color(tempR, tempG, tempB);
 	}
 	

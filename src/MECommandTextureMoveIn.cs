@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -40,8 +41,8 @@ public class MECommandTextureMoveIn : MECommand {
 		m_iMoveMethod 	= int.Parse (GetInnerText (_XmlNode, "MoveMethod", "0"));
 		m_iMoveAlign 	= int.Parse (GetInnerText (_XmlNode, "MoveAlign", "0"));
 		// Missing Time or DelayTime elements become 0, not the field defaults.
-		m_fTime 		= float.Parse (GetInnerText (_XmlNode, "Time", "0"));
-		m_fDelayTime 	= float.Parse (GetInnerText (_XmlNode, "DelayTime", "0"));
+		m_fTime 		= float.Parse (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
+		m_fDelayTime 	= float.Parse (GetInnerText (_XmlNode, "DelayTime", "0"), CultureInfo.InvariantCulture);
 	}
 	
 	/// <summary>

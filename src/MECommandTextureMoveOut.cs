@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
@@ -30,8 +31,8 @@ public class MECommandTextureMoveOut : MECommand {
 	{
 		m_iMoveMethod 	= int.Parse (GetInnerText (_XmlNode, "MoveMethod", "0"));
 		// Missing elements give 0 seconds, not the field default of 1.
-		m_fTime 		= float.Parse (GetInnerText (_XmlNode, "Time", "0"));
-		m_fDelayTime 	= float.Parse (GetInnerText (_XmlNode, "DelayTime", "0"));
+		m_fTime 		= float.Parse (GetInnerText (_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
+		m_fDelayTime 	= float.Parse (GetInnerText (_XmlNode, "DelayTime", "0"), CultureInfo.InvariantCulture);
 	}
 	
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -16,7 +17,7 @@ public class MECommandTimeDelay : MECommand
     public MECommandTimeDelay(XmlNode _XmlNode)
     {
         // A missing Time gives 0, which is a zero-length delay.
-        m_iTimeDelay = float.Parse(GetInnerText(_XmlNode, "Time", "0"));
+        m_iTimeDelay = float.Parse(GetInnerText(_XmlNode, "Time", "0"), CultureInfo.InvariantCulture);
     }
 
     public override void Execute()

@@ -1,6 +1,7 @@
 using UnityEngine;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
+using System.Globalization;
 
 /// <summary>
 /// Scene-change or move-button trigger; type 0 opens the move UI, type 1 arms the hero's move point
@@ -30,7 +31,7 @@ public class MoveScene : MonoBehaviour
             {
                 // m_iIndex is 1-based into the stage's m_strComplete list; a non-number entry
                 // makes float.Parse throw.
-                m_fSchedule = float.Parse(node.m_strComplete[m_iIndex - 1]);
+                m_fSchedule = float.Parse(node.m_strComplete[m_iIndex - 1], CultureInfo.InvariantCulture);
             }
         }
     }

@@ -267,9 +267,9 @@ public class XmlGameLoader : XmlLoader
         try
         {
             if (Expression is string)
-                Double.Parse(Expression as string);
+                Double.Parse(Expression as string, System.Globalization.CultureInfo.InvariantCulture);
             else
-                Double.Parse(Expression.ToString());
+                Double.Parse(Expression.ToString(), System.Globalization.CultureInfo.InvariantCulture);
             return true;
         }
         catch { } // just dismiss errors but return false

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -80,7 +81,7 @@ namespace OBRERIX.CW
 						
 						nodeReward.m_iRewardID = int.Parse( fields[i] );
 						nodeReward.m_iAmount =int.Parse( fields[i + 1] );
-						nodeReward.m_fRate = float.Parse( fields[i + 2] );
+						nodeReward.m_fRate = float.Parse( fields[i + 2] , CultureInfo.InvariantCulture);
 						
 						node.m_DropList.Add( nodeReward );
 					}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -74,7 +75,7 @@ namespace OBRERIX.CW
                     node.m_iID = int.Parse(strArray[0]);
                     for(int i=1;i< strArray.Length;i++)
                     {
-                        node.m_ParamList.Add(float.Parse(strArray[i]));
+                        node.m_ParamList.Add(float.Parse(strArray[i], CultureInfo.InvariantCulture));
                     }
                     m_FormulaDataNodeList.Add(node);
                 }

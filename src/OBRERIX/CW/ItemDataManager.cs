@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -372,7 +373,7 @@ namespace OBRERIX.CW
                     node.m_iMAtk = int.Parse(strArray[15]);
                     node.m_iDef = int.Parse(strArray[16]);
                     node.m_iMDef = int.Parse(strArray[17]);
-                    node.m_fCrit = float.Parse(strArray[18]);
+                    node.m_fCrit = float.Parse(strArray[18], CultureInfo.InvariantCulture);
                     node.m_iSkillID = int.Parse(strArray[19]);
                     node.m_iSpecial = int.Parse(strArray[20]);
                     foreach (var value in strArray[21].Split(','))

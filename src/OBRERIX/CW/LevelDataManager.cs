@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -105,7 +106,7 @@ namespace OBRERIX.CW
                         dataNode.m_iMAtk = int.Parse(strArray[i + 4]);
                         dataNode.m_iDef = int.Parse(strArray[i + 5]);
                         dataNode.m_iMDef = int.Parse(strArray[i + 6]);
-                        dataNode.m_fCritRate = float.Parse(strArray[i + 7]);
+                        dataNode.m_fCritRate = float.Parse(strArray[i + 7], CultureInfo.InvariantCulture);
                         if( iJobIndex == 0)
                         {
                             node.m_CharacterDataNode1 = dataNode;

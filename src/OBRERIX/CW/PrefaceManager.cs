@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using OBRERIX.CW;
 
 namespace OBRERIX.CW
@@ -140,9 +141,9 @@ namespace OBRERIX.CW
 					// Vectors are "x,y,z" text in one column; fewer than three parts makes the row
 					// fail.
 					string[] pos = one_data_node[3].Split(',');
-					x = float.Parse(pos[0]);
-					y = float.Parse(pos[1]);
-					z = float.Parse(pos[2]);
+					x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+					y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+					z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 					pfnode.m_vecPos = new Vector3(x, y, z);
 
 					pfnode.m_iUsePos = int.Parse(one_data_node[4]);
@@ -152,44 +153,44 @@ namespace OBRERIX.CW
 						pfnode.m_vecEndPos = Vector3.zero;
 					}else{
 						pos = one_data_node[5].Split(',');
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecStartPos = new Vector3(x, y, z);
 
 						pos = one_data_node[6].Split(',');
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecEndPos = new Vector3(x, y, z);
 					}
 					
 					pfnode.m_iPosAniCurve = int.Parse(one_data_node[7]);
-					// float.Parse uses the current culture, so a locale with a comma decimal
-					// separator can make these columns fail.
-					pfnode.m_fPosTime = float.Parse(one_data_node[8]);
-					pfnode.m_fPosDelayTime = float.Parse(one_data_node[9]);
+					// float.Parse uses the invariant culture, so a locale with a comma decimal
+					// separator does not change how these columns parse.
+					pfnode.m_fPosTime = float.Parse(one_data_node[8], CultureInfo.InvariantCulture);
+					pfnode.m_fPosDelayTime = float.Parse(one_data_node[9], CultureInfo.InvariantCulture);
 					pfnode.m_iUseRot = int.Parse(one_data_node[10]);
 					if(pfnode.m_iUseRot == 0){
 						pfnode.m_vecStartRat = Vector3.zero;
 						pfnode.m_vecEndRat = Vector3.zero;
 					}else{
 						pos = one_data_node[11].Split(',');
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecStartRat = new Vector3(x, y, z);
 					
 						pos = one_data_node[12].Split(',');
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecEndRat = new Vector3(x, y, z);
 					}
 
 					pfnode.m_iRatAniCurve = int.Parse(one_data_node[13]);
-					pfnode.m_fRatTime = float.Parse(one_data_node[14]);
-					pfnode.m_fRatDelayTime = float.Parse(one_data_node[15]);
+					pfnode.m_fRatTime = float.Parse(one_data_node[14], CultureInfo.InvariantCulture);
+					pfnode.m_fRatDelayTime = float.Parse(one_data_node[15], CultureInfo.InvariantCulture);
 
 					pfnode.m_iUseScale = int.Parse(one_data_node[16]);
 					// Unused scale defaults to one, unlike position and rotation, which default to
@@ -200,30 +201,30 @@ namespace OBRERIX.CW
 					}else{
 						pos = one_data_node[17].Split(',');
 					
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecStartScale = new Vector3(x, y, z);
 					
 						pos = one_data_node[18].Split(',');
 					
-						x = float.Parse(pos[0]);
-						y = float.Parse(pos[1]);
-						z = float.Parse(pos[2]);
+						x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+						y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+						z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 						pfnode.m_vecEndScale = new Vector3(x, y, z);
 					}
 					
 					pfnode.m_iScaleAniCurve = int.Parse(one_data_node[19]);
-					pfnode.m_fScaleTime = float.Parse(one_data_node[20]);
-					pfnode.m_fScaleDelayTime = float.Parse(one_data_node[21]);
+					pfnode.m_fScaleTime = float.Parse(one_data_node[20], CultureInfo.InvariantCulture);
+					pfnode.m_fScaleDelayTime = float.Parse(one_data_node[21], CultureInfo.InvariantCulture);
 					pfnode.m_iUseAlpha = int.Parse(one_data_node[22]);
 					// Alpha values are always parsed, whatever m_iUseAlpha is.
-					pfnode.m_fStartAlpha = float.Parse(one_data_node[23]);
-					pfnode.m_fEndAlpha = float.Parse(one_data_node[24]);
+					pfnode.m_fStartAlpha = float.Parse(one_data_node[23], CultureInfo.InvariantCulture);
+					pfnode.m_fEndAlpha = float.Parse(one_data_node[24], CultureInfo.InvariantCulture);
 				
 					pfnode.m_iAlphaAniCurve = int.Parse(one_data_node[25]);
-					pfnode.m_fAlphaTime = float.Parse(one_data_node[26]);
-					pfnode.m_fAlphaDelayTime = float.Parse(one_data_node[27]);
+					pfnode.m_fAlphaTime = float.Parse(one_data_node[26], CultureInfo.InvariantCulture);
+					pfnode.m_fAlphaDelayTime = float.Parse(one_data_node[27], CultureInfo.InvariantCulture);
 					Group.m_PrefaceDataNodeList.Add(pfnode);
 				}
 				catch (Exception ex)
@@ -339,18 +340,18 @@ namespace OBRERIX.CW
 					float x, y, z;
 					// Columns: 0 index, 1 image, 2 start "x,y,z", 3 end "x,y,z", 4 duration.
 					string[] pos = one_data_node[2].Split(',');
-					x = float.Parse(pos[0]);
-					y = float.Parse(pos[1]);
-					z = float.Parse(pos[2]);
+					x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+					y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+					z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 					one_node.m_vecStartPos = new Vector3(x, y, z);
 
 					pos = one_data_node[3].Split(',');
-					x = float.Parse(pos[0]);
-					y = float.Parse(pos[1]);
-					z = float.Parse(pos[2]);
+					x = float.Parse(pos[0], CultureInfo.InvariantCulture);
+					y = float.Parse(pos[1], CultureInfo.InvariantCulture);
+					z = float.Parse(pos[2], CultureInfo.InvariantCulture);
 					one_node.m_vecEndPos = new Vector3(x, y, z);
 
-					one_node.m_fDuration = float.Parse(one_data_node[4]);
+					one_node.m_fDuration = float.Parse(one_data_node[4], CultureInfo.InvariantCulture);
 										
 					m_PrefaceBaseDataNodeList.Add(one_node);
 				}

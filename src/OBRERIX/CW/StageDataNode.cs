@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace OBRERIX.CW
@@ -313,7 +314,7 @@ namespace OBRERIX.CW
                     }
                     
                     string strTime = strArray[23].Replace("\r", string.Empty);
-                    newGameData.m_fTriggerTime = float.Parse(strTime);
+                    newGameData.m_fTriggerTime = float.Parse(strTime, CultureInfo.InvariantCulture);
 
                     m_StageDataNodeList.Add(newGameData);
                 }

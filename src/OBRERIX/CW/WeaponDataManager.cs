@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using System.Linq;
 using System;
+using System.Globalization;
 
 using System.Text;
 using static OBRERIX.CW.SharedLibrary.ConstantData;
@@ -94,7 +95,7 @@ namespace OBRERIX.CW
 				tmp_WeaponDataNode.Level = int.Parse(m_row.GetData("強化等級", "0"));
 				tmp_WeaponDataNode.Atk = int.Parse(m_row.GetData("物攻", "0"));
 				tmp_WeaponDataNode.MAtk = int.Parse(m_row.GetData("魔攻", "0"));
-				tmp_WeaponDataNode.Crit = float.Parse(m_row.GetData("爆擊率", "0"));
+				tmp_WeaponDataNode.Crit = float.Parse(m_row.GetData("爆擊率", "0"), CultureInfo.InvariantCulture);
 				tmp_WeaponDataNode.BuffType = int.Parse(m_row.GetData("附加效果類型", "0"));
 				tmp_WeaponDataNode.BuffTriggerProbability = int.Parse(m_row.GetData("附加效果機率", "0"));
 				tmp_WeaponDataNode.BuffTime= int.Parse(m_row.GetData("附加效果持續時間", "0"));
@@ -164,7 +165,7 @@ namespace OBRERIX.CW
 					int.TryParse(columns[5], out temp.Level);                            //強化等級
 					int.TryParse(columns[6], out temp.Atk);                              //物攻
 					int.TryParse(columns[7], out temp.MAtk);                             //魔攻
-					float.TryParse(columns[8], out temp.Crit);                           //爆擊率
+					float.TryParse(columns[8], NumberStyles.Float, CultureInfo.InvariantCulture, out temp.Crit);                           //爆擊率
 					
 					int.TryParse(columns[9], out temp.BuffType);                         //附加效果類型
 					int.TryParse(columns[10], out temp.BuffTriggerProbability);          //附加效果機率

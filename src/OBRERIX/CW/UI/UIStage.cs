@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace OBRERIX.CW.UI
@@ -721,7 +722,7 @@ namespace OBRERIX.CW.UI
                             if (_StageScheduleNode.m_ScheduleNodeList[i].m_iIndex >= _StageDataNode.m_strComplete.Length)
                                 continue;
 
-                            fTemp += float.Parse(_StageDataNode.m_strComplete[_StageScheduleNode.m_ScheduleNodeList[i].m_iIndex]);
+                            fTemp += float.Parse(_StageDataNode.m_strComplete[_StageScheduleNode.m_ScheduleNodeList[i].m_iIndex], CultureInfo.InvariantCulture);
                         }
                     }
 
