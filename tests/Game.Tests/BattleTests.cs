@@ -459,6 +459,9 @@ namespace Game.Tests
             NewMonsterControl monster = BattleWorld.Monster(1005, 2.5f, false);
             BattleWorld.Frames(0.5f);
 
+            player.m_iNothingnessStatus = 1;   // in the nothingness without the shuttle, slot 1 is locked on opening
+            change.Show();
+            player.m_iNothingnessStatus = 0;   // that is over when the screen opens again
             change.Show();
             ScreenTree.Tap(ScreenTree.Part(change, "BtnCharacter", 1));
             ScreenTree.Tap(ScreenTree.Part(change, "BtnYes"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using OBRERIX.CW;
@@ -67,6 +68,28 @@ namespace Game.Tests
             // Resources PreImageData and PreBaseImageData: group 1 shows Pre1, index 2 shows Base2.
             Assert.Equal("Pre1", OBRERIX.CW.Game.PreImageData.GetPrefaceGroupNode(1).m_PrefaceDataNodeList[0].m_strTextureID);
             Assert.Equal("Base2", OBRERIX.CW.Game.PrefaceBaseData.GetPrefaceBaseDataNode(2).m_strImageID);
+        }
+
+        [Fact]
+        public void TablesReadDotDecimalsOnACommaDecimalDevice()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                // MonsterData 1001 has crit rate 0.05.
+                GameDataManager data = new GameDataManager();
+                data.init();
+                Assert.Equal(0.05f, data.GetData<MonsterDataNode>(1001).m_fCritRate);
+                // MobGroupData: group 3 has rate 0.5; group 1's first box has rate 0.3.
+                MobGroupDataManager groups = new MobGroupDataManager();
+                Assert.Equal(0.5f, groups.GetMonsterRate(3));
+                Assert.Equal(0.3f, groups.GetMobGroupDataNode(1).m_RewardBoxNodeList[0].m_fRewardBoxRate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

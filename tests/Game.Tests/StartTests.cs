@@ -145,6 +145,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PatchSourceWithoutBundleFoldersShowsError()
+        {
+            TestWorld.Reset();
+            string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
+            Directory.CreateDirectory(source);
+            foreach (string name in new[] { "PatchConfig.txt", "PatchVersion_Android.txt", "PatchFiles_Android_1.0_1.txt" })
+                File.Copy(Path.Combine(EngineLoop.StreamingAssetsPath, name), Path.Combine(source, name));
+            OBRERIX.CW.Game.AssetBundle.m_PatchUrl = source + "/";
+            try
+            {
+                TitleScene.Build();
+                EngineLoop.RunFrames(2);
+                TitleScene.Patch.Show();
+                GameObject error = TitleScene.Control("cFormPatch", "Group-ErrorMessage");
+                Assert.True(TitleScene.RunUntil(() => error.activeSelf, 600), "no error shown");
+                Assert.False(TitleScene.Control("cFormStart", "StartGruop").activeSelf);
+            }
+            finally
+            {
+                OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
+            }
+        }
+
+        [Fact]
         public void ContinueLoadsTheSaveAndAsksForTheMap()
         {
             PlayerStatus earlier = WriteSave(4321);

@@ -235,6 +235,42 @@ namespace Game.Tests
             Assert.False(tip.activeSelf, "the tip did not close");
         }
 
+        /// <summary>
+        /// NewbiePoint_InteractiveContact raises its walls and turns its own trigger off when the hero
+        /// enters; the exit that follows must not remove it, or the walls would block the path for good.
+        /// </summary>
+        [Fact]
+        public void InteractiveContactPointKeepsTeachingAfterTheHeroEnters()
+        {
+            PlayerStatus player = BattleWorld.Begin(1);
+            Hud();
+            NewbieForm();
+            HeroControl hero = BattleWorld.Hero();
+            player.m_goPlayer = hero.gameObject;
+            EngineLoop.RunFrames(30);   // the hero lands
+
+            GameObject walls = new GameObject("WallGroup");
+            walls.SetActive(false);
+            GameObject go = new GameObject("NewbiePoint_InteractiveContact");
+            go.SetActive(false);
+            go.transform.position = new Vector3(6f, 2f, 0f);
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(4f, 10f);
+            NewbiePoint_InteractiveContact point = go.AddComponent<NewbiePoint_InteractiveContact>();
+            point.m_WallGroup = walls;
+            point.m_InteractiveObj = new GameObject("IA-001");
+            point.m_InteractiveObj.AddComponent<PolygonCollider2D>();
+            go.SetActive(true);
+            EngineLoop.RunFrame();
+
+            hero.transform.position = new Vector3(6f, hero.transform.position.y, 0f);
+            BattleWorld.Frames(0.5f);
+            Assert.True(point != null, "the point removed itself when its trigger was turned off");
+            Assert.True(walls.activeSelf);
+            Assert.Equal(1, point.m_iNowStep);
+        }
+
         [Fact]
         public void LoggedMessageIsDumpedToTheLogFileAfterTheInterval()
         {
