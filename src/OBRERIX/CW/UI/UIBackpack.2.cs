@@ -640,7 +640,7 @@ namespace OBRERIX.CW.UI
                     while (num3 < this.m_BackPackRowNodeList[num2].m_SelectBoxList.Count)
                     {
                         this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(false);
-                        if (this.m_iBackpackIndex == (num5 + num3))
+                        if (((num5 + num3) < this.m_BackpackIndexList.Count) && (this.m_BackpackIndexList[num5 + num3] == this.m_iBackpackIndex))
                         {
                             this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(true);
                         }
@@ -1408,6 +1408,18 @@ namespace OBRERIX.CW.UI
                     }
                 }
             }
+            else
+            {
+                this.m_bCantUse = false;
+                for (int num1 = 0; num1 < this.m_BtnTabList.Count; num1++)
+                {
+                    if (this.m_BtnTabList[num1].GetComponent<BtnIndex>().m_iIndex == 1)
+                    {
+                        this.m_BtnTabList[num1].GetComponent<UISprite>().color = Color.white;
+                        break;
+                    }
+                }
+            }
             // Until the tutorial key is stored, one of item 0x65 is granted if none is held and
             // there is room. If the item then exists, the view switches to the battle-item filter
             // and the tutorial starts.
@@ -2017,7 +2029,7 @@ namespace OBRERIX.CW.UI
                     this.ReSetWearingImageVisible();
                     // The item description is refreshed for the new character only when a backpack
                     // cell, not an equip slot, is selected.
-                    if (!this.m_bCheckLeft)
+                    if (!this.m_bCheckLeft && (this.m_iBackpackIndex >= 0) && (this.m_iBackpackIndex < PlayerStatus.m_Instance.m_BackpackList.Count))
                     {
                         this.SetSelectData();
                     }
