@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 4: the Config tables and the string tables, read through the game's own managers.
+    // The Config tables and the string tables, read through the game's own managers.
     // Expected values are the rows of Assets/StreamingAssets/.../config.pk/*.txt and Assets/Resources/Config.
     [Collection("Engine")]
     public class DataTests

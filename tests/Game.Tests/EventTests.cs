@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 9: cutscenes, tutorials, the debug console and the tower.
+    // Cutscenes, tutorials, the debug console and the tower.
     [Collection("Engine")]
     public class EventTests
     {

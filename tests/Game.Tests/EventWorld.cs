@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Does the engine's part for the event tests (issue 9): the game's objects as UIStart makes them,
+    /// Does the engine's part for the event tests: the game's objects as UIStart makes them,
     /// the MovieEventXml bundle registered as the patch does, the screens' trees (names from
     /// shared/screen-names.txt on "cForm" roots), the tower scene "ST1001", and a person's input.
     /// </summary>

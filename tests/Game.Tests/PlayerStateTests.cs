@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 4: a new game and the economy rules of PlayerStatus.
+    // A new game and the economy rules of PlayerStatus.
     // Values are the rows of the Config tables (ItemData, LearnData, FormulaData, BuildData, WeaponData).
     [Collection("Engine")]
     public class PlayerStateTests

@@ -6,7 +6,7 @@ using static Game.Tests.ScreenTree;
 
 namespace Game.Tests
 {
-    // Issue 5: the town screens (store, sell, skill, the map and a chapter's stages) run on their
+    // The town screens (store, sell, skill, the map and a chapter's stages) run on their
     // object trees, pressed as a player presses them. Values are the rows of ItemData, StoreData
     // (store 1), LearnData, BuildData, ChapterData and StageData.
     [Collection("Engine")]

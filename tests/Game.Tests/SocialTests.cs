@@ -13,7 +13,7 @@ using static Game.Tests.ScreenTree;
 
 namespace Game.Tests
 {
-    // Issue 6: the sign-in and analytics services as the game drives them: binding the account from
+    // The sign-in and analytics services as the game drives them: binding the account from
     // the system menu (against the server stand-in on loopback), achievements and the money
     // leaderboard reported to Google Play Games, tutorial steps tracked by Tapjoy.
     // (Sharing is not here: FBManager.Share and FBManager.Login have no caller in the game.)

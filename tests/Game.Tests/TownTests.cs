@@ -13,7 +13,7 @@ using Random = UnityEngine.Random;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 9: a town NPC's talk and wandering, the cats, a stage's tutorial point and the game's
+    /// A town NPC's talk and wandering, the cats, a stage's tutorial point and the game's
     /// log file.
     /// </summary>
     [Collection("Engine")]
