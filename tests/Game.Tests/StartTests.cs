@@ -122,35 +122,30 @@ namespace Game.Tests
         public void PatchSourceWithoutVersionFileShowsErrorAndRegistersNothing()
         {
             TestWorld.Reset();
-            string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
-            Directory.CreateDirectory(source);
-            File.Copy(Path.Combine(EngineLoop.StreamingAssetsPath, "PatchConfig.txt"), Path.Combine(source, "PatchConfig.txt"));
             AssetBundle before = OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk");
-            OBRERIX.CW.Game.AssetBundle.m_PatchUrl = source + "/";
-            try
+            PatchFromUntilError(new[] { "PatchConfig.txt" }, () =>
             {
-                TitleScene.Build();
-                EngineLoop.RunFrames(2);
-                TitleScene.Patch.Show();
-                GameObject error = TitleScene.Control("cFormPatch", "Group-ErrorMessage");
-                Assert.True(TitleScene.RunUntil(() => error.activeSelf, 600), "no error shown");
                 Assert.Equal(StringDataManager.Singleton.GetPreString(1, 31), TitleScene.Control("cFormPatch", "Label-ErrorMessage").GetComponent<UILabel>().text);
                 Assert.Same(before, OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk"));
-                Assert.False(TitleScene.Control("cFormStart", "StartGruop").activeSelf);
-            }
-            finally
-            {
-                OBRERIX.CW.Game.AssetBundle.m_PatchUrl = OBRERIX.CW.Game.AssetBundle.m_PatchUrl_Local;
-            }
+            });
         }
 
         [Fact]
         public void PatchSourceWithoutBundleFoldersShowsError()
         {
             TestWorld.Reset();
+            PatchFromUntilError(new[] { "PatchConfig.txt", "PatchVersion_Android.txt", "PatchFiles_Android_1.0_1.txt" }, () => { });
+        }
+
+        /// <summary>
+        /// Patches from a source that holds only the named files of the local patch source, and
+        /// waits for the patch screen's error; the title's start group stays hidden.
+        /// </summary>
+        static void PatchFromUntilError(string[] names, System.Action check)
+        {
             string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
             Directory.CreateDirectory(source);
-            foreach (string name in new[] { "PatchConfig.txt", "PatchVersion_Android.txt", "PatchFiles_Android_1.0_1.txt" })
+            foreach (string name in names)
                 File.Copy(Path.Combine(EngineLoop.StreamingAssetsPath, name), Path.Combine(source, name));
             OBRERIX.CW.Game.AssetBundle.m_PatchUrl = source + "/";
             try
@@ -161,6 +156,7 @@ namespace Game.Tests
                 GameObject error = TitleScene.Control("cFormPatch", "Group-ErrorMessage");
                 Assert.True(TitleScene.RunUntil(() => error.activeSelf, 600), "no error shown");
                 Assert.False(TitleScene.Control("cFormStart", "StartGruop").activeSelf);
+                check();
             }
             finally
             {
