@@ -228,7 +228,7 @@ namespace OBRERIX.CW.UI
             if (_ItemDataNode.m_fCrit != 0f)
             {
                 string text3 = text1;
-                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 0x2c), _ItemDataNode.m_fCrit, "%" };
+                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 44), _ItemDataNode.m_fCrit, "%" };
                 text1 = string.Concat(objArray1);
             }
             return text1;
@@ -240,25 +240,25 @@ namespace OBRERIX.CW.UI
             if (_SkillDataNode.m_iHP != 0)
             {
                 string text3 = text1;
-                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 0x26), _SkillDataNode.m_iHP, " " };
+                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 38), _SkillDataNode.m_iHP, " " };
                 text1 = string.Concat(objArray1);
             }
             if (_SkillDataNode.m_iMP != 0)
             {
                 string text4 = text1;
-                object[] objArray2 = new object[] { text4, Game.StringData.GetString(15, 0x29), _SkillDataNode.m_iMP, " " };
+                object[] objArray2 = new object[] { text4, Game.StringData.GetString(15, 41), _SkillDataNode.m_iMP, " " };
                 text1 = string.Concat(objArray2);
             }
             if (_SkillDataNode.m_iAtk != 0)
             {
                 string text5 = text1;
-                object[] objArray3 = new object[] { text5, Game.StringData.GetString(15, 0x27), _SkillDataNode.m_iAtk, "% " };
+                object[] objArray3 = new object[] { text5, Game.StringData.GetString(15, 39), _SkillDataNode.m_iAtk, "% " };
                 text1 = string.Concat(objArray3);
             }
             if (_SkillDataNode.m_iMAtk != 0)
             {
                 string text6 = text1;
-                object[] objArray4 = new object[] { text6, Game.StringData.GetString(15, 0x2a), _SkillDataNode.m_iMAtk, "% " };
+                object[] objArray4 = new object[] { text6, Game.StringData.GetString(15, 42), _SkillDataNode.m_iMAtk, "% " };
                 text1 = string.Concat(objArray4);
             }
             if (_SkillDataNode.m_iDef != 0)
@@ -270,13 +270,13 @@ namespace OBRERIX.CW.UI
             if (_SkillDataNode.m_iMDef != 0)
             {
                 string text8 = text1;
-                object[] objArray6 = new object[] { text8, Game.StringData.GetString(15, 0x2b), _SkillDataNode.m_iMDef, "% " };
+                object[] objArray6 = new object[] { text8, Game.StringData.GetString(15, 43), _SkillDataNode.m_iMDef, "% " };
                 text1 = string.Concat(objArray6);
             }
             if (_SkillDataNode.m_fCritRate != 0f)
             {
                 string text9 = text1;
-                object[] objArray7 = new object[] { text9, Game.StringData.GetString(15, 0x2c), _SkillDataNode.m_fCritRate, "% " };
+                object[] objArray7 = new object[] { text9, Game.StringData.GetString(15, 44), _SkillDataNode.m_fCritRate, "% " };
                 text1 = string.Concat(objArray7);
             }
             return text1;
@@ -1081,10 +1081,10 @@ namespace OBRERIX.CW.UI
             {
                 if (_ItemDataNode.m_iUseTime == 1)
                 {
-                    num1 = 0x1c;
+                    num1 = 28;
                     if (_ItemDataNode.m_iUseType == 0)
                     {
-                        text1 = Game.StringData.GetString(15, 0x1d);
+                        text1 = Game.StringData.GetString(15, 29);
                         // The tags around the stat list are NGUI colour codes: [00FFFF] opens cyan
                         // and [-] restores the previous colour.
                         text1 = text1 + "[00FFFF] " + this.CheckAddType(_ItemDataNode) + "[-]";
@@ -1103,7 +1103,7 @@ namespace OBRERIX.CW.UI
                     string text2 = string.Empty;
                     if (_ItemDataNode.m_iUseType == 1)
                     {
-                        text1 = Game.StringData.GetString(15, 0x1f);
+                        text1 = Game.StringData.GetString(15, 31);
                         text2 = "[00FFFF]" + this.CheckAddType(node2) + "[-]";
                         // The format string takes the stat text as {0} and the cooldown as {1}.
                         // For use-type 2, the effect time and cooldown are passed as {1} and {2}.
@@ -1116,11 +1116,11 @@ namespace OBRERIX.CW.UI
                         // other skill uses another. Both take the same three arguments.
                         if ((node2.m_iHP != 0) || (node2.m_iMP != 0))
                         {
-                            text1 = Game.StringData.GetString(15, 0x3d);
+                            text1 = Game.StringData.GetString(15, 61);
                         }
                         else
                         {
-                            text1 = Game.StringData.GetString(15, 0x69);
+                            text1 = Game.StringData.GetString(15, 105);
                         }
                         text1 = string.Format(text1, text2, node2.m_fEffectTime, node2.m_fCDTime);
                     }
@@ -1129,19 +1129,19 @@ namespace OBRERIX.CW.UI
             }
             else if (_ItemDataNode.m_iItemType == 1)
             {
-                num1 = 0x20;
+                num1 = 32;
             }
             else if (_ItemDataNode.m_iItemType == 2)
             {
-                num1 = 0x22;
+                num1 = 34;
             }
             else if (_ItemDataNode.m_iItemType == 3)
             {
-                num1 = 0x24;
+                num1 = 36;
             }
             this.m_LabelItemType.Text = Game.StringData.GetString(15, num1);
             // Non-usable item types show the string that follows their type-name string. For
-            // example, the type string at 0x20 is followed by its function text at 0x21.
+            // example, the type string at 32 is followed by its function text at 33.
             if (_ItemDataNode.m_iItemType != 0)
             {
                 this.m_LabelFunc.Text = Game.StringData.GetString(15, num1 + 1);
@@ -1420,12 +1420,12 @@ namespace OBRERIX.CW.UI
                     }
                 }
             }
-            // Until the tutorial key is stored, one of item 0x65 is granted if none is held and
+            // Until the tutorial key is stored, one of item 101 is granted if none is held and
             // there is room. If the item then exists, the view switches to the battle-item filter
             // and the tutorial starts.
             if (!PlayerPrefs.HasKey("Teaching1000"))
             {
-                int num2 = 0x65;
+                int num2 = 101;
                 int num3 = PlayerStatus.m_Instance.GetItemAmount(num2);
                 if ((num3 < 1) && PlayerStatus.m_Instance.CheckBackpackSpace(1))
                 {
@@ -2152,15 +2152,15 @@ namespace OBRERIX.CW.UI
                 if (this.m_bTwo)
                 {
                     this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vector1.x, 33f, vector1.z);
-                    this.m_MessageBackground.GetComponent<UISprite>().height = 0x100;
-                    this.m_AttributesBackground.GetComponent<UISprite>().height = 0x9e;
+                    this.m_MessageBackground.GetComponent<UISprite>().height = 256;
+                    this.m_AttributesBackground.GetComponent<UISprite>().height = 158;
                     this.m_AttributesBase2.GameObject.SetActive(true);
                 }
                 else
                 {
                     this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vector1.x, 0f, vector1.z);
-                    this.m_MessageBackground.GetComponent<UISprite>().height = 0xbd;
-                    this.m_AttributesBackground.GetComponent<UISprite>().height = 0x5c;
+                    this.m_MessageBackground.GetComponent<UISprite>().height = 189;
+                    this.m_AttributesBackground.GetComponent<UISprite>().height = 92;
                     this.m_AttributesBase2.GameObject.SetActive(false);
                 }
             }
@@ -2169,8 +2169,8 @@ namespace OBRERIX.CW.UI
                 this.m_AttributesBase1.GameObject.SetActive(false);
                 this.m_AttributesBase2.GameObject.SetActive(false);
                 this.m_LabelUseTip.GameObject.SetActive(true);
-                this.m_MessageBackground.GetComponent<UISprite>().height = 0xbd;
-                this.m_AttributesBackground.GetComponent<UISprite>().height = 0x5c;
+                this.m_MessageBackground.GetComponent<UISprite>().height = 189;
+                this.m_AttributesBackground.GetComponent<UISprite>().height = 92;
             }
             this.m_UseItemMessage.GetComponent<TweenAlpha>().Play();
         }
