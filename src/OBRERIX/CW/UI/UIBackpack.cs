@@ -227,9 +227,7 @@ namespace OBRERIX.CW.UI
             }
             if (_ItemDataNode.m_fCrit != 0f)
             {
-                string text3 = text1;
-                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 44), _ItemDataNode.m_fCrit, "%" };
-                text1 = string.Concat(objArray1);
+                text1 = text1 + Game.StringData.GetString(15, 44) + _ItemDataNode.m_fCrit + "%";
             }
             return text1;
         }
@@ -239,45 +237,31 @@ namespace OBRERIX.CW.UI
             string text1 = string.Empty;
             if (_SkillDataNode.m_iHP != 0)
             {
-                string text3 = text1;
-                object[] objArray1 = new object[] { text3, Game.StringData.GetString(15, 38), _SkillDataNode.m_iHP, " " };
-                text1 = string.Concat(objArray1);
+                text1 = text1 + Game.StringData.GetString(15, 38) + _SkillDataNode.m_iHP + " ";
             }
             if (_SkillDataNode.m_iMP != 0)
             {
-                string text4 = text1;
-                object[] objArray2 = new object[] { text4, Game.StringData.GetString(15, 41), _SkillDataNode.m_iMP, " " };
-                text1 = string.Concat(objArray2);
+                text1 = text1 + Game.StringData.GetString(15, 41) + _SkillDataNode.m_iMP + " ";
             }
             if (_SkillDataNode.m_iAtk != 0)
             {
-                string text5 = text1;
-                object[] objArray3 = new object[] { text5, Game.StringData.GetString(15, 39), _SkillDataNode.m_iAtk, "% " };
-                text1 = string.Concat(objArray3);
+                text1 = text1 + Game.StringData.GetString(15, 39) + _SkillDataNode.m_iAtk + "% ";
             }
             if (_SkillDataNode.m_iMAtk != 0)
             {
-                string text6 = text1;
-                object[] objArray4 = new object[] { text6, Game.StringData.GetString(15, 42), _SkillDataNode.m_iMAtk, "% " };
-                text1 = string.Concat(objArray4);
+                text1 = text1 + Game.StringData.GetString(15, 42) + _SkillDataNode.m_iMAtk + "% ";
             }
             if (_SkillDataNode.m_iDef != 0)
             {
-                string text7 = text1;
-                object[] objArray5 = new object[] { text7, Game.StringData.GetString(15, 40), _SkillDataNode.m_iDef, "% " };
-                text1 = string.Concat(objArray5);
+                text1 = text1 + Game.StringData.GetString(15, 40) + _SkillDataNode.m_iDef + "% ";
             }
             if (_SkillDataNode.m_iMDef != 0)
             {
-                string text8 = text1;
-                object[] objArray6 = new object[] { text8, Game.StringData.GetString(15, 43), _SkillDataNode.m_iMDef, "% " };
-                text1 = string.Concat(objArray6);
+                text1 = text1 + Game.StringData.GetString(15, 43) + _SkillDataNode.m_iMDef + "% ";
             }
             if (_SkillDataNode.m_fCritRate != 0f)
             {
-                string text9 = text1;
-                object[] objArray7 = new object[] { text9, Game.StringData.GetString(15, 44), _SkillDataNode.m_fCritRate, "% " };
-                text1 = string.Concat(objArray7);
+                text1 = text1 + Game.StringData.GetString(15, 44) + _SkillDataNode.m_fCritRate + "% ";
             }
             return text1;
         }
@@ -379,32 +363,32 @@ namespace OBRERIX.CW.UI
                             // The "old" value is the base stat for the character's level plus the
                             // bonuses already added. For example, base HP 500 plus 40 added gives
                             // 540, and an item worth +10 is shown as 540 -> 550.
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
                             this.SetAddValue(1, node1.m_iHp, 0f, num2, 0f, "attr_hp");
                         }
                         if (node1.m_iMp != 0)
                         {
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
                             this.SetAddValue(2, node1.m_iMp, 0f, num2, 0f, "attr_mp");
                         }
                         if (node1.m_iAtk != 0)
                         {
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
                             this.SetAddValue(3, node1.m_iAtk, 0f, num2, 0f, "attr_atk");
                         }
                         if (node1.m_iMAtk != 0)
                         {
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
                             this.SetAddValue(4, node1.m_iMAtk, 0f, num2, 0f, "attr_matk");
                         }
                         if (node1.m_iDef != 0)
                         {
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
                             this.SetAddValue(5, node1.m_iDef, 0f, num2, 0f, "attr_def");
                         }
                         if (node1.m_iMDef != 0)
                         {
-                            num2 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef);
+                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
                             this.SetAddValue(6, node1.m_iMDef, 0f, num2, 0f, "attr_mdef");
                         }
                         if (node1.m_fCrit != 0f)
@@ -1455,8 +1439,7 @@ namespace OBRERIX.CW.UI
 
         protected override void AssignControl(Transform sender)
         {
-            string text1 = sender.name;
-            switch (text1)
+            switch (sender.name)
             {
                 case "Group":
                 {
@@ -2054,32 +2037,32 @@ namespace OBRERIX.CW.UI
                 ItemDataNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
                 if (node1.m_iHp != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
                     this.SetAddValue(1, node1.m_iHp, 0f, num1, 0f, "attr_hp");
                 }
                 if (node1.m_iMp != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
                     this.SetAddValue(2, node1.m_iMp, 0f, num1, 0f, "attr_mp");
                 }
                 if (node1.m_iAtk != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
                     this.SetAddValue(3, node1.m_iAtk, 0f, num1, 0f, "attr_atk");
                 }
                 if (node1.m_iMAtk != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
                     this.SetAddValue(4, node1.m_iMAtk, 0f, num1, 0f, "attr_matk");
                 }
                 if (node1.m_iDef != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
                     this.SetAddValue(5, node1.m_iDef, 0f, num1, 0f, "attr_def");
                 }
                 if (node1.m_iMDef != 0)
                 {
-                    num1 = (Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef);
+                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
                     this.SetAddValue(6, node1.m_iMDef, 0f, num1, 0f, "attr_mdef");
                 }
                 if (node1.m_fCrit != 0f)
