@@ -106,16 +106,16 @@ namespace OBRERIX.CW.UI
             PlayerStatus.m_Instance.m_strOpenUIName = string.Empty;
             this.ReSetScrollView();
             base.StartCoroutine(this.SaveData());
-            GameObject[] objArray1 = GameObject.FindGameObjectsWithTag("cForm");
-            for (int num1 = 0; num1 < objArray1.Length; num1++)
+            GameObject[] formRoot = GameObject.FindGameObjectsWithTag("cForm");
+            for (int i = 0; i < formRoot.Length; i++)
             {
-                if (objArray1[num1].name.Equals("cFormCity"))
+                if (formRoot[i].name.Equals("cFormCity"))
                 {
-                    objArray1[num1].GetComponent<UICity>().BtnVisible(true);
+                    formRoot[i].GetComponent<UICity>().BtnVisible(true);
                 }
-                if (objArray1[num1].name.Equals("cFormSystem"))
+                if (formRoot[i].name.Equals("cFormSystem"))
                 {
-                    objArray1[num1].GetComponent<UISystem>().Show();
+                    formRoot[i].GetComponent<UISystem>().Show();
                 }
             }
             this.ReSetSelectBoxVisible();
@@ -142,12 +142,12 @@ namespace OBRERIX.CW.UI
             this.m_BackpackIndexList = new List<int>();
             // One node is made per pooled row (six). Five are visible and the sixth is recycled
             // while scrolling.
-            for (int num1 = 0; num1 < this.m_iMaxRowCount; num1++)
+            for (int i = 0; i < this.m_iMaxRowCount; i++)
             {
-                BackPackRowNode node1 = new BackPackRowNode {
-                    m_iIndex = num1
+                BackPackRowNode tempNode = new BackPackRowNode {
+                    m_iIndex = i
                 };
-                this.m_BackPackRowNodeList.Add(node1);
+                this.m_BackPackRowNodeList.Add(tempNode);
             }
             base.Awake();
         }
@@ -160,31 +160,31 @@ namespace OBRERIX.CW.UI
 
         private void BackpackSequence()
         {
-            List<SequenceNode> list1 = new List<SequenceNode>();
-            for (int num1 = 0; num1 < this.m_BackpackIndexList.Count; num1++)
+            List<SequenceNode> SequenceList = new List<SequenceNode>();
+            for (int i = 0; i < this.m_BackpackIndexList.Count; i++)
             {
-                BackpackNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_BackpackIndexList[num1]];
-                ItemDataNode node2 = node1.m_ItemDataNode;
-                SequenceNode item = new SequenceNode();
-                item.m_iIndex = this.m_BackpackIndexList[num1];
-                item.m_iID = node2.m_iID;
-                list1.Add(item);
+                BackpackNode tempBackpackNode = PlayerStatus.m_Instance.m_BackpackList[this.m_BackpackIndexList[i]];
+                ItemDataNode tempItemDataNode = tempBackpackNode.m_ItemDataNode;
+                SequenceNode tempSequenceNode = new SequenceNode();
+                tempSequenceNode.m_iIndex = this.m_BackpackIndexList[i];
+                tempSequenceNode.m_iID = tempItemDataNode.m_iID;
+                SequenceList.Add(tempSequenceNode);
             }
             // This first ascending sort is repeated by the m_iOrder == 0 branch below. Only the
             // second sort decides the final order. List.Sort is not stable, so items with equal
             // IDs may swap places.
-            list1.Sort(delegate (SequenceNode x, SequenceNode y) {
+            SequenceList.Sort(delegate (SequenceNode x, SequenceNode y) {
                 return x.m_iID.CompareTo(y.m_iID);
             });
             if (this.m_iOrder == 0)
             {
-                list1.Sort(delegate (SequenceNode x, SequenceNode y) {
+                SequenceList.Sort(delegate (SequenceNode x, SequenceNode y) {
                     return x.m_iID.CompareTo(y.m_iID);
                 });
             }
             else
             {
-                list1.Sort(delegate (SequenceNode x, SequenceNode y) {
+                SequenceList.Sort(delegate (SequenceNode x, SequenceNode y) {
                     // Negating the comparison gives descending ID order for any non-zero m_iOrder.
                     return -x.m_iID.CompareTo(y.m_iID);
                 });
@@ -192,99 +192,99 @@ namespace OBRERIX.CW.UI
             // The index list is replaced with backpack indices in sorted order. The grid reads
             // through this list, so BackpackList itself is never reordered.
             this.m_BackpackIndexList.Clear();
-            for (int num2 = 0; num2 < list1.Count; num2++)
+            for (int i = 0; i < SequenceList.Count; i++)
             {
-                this.m_BackpackIndexList.Add(list1[num2].m_iIndex);
+                this.m_BackpackIndexList.Add(SequenceList[i].m_iIndex);
             }
         }
 
         private string CheckAddType(ItemDataNode _ItemDataNode)
         {
-            string text1 = string.Empty;
+            string strContent = string.Empty;
             if (_ItemDataNode.m_iHp != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 38) + _ItemDataNode.m_iHp;
+                strContent = strContent + Game.StringData.GetString(15, 38) + _ItemDataNode.m_iHp;
             }
             if (_ItemDataNode.m_iMp != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 41) + _ItemDataNode.m_iMp;
+                strContent = strContent + Game.StringData.GetString(15, 41) + _ItemDataNode.m_iMp;
             }
             if (_ItemDataNode.m_iAtk != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 39) + _ItemDataNode.m_iAtk;
+                strContent = strContent + Game.StringData.GetString(15, 39) + _ItemDataNode.m_iAtk;
             }
             if (_ItemDataNode.m_iMAtk != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 42) + _ItemDataNode.m_iMAtk;
+                strContent = strContent + Game.StringData.GetString(15, 42) + _ItemDataNode.m_iMAtk;
             }
             if (_ItemDataNode.m_iDef != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 40) + _ItemDataNode.m_iDef;
+                strContent = strContent + Game.StringData.GetString(15, 40) + _ItemDataNode.m_iDef;
             }
             if (_ItemDataNode.m_iMDef != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 43) + _ItemDataNode.m_iMDef;
+                strContent = strContent + Game.StringData.GetString(15, 43) + _ItemDataNode.m_iMDef;
             }
             if (_ItemDataNode.m_fCrit != 0f)
             {
-                text1 = text1 + Game.StringData.GetString(15, 44) + _ItemDataNode.m_fCrit + "%";
+                strContent = strContent + Game.StringData.GetString(15, 44) + _ItemDataNode.m_fCrit + "%";
             }
-            return text1;
+            return strContent;
         }
 
         private string CheckAddType(SkillDataNode _SkillDataNode)
         {
-            string text1 = string.Empty;
+            string strContent = string.Empty;
             if (_SkillDataNode.m_iHP != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 38) + _SkillDataNode.m_iHP + " ";
+                strContent = strContent + Game.StringData.GetString(15, 38) + _SkillDataNode.m_iHP + " ";
             }
             if (_SkillDataNode.m_iMP != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 41) + _SkillDataNode.m_iMP + " ";
+                strContent = strContent + Game.StringData.GetString(15, 41) + _SkillDataNode.m_iMP + " ";
             }
             if (_SkillDataNode.m_iAtk != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 39) + _SkillDataNode.m_iAtk + "% ";
+                strContent = strContent + Game.StringData.GetString(15, 39) + _SkillDataNode.m_iAtk + "% ";
             }
             if (_SkillDataNode.m_iMAtk != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 42) + _SkillDataNode.m_iMAtk + "% ";
+                strContent = strContent + Game.StringData.GetString(15, 42) + _SkillDataNode.m_iMAtk + "% ";
             }
             if (_SkillDataNode.m_iDef != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 40) + _SkillDataNode.m_iDef + "% ";
+                strContent = strContent + Game.StringData.GetString(15, 40) + _SkillDataNode.m_iDef + "% ";
             }
             if (_SkillDataNode.m_iMDef != 0)
             {
-                text1 = text1 + Game.StringData.GetString(15, 43) + _SkillDataNode.m_iMDef + "% ";
+                strContent = strContent + Game.StringData.GetString(15, 43) + _SkillDataNode.m_iMDef + "% ";
             }
             if (_SkillDataNode.m_fCritRate != 0f)
             {
-                text1 = text1 + Game.StringData.GetString(15, 44) + _SkillDataNode.m_fCritRate + "% ";
+                strContent = strContent + Game.StringData.GetString(15, 44) + _SkillDataNode.m_fCritRate + "% ";
             }
-            return text1;
+            return strContent;
         }
 
         private void CheckTabVisible()
         {
-            for (int num1 = 0; num1 < this.m_BtnTabClose.Count; num1++)
+            for (int i = 0; i < this.m_BtnTabClose.Count; i++)
             {
-                this.m_BtnTabClose[num1].GameObject.SetActive(true);
-                string text1 = this.m_BtnTabClose[num1].GetComponent<BtnIndex>().m_strMsg;
+                this.m_BtnTabClose[i].GameObject.SetActive(true);
+                string strCharID = this.m_BtnTabClose[i].GetComponent<BtnIndex>().m_strMsg;
                 // With four characters in the party, every closed-tab cover is hidden. Otherwise
                 // only the tabs whose character ID is in the party are uncovered.
                 if (PlayerStatus.m_Instance.m_CharList.Count == 4)
                 {
-                    this.m_BtnTabClose[num1].GameObject.SetActive(false);
+                    this.m_BtnTabClose[i].GameObject.SetActive(false);
                 }
                 else
                 {
-                    for (int num2 = 0; num2 < PlayerStatus.m_Instance.m_CharList.Count; num2++)
+                    for (int j = 0; j < PlayerStatus.m_Instance.m_CharList.Count; j++)
                     {
-                        if (PlayerStatus.m_Instance.m_CharList[num2].m_strCharID.Equals(text1))
+                        if (PlayerStatus.m_Instance.m_CharList[j].m_strCharID.Equals(strCharID))
                         {
-                            this.m_BtnTabClose[num1].GameObject.SetActive(false);
+                            this.m_BtnTabClose[i].GameObject.SetActive(false);
                             break;
                         }
                     }
@@ -347,62 +347,62 @@ namespace OBRERIX.CW.UI
         {
             if (Input.touchCount <= 1)
             {
-                ItemDataNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
+                ItemDataNode tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
                 this.m_Group.GetComponent<AudioSource>().Play();
-                if (node1.m_iItemType == 0)
+                if (tempItemDataNode.m_iItemType == 0)
                 {
-                    int num2;
-                    float num3;
+                    int iOldValue;
+                    float fOldValue;
                     // For use-type 1 (consumed), each non-zero stat of the item is applied to the
                     // selected character. The first two stats applied fill the two before/after
                     // rows of the result message.
-                    if (node1.m_iUseTime == 1)
+                    if (tempItemDataNode.m_iUseTime == 1)
                     {
-                        if (node1.m_iHp != 0)
+                        if (tempItemDataNode.m_iHp != 0)
                         {
                             // The "old" value is the base stat for the character's level plus the
                             // bonuses already added. For example, base HP 500 plus 40 added gives
                             // 540, and an item worth +10 is shown as 540 -> 550.
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
-                            this.SetAddValue(1, node1.m_iHp, 0f, num2, 0f, "attr_hp");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
+                            this.SetAddValue(1, tempItemDataNode.m_iHp, 0f, iOldValue, 0f, "attr_hp");
                         }
-                        if (node1.m_iMp != 0)
+                        if (tempItemDataNode.m_iMp != 0)
                         {
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
-                            this.SetAddValue(2, node1.m_iMp, 0f, num2, 0f, "attr_mp");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
+                            this.SetAddValue(2, tempItemDataNode.m_iMp, 0f, iOldValue, 0f, "attr_mp");
                         }
-                        if (node1.m_iAtk != 0)
+                        if (tempItemDataNode.m_iAtk != 0)
                         {
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
-                            this.SetAddValue(3, node1.m_iAtk, 0f, num2, 0f, "attr_atk");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
+                            this.SetAddValue(3, tempItemDataNode.m_iAtk, 0f, iOldValue, 0f, "attr_atk");
                         }
-                        if (node1.m_iMAtk != 0)
+                        if (tempItemDataNode.m_iMAtk != 0)
                         {
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
-                            this.SetAddValue(4, node1.m_iMAtk, 0f, num2, 0f, "attr_matk");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
+                            this.SetAddValue(4, tempItemDataNode.m_iMAtk, 0f, iOldValue, 0f, "attr_matk");
                         }
-                        if (node1.m_iDef != 0)
+                        if (tempItemDataNode.m_iDef != 0)
                         {
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
-                            this.SetAddValue(5, node1.m_iDef, 0f, num2, 0f, "attr_def");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
+                            this.SetAddValue(5, tempItemDataNode.m_iDef, 0f, iOldValue, 0f, "attr_def");
                         }
-                        if (node1.m_iMDef != 0)
+                        if (tempItemDataNode.m_iMDef != 0)
                         {
-                            num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
-                            this.SetAddValue(6, node1.m_iMDef, 0f, num2, 0f, "attr_mdef");
+                            iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
+                            this.SetAddValue(6, tempItemDataNode.m_iMDef, 0f, iOldValue, 0f, "attr_mdef");
                         }
-                        if (node1.m_fCrit != 0f)
+                        if (tempItemDataNode.m_fCrit != 0f)
                         {
-                            num3 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_fCritRate + this.m_cUseChar.m_fAddCritRate;
-                            this.SetAddValue(7, 0, node1.m_fCrit, 0, num3, "attr_crit");
+                            fOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_fCritRate + this.m_cUseChar.m_fAddCritRate;
+                            this.SetAddValue(7, 0, tempItemDataNode.m_fCrit, 0, fOldValue, "attr_crit");
                         }
                         // Same ordering as in BtnYesOnPress: the remaining count is taken before
                         // the item is reduced. When it reaches 0, the filtered index list is
                         // rebuilt instead of just relabelling the cell.
-                        int num4 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_iAmount - 1;
+                        int iRemainAmount = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_iAmount - 1;
                         PlayerStatus.m_Instance.LessItemByID(PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode.m_iID, 1);
                         Debug.LogError("Point1 " + this.m_BackpackIndexList.Count);
-                        if (num4 == 0)
+                        if (iRemainAmount == 0)
                         {
                             this.SetBackpackIndex();
                             this.ReSetSelectBoxVisible();
@@ -414,15 +414,15 @@ namespace OBRERIX.CW.UI
                             // When some of the item is left, only the count label of the tapped
                             // cell is updated, found by the row and grid indices saved on the last
                             // single tap.
-                            for (int num5 = 0; num5 < this.m_BackPackRowNodeList.Count; num5++)
+                            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
                             {
-                                if (this.m_BackPackRowNodeList[num5].m_iIndex == this.m_iRowIndex)
+                                if (this.m_BackPackRowNodeList[i].m_iIndex == this.m_iRowIndex)
                                 {
-                                    for (int num6 = 0; num6 < this.m_BackPackRowNodeList[num5].m_LabelCountList.Count; num6++)
+                                    for (int j = 0; j < this.m_BackPackRowNodeList[i].m_LabelCountList.Count; j++)
                                     {
-                                        if (this.m_BackPackRowNodeList[num5].m_LabelCountList[num6].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
+                                        if (this.m_BackPackRowNodeList[i].m_LabelCountList[j].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
                                         {
-                                            this.m_BackPackRowNodeList[num5].m_LabelCountList[num6].Text = num4.ToString();
+                                            this.m_BackPackRowNodeList[i].m_LabelCountList[j].Text = iRemainAmount.ToString();
                                             break;
                                         }
                                     }
@@ -432,7 +432,7 @@ namespace OBRERIX.CW.UI
                         }
                         this.ShowUseItemMessage(0);
                     }
-                    else if (node1.m_iUseTime == 2)
+                    else if (tempItemDataNode.m_iUseTime == 2)
                     {
                         if (this.m_iSelectIndex == 0)
                         {
@@ -462,13 +462,13 @@ namespace OBRERIX.CW.UI
         {
             if (Input.touchCount <= 1)
             {
-                ItemDataNode node1 = null;
+                ItemDataNode tempItemDataNode = null;
                 this.m_iSelectIndex = 0;
                 if (this.m_cUseChar.m_iBattleItem1 != -1)
                 {
-                    node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem1].m_ItemDataNode;
+                    tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem1].m_ItemDataNode;
                 }
-                this.EquipItemCheck(node1);
+                this.EquipItemCheck(tempItemDataNode);
                 this.BoxLockVisible();
                 this.m_EquipSelectImage1.GameObject.SetActive(true);
                 this.m_EquipSelectImage2.GameObject.SetActive(false);
@@ -504,13 +504,13 @@ namespace OBRERIX.CW.UI
         {
             if (Input.touchCount <= 1)
             {
-                ItemDataNode node1 = null;
+                ItemDataNode tempItemDataNode = null;
                 this.m_iSelectIndex = 1;
                 if (this.m_cUseChar.m_iBattleItem2 != -1)
                 {
-                    node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem2].m_ItemDataNode;
+                    tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem2].m_ItemDataNode;
                 }
-                this.EquipItemCheck(node1);
+                this.EquipItemCheck(tempItemDataNode);
                 this.BoxLockVisible();
                 this.m_EquipSelectImage1.GameObject.SetActive(false);
                 this.m_EquipSelectImage2.GameObject.SetActive(true);
@@ -613,30 +613,30 @@ namespace OBRERIX.CW.UI
             // UIWrapContent passes realIndex as 0 or negative for rows further down the list, so
             // negating it gives a 1-based line number. For example, realIndex -3 gives line 4, and
             // the first backpack slot on that line is (4 - 1) * 5 = 15.
-            int num1 = -realIndex + 1;
-            for (int num2 = 0; num2 < this.m_BackPackRowNodeList.Count; num2++)
+            int iRowIndex = -realIndex + 1;
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                if (this.m_BackPackRowNodeList[num2].m_iIndex == go.GetComponent<BackpackRowData>().m_iIndex)
+                if (this.m_BackPackRowNodeList[i].m_iIndex == go.GetComponent<BackpackRowData>().m_iIndex)
                 {
-                    int num3;
-                    int num5 = (num1 - 1) * this.m_iItemCount;
-                    num3 = 0;
-                    while (num3 < this.m_BackPackRowNodeList[num2].m_SelectBoxList.Count)
+                    int j;
+                    int iStartIndex = (iRowIndex - 1) * this.m_iItemCount;
+                    j = 0;
+                    while (j < this.m_BackPackRowNodeList[i].m_SelectBoxList.Count)
                     {
-                        this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(false);
-                        if (((num5 + num3) < this.m_BackpackIndexList.Count) && (this.m_BackpackIndexList[num5 + num3] == this.m_iBackpackIndex))
+                        this.m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(false);
+                        if (((iStartIndex + j) < this.m_BackpackIndexList.Count) && (this.m_BackpackIndexList[iStartIndex + j] == this.m_iBackpackIndex))
                         {
-                            this.m_BackPackRowNodeList[num2].m_SelectBoxList[num3].GameObject.SetActive(true);
+                            this.m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(true);
                         }
-                        num3++;
+                        j++;
                     }
-                    for (num3 = 0; num3 < this.m_BackPackRowNodeList[num2].m_ItemBackgroudList.Count; num3++)
+                    for (j = 0; j < this.m_BackPackRowNodeList[i].m_ItemBackgroudList.Count; j++)
                     {
-                        this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num3].GameObject.SetActive(false);
+                        this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GameObject.SetActive(false);
                     }
                 }
             }
-            this.SetRowData(go, num1 - 1);
+            this.SetRowData(go, iRowIndex - 1);
         }
 
         private void OnPressBtnCancel(GameObject go, bool state)
@@ -689,13 +689,13 @@ namespace OBRERIX.CW.UI
             }
             if (this.m_BackPackRowNodeList != null)
             {
-                for (int num1 = 0; num1 < this.m_BackPackRowNodeList.Count; num1++)
+                for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
                 {
-                    if (this.m_BackPackRowNodeList[num1].m_ItemIconList != null)
+                    if (this.m_BackPackRowNodeList[i].m_ItemIconList != null)
                     {
-                        for (int num2 = 0; num2 < this.m_BackPackRowNodeList[num1].m_ItemIconList.Count; num2++)
+                        for (int j = 0; j < this.m_BackPackRowNodeList[i].m_ItemIconList.Count; j++)
                         {
-                            this.m_BackPackRowNodeList[num1].m_ItemIconList[num2].Texture = null;
+                            this.m_BackPackRowNodeList[i].m_ItemIconList[j].Texture = null;
                         }
                     }
                 }
@@ -706,76 +706,76 @@ namespace OBRERIX.CW.UI
         {
             // All three filter groups highlight option 0, which matches the values that
             // BtnFilterOnClick resets to.
-            for (int num1 = 0; num1 < 3; num1++)
+            for (int i = 0; i < 3; i++)
             {
-                this.SetLabelColor(num1, 0);
+                this.SetLabelColor(i, 0);
             }
-            for (int num2 = 0; num2 < this.m_BtnCheckTypeList.Count; num2++)
+            for (int i = 0; i < this.m_BtnCheckTypeList.Count; i++)
             {
-                if (this.m_BtnCheckTypeList[num2].GetComponent<BtnIndex>().m_iIndex == 0)
+                if (this.m_BtnCheckTypeList[i].GetComponent<BtnIndex>().m_iIndex == 0)
                 {
-                    this.m_BtnCheckTypeList[num2].GameObject.SetActive(false);
+                    this.m_BtnCheckTypeList[i].GameObject.SetActive(false);
                 }
                 else
                 {
-                    this.m_BtnCheckTypeList[num2].GameObject.SetActive(true);
+                    this.m_BtnCheckTypeList[i].GameObject.SetActive(true);
                 }
-                if (this.m_BtnCheckTypeSelectList[num2].GetComponent<BtnIndex>().m_iIndex == 0)
+                if (this.m_BtnCheckTypeSelectList[i].GetComponent<BtnIndex>().m_iIndex == 0)
                 {
-                    this.m_BtnCheckTypeSelectList[num2].GameObject.SetActive(true);
+                    this.m_BtnCheckTypeSelectList[i].GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_BtnCheckTypeSelectList[num2].GameObject.SetActive(false);
+                    this.m_BtnCheckTypeSelectList[i].GameObject.SetActive(false);
                 }
             }
             // This loop is sized by the effect list but also indexes the sequence lists, so those
             // lists are expected to have the same length.
-            for (int num3 = 0; num3 < this.m_BtnEffectList.Count; num3++)
+            for (int i = 0; i < this.m_BtnEffectList.Count; i++)
             {
-                if (this.m_BtnSequenceList[num3].GetComponent<BtnIndex>().m_iIndex == 0)
+                if (this.m_BtnSequenceList[i].GetComponent<BtnIndex>().m_iIndex == 0)
                 {
-                    this.m_BtnSequenceList[num3].GameObject.SetActive(false);
+                    this.m_BtnSequenceList[i].GameObject.SetActive(false);
                 }
                 else
                 {
-                    this.m_BtnSequenceList[num3].GameObject.SetActive(true);
+                    this.m_BtnSequenceList[i].GameObject.SetActive(true);
                 }
-                if (this.m_BtnSequenceSelectList[num3].GetComponent<BtnIndex>().m_iIndex == 1)
+                if (this.m_BtnSequenceSelectList[i].GetComponent<BtnIndex>().m_iIndex == 1)
                 {
-                    this.m_BtnSequenceSelectList[num3].GameObject.SetActive(false);
-                }
-                else
-                {
-                    this.m_BtnSequenceSelectList[num3].GameObject.SetActive(true);
-                }
-                if (this.m_BtnEffectList[num3].GetComponent<BtnIndex>().m_iIndex == 0)
-                {
-                    this.m_BtnEffectList[num3].GameObject.SetActive(false);
+                    this.m_BtnSequenceSelectList[i].GameObject.SetActive(false);
                 }
                 else
                 {
-                    this.m_BtnEffectList[num3].GameObject.SetActive(true);
+                    this.m_BtnSequenceSelectList[i].GameObject.SetActive(true);
                 }
-                if (this.m_BtnEffectSelectList[num3].GetComponent<BtnIndex>().m_iIndex == 1)
+                if (this.m_BtnEffectList[i].GetComponent<BtnIndex>().m_iIndex == 0)
                 {
-                    this.m_BtnEffectSelectList[num3].GameObject.SetActive(false);
+                    this.m_BtnEffectList[i].GameObject.SetActive(false);
                 }
                 else
                 {
-                    this.m_BtnEffectSelectList[num3].GameObject.SetActive(true);
+                    this.m_BtnEffectList[i].GameObject.SetActive(true);
+                }
+                if (this.m_BtnEffectSelectList[i].GetComponent<BtnIndex>().m_iIndex == 1)
+                {
+                    this.m_BtnEffectSelectList[i].GameObject.SetActive(false);
+                }
+                else
+                {
+                    this.m_BtnEffectSelectList[i].GameObject.SetActive(true);
                 }
             }
         }
 
         private void ReSetItemBackgroud()
         {
-            for (int num1 = 0; num1 < this.m_BackPackRowNodeList.Count; num1++)
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                for (int num2 = 0; num2 < this.m_BackPackRowNodeList[num1].m_ItemBackgroudList.Count; num2++)
+                for (int j = 0; j < this.m_BackPackRowNodeList[i].m_ItemBackgroudList.Count; j++)
                 {
-                    this.m_BackPackRowNodeList[num1].m_ItemBackgroudList[num2].GetComponent<RowData>().m_iBackpack = 0;
-                    this.m_BackPackRowNodeList[num1].m_ItemBackgroudList[num2].GameObject.SetActive(false);
+                    this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GetComponent<RowData>().m_iBackpack = 0;
+                    this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GameObject.SetActive(false);
                 }
             }
         }
@@ -794,10 +794,10 @@ namespace OBRERIX.CW.UI
             // from rebinding rows while the position, clip offset and wrap component are being
             // reset.
             this.m_bOut = true;
-            Vector3 vector1 = this.m_ScrollView.GameObject.transform.localPosition;
+            Vector3 vPos = this.m_ScrollView.GameObject.transform.localPosition;
             // This puts the scroll view back at its resting local Y of -41 and zeroes the clip
             // offset, so the next Show starts at the top row.
-            this.m_ScrollView.GameObject.transform.localPosition = new Vector3(vector1.x, -41f, vector1.z);
+            this.m_ScrollView.GameObject.transform.localPosition = new Vector3(vPos.x, -41f, vPos.z);
             this.m_ScrollView.GetComponent<UIPanel>().clipOffset = Vector2.zero;
             // The wrap is switched off and the plain grid switched back on. The next
             // SetBackpackData decides again whether wrapping is needed for the new item count.
@@ -809,29 +809,29 @@ namespace OBRERIX.CW.UI
 
         private void ReSetSelectBoxVisible()
         {
-            for (int num1 = 0; num1 < this.m_BackPackRowNodeList.Count; num1++)
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                for (int num2 = 0; num2 < this.m_BackPackRowNodeList[num1].m_SelectBoxList.Count; num2++)
+                for (int j = 0; j < this.m_BackPackRowNodeList[i].m_SelectBoxList.Count; j++)
                 {
-                    this.m_BackPackRowNodeList[num1].m_SelectBoxList[num2].GameObject.SetActive(false);
+                    this.m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(false);
                 }
             }
         }
 
         private void ReSetWearingImageVisible()
         {
-            for (int num1 = 0; num1 < this.m_BackPackRowNodeList.Count; num1++)
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                for (int num2 = 0; num2 < this.m_BackPackRowNodeList[num1].m_WearingImageList.Count; num2++)
+                for (int j = 0; j < this.m_BackPackRowNodeList[i].m_WearingImageList.Count; j++)
                 {
-                    this.m_BackPackRowNodeList[num1].m_WearingImageList[num2].GameObject.SetActive(false);
-                    if (this.m_BackPackRowNodeList[num1].m_WearingImageList[num2].GetComponent<RowData>().m_iBackpack == this.m_cUseChar.m_iBattleItem1)
+                    this.m_BackPackRowNodeList[i].m_WearingImageList[j].GameObject.SetActive(false);
+                    if (this.m_BackPackRowNodeList[i].m_WearingImageList[j].GetComponent<RowData>().m_iBackpack == this.m_cUseChar.m_iBattleItem1)
                     {
-                        this.m_BackPackRowNodeList[num1].m_WearingImageList[num2].GameObject.SetActive(true);
+                        this.m_BackPackRowNodeList[i].m_WearingImageList[j].GameObject.SetActive(true);
                     }
-                    if (this.m_BackPackRowNodeList[num1].m_WearingImageList[num2].GetComponent<RowData>().m_iBackpack == this.m_cUseChar.m_iBattleItem2)
+                    if (this.m_BackPackRowNodeList[i].m_WearingImageList[j].GetComponent<RowData>().m_iBackpack == this.m_cUseChar.m_iBattleItem2)
                     {
-                        this.m_BackPackRowNodeList[num1].m_WearingImageList[num2].GameObject.SetActive(true);
+                        this.m_BackPackRowNodeList[i].m_WearingImageList[j].GameObject.SetActive(true);
                     }
                 }
             }
@@ -899,12 +899,12 @@ namespace OBRERIX.CW.UI
 
         private void SetBackpackData()
         {
-            int count = this.m_BackpackIndexList.Count;
+            int iBackpackCount = this.m_BackpackIndexList.Count;
             // This is the number of rows needed at five items per row, rounded up. For example, 23
             // items gives 23 / 5 = 4 with remainder 3, so 5 lines.
-            this.m_iLineCount = count / this.m_iItemCount;
-            int num2 = count % this.m_iItemCount;
-            if (num2 != 0)
+            this.m_iLineCount = iBackpackCount / this.m_iItemCount;
+            int iMod = iBackpackCount % this.m_iItemCount;
+            if (iMod != 0)
             {
                 this.m_iLineCount++;
             }
@@ -915,22 +915,22 @@ namespace OBRERIX.CW.UI
             if (this.m_iLineCount <= 5)
             {
                 this.m_iLineCount = 5;
-                int index = 0;
-                while (index < this.m_BackPackRowNodeList.Count)
+                int i = 0;
+                while (i < this.m_BackPackRowNodeList.Count)
                 {
-                    this.m_BackPackRowNodeList[index].m_Row.GetComponent<UIDragScrollView>().enabled = false;
-                    if (this.m_BackPackRowNodeList[index].m_iIndex == 5)
+                    this.m_BackPackRowNodeList[i].m_Row.GetComponent<UIDragScrollView>().enabled = false;
+                    if (this.m_BackPackRowNodeList[i].m_iIndex == 5)
                     {
-                        this.m_BackPackRowNodeList[index].m_Row.GameObject.SetActive(false);
+                        this.m_BackPackRowNodeList[i].m_Row.GameObject.SetActive(false);
                     }
-                    index++;
+                    i++;
                 }
             }
             else
             {
-                for (int num5 = 0; num5 < this.m_BackPackRowNodeList.Count; num5++)
+                for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
                 {
-                    this.m_BackPackRowNodeList[num5].m_Row.GameObject.SetActive(true);
+                    this.m_BackPackRowNodeList[i].m_Row.GameObject.SetActive(true);
                 }
             }
             // minIndex is negative because the wrap indexes rows downward from 0. For example, 8
@@ -945,13 +945,13 @@ namespace OBRERIX.CW.UI
                 this.m_UIWrapContent.GetComponent<UIWrapContent>().enabled = true;
             }
             this.m_UIWrapContent.GetComponent<UIScrollWrapBounds>().Resize();
-            for (int num6 = 0; num6 < this.m_BackPackRowNodeList.Count; num6++)
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
                 // When only five lines show, binding stops at the hidden sixth row. The early
                 // return skips it, so it is never filled with data.
-                if ((this.m_iLineCount != 5) || (num6 != 5))
+                if ((this.m_iLineCount != 5) || (i != 5))
                 {
-                    this.SetRowData(this.m_BackPackRowNodeList[num6].m_Row.GameObject, num6);
+                    this.SetRowData(this.m_BackPackRowNodeList[i].m_Row.GameObject, i);
                 }
                 else
                 {
@@ -964,17 +964,17 @@ namespace OBRERIX.CW.UI
         {
             this.m_strSelectCharID = strID;
             this.m_cUseChar = PlayerStatus.m_Instance.GetChar(this.m_strSelectCharID);
-            string text1 = string.Empty;
-            for (int num1 = 0; num1 < this.m_BtnTabOnList.Count; num1++)
+            string strCharID = string.Empty;
+            for (int i = 0; i < this.m_BtnTabOnList.Count; i++)
             {
-                text1 = this.m_BtnTabOnList[num1].GetComponent<BtnIndex>().m_strMsg;
-                if (text1.Equals(strID))
+                strCharID = this.m_BtnTabOnList[i].GetComponent<BtnIndex>().m_strMsg;
+                if (strCharID.Equals(strID))
                 {
-                    this.m_BtnTabOnList[num1].GameObject.SetActive(true);
+                    this.m_BtnTabOnList[i].GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_BtnTabOnList[num1].GameObject.SetActive(false);
+                    this.m_BtnTabOnList[i].GameObject.SetActive(false);
                 }
             }
             this.m_iSelectIndex = 0;
@@ -992,26 +992,26 @@ namespace OBRERIX.CW.UI
 
         private void SetItemEquipData()
         {
-            ItemDataNode node1 = null;
+            ItemDataNode tempItemDataNode = null;
             if (this.m_cUseChar.m_iBattleItem1 != -1)
             {
                 this.m_WordX1.GameObject.SetActive(true);
-                node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem1].m_ItemDataNode;
-                if (node1 == null)
+                tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem1].m_ItemDataNode;
+                if (tempItemDataNode == null)
                 {
                     Debug.LogError("抓不到背包道具資料第 " + this.m_cUseChar.m_iBattleItem1);
                 }
                 else
                 {
                     this.m_LabelAmount1.Text = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem1].m_iAmount.ToString();
-                    Texture textured1 = Game.AssetBundle.Load("Item", node1.m_strIConID) as Texture;
-                    if (textured1 != null)
+                    Texture targetImage = Game.AssetBundle.Load("Item", tempItemDataNode.m_strIConID) as Texture;
+                    if (targetImage != null)
                     {
-                        this.m_EquipIcon1.GetComponent<UITexture>().mainTexture = textured1;
+                        this.m_EquipIcon1.GetComponent<UITexture>().mainTexture = targetImage;
                     }
                     else
                     {
-                        Debug.LogError("抓不到道具圖 " + node1.m_strIConID);
+                        Debug.LogError("抓不到道具圖 " + tempItemDataNode.m_strIConID);
                     }
                 }
             }
@@ -1024,22 +1024,22 @@ namespace OBRERIX.CW.UI
             if (this.m_cUseChar.m_iBattleItem2 != -1)
             {
                 this.m_WordX2.GameObject.SetActive(true);
-                node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem2].m_ItemDataNode;
-                if (node1 == null)
+                tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem2].m_ItemDataNode;
+                if (tempItemDataNode == null)
                 {
                     Debug.LogError("抓不到背包道具資料第 " + this.m_cUseChar.m_iBattleItem2);
                 }
                 else
                 {
                     this.m_LabelAmount2.Text = PlayerStatus.m_Instance.m_BackpackList[this.m_cUseChar.m_iBattleItem2].m_iAmount.ToString();
-                    Texture textured2 = Game.AssetBundle.Load("Item", node1.m_strIConID) as Texture;
-                    if (textured2 != null)
+                    Texture targetImage = Game.AssetBundle.Load("Item", tempItemDataNode.m_strIConID) as Texture;
+                    if (targetImage != null)
                     {
-                        this.m_EquipIcon2.GetComponent<UITexture>().mainTexture = textured2;
+                        this.m_EquipIcon2.GetComponent<UITexture>().mainTexture = targetImage;
                     }
                     else
                     {
-                        Debug.LogError("抓不到道具圖 " + node1.m_strIConID);
+                        Debug.LogError("抓不到道具圖 " + tempItemDataNode.m_strIConID);
                     }
                 }
             }
@@ -1055,112 +1055,112 @@ namespace OBRERIX.CW.UI
         {
             this.m_LabelCommentScrollView.GameObject.transform.localPosition = Vector3.zero;
             this.m_LabelCommentScrollView.GetComponent<UIPanel>().clipOffset = Vector2.zero;
-            ItemDataNode node1 = Game.ItemData.GetItemDataNode(_ItemDataNode.m_iID);
-            this.m_LabelName.Text = node1.m_strName;
-            this.m_LabelComment.Text = node1.m_strTip;
-            int num1 = 0;
-            SkillDataNode node2 = null;
-            string text1 = string.Empty;
+            ItemDataNode tempItemDataNode = Game.ItemData.GetItemDataNode(_ItemDataNode.m_iID);
+            this.m_LabelName.Text = tempItemDataNode.m_strName;
+            this.m_LabelComment.Text = tempItemDataNode.m_strTip;
+            int iID = 0;
+            SkillDataNode _SkillDataNode = null;
+            string strExplanation = string.Empty;
             if (_ItemDataNode.m_iItemType == 0)
             {
                 if (_ItemDataNode.m_iUseTime == 1)
                 {
-                    num1 = 28;
+                    iID = 28;
                     if (_ItemDataNode.m_iUseType == 0)
                     {
-                        text1 = Game.StringData.GetString(15, 29);
+                        strExplanation = Game.StringData.GetString(15, 29);
                         // The tags around the stat list are NGUI colour codes: [00FFFF] opens cyan
                         // and [-] restores the previous colour.
-                        text1 = text1 + "[00FFFF] " + this.CheckAddType(_ItemDataNode) + "[-]";
-                        this.m_LabelFunc.Text = text1;
+                        strExplanation = strExplanation + "[00FFFF] " + this.CheckAddType(_ItemDataNode) + "[-]";
+                        this.m_LabelFunc.Text = strExplanation;
                     }
                 }
                 else if (_ItemDataNode.m_iUseTime == 2)
                 {
-                    num1 = 30;
-                    node2 = Game.SkillData.GetSkillDataNode(_ItemDataNode.m_iSkillID);
-                    if (node2 == null)
+                    iID = 30;
+                    _SkillDataNode = Game.SkillData.GetSkillDataNode(_ItemDataNode.m_iSkillID);
+                    if (_SkillDataNode == null)
                     {
                         Debug.LogError("抓不到技能資料 " + _ItemDataNode.m_iSkillID);
                         return;
                     }
-                    string text2 = string.Empty;
+                    string strContent = string.Empty;
                     if (_ItemDataNode.m_iUseType == 1)
                     {
-                        text1 = Game.StringData.GetString(15, 31);
-                        text2 = "[00FFFF]" + this.CheckAddType(node2) + "[-]";
+                        strExplanation = Game.StringData.GetString(15, 31);
+                        strContent = "[00FFFF]" + this.CheckAddType(_SkillDataNode) + "[-]";
                         // The format string takes the stat text as {0} and the cooldown as {1}.
                         // For use-type 2, the effect time and cooldown are passed as {1} and {2}.
-                        text1 = string.Format(text1, text2, node2.m_fCDTime);
+                        strExplanation = string.Format(strExplanation, strContent, _SkillDataNode.m_fCDTime);
                     }
                     else if (_ItemDataNode.m_iUseType == 2)
                     {
-                        text2 = "[00FFFF]" + this.CheckAddType(node2) + "[-]";
+                        strContent = "[00FFFF]" + this.CheckAddType(_SkillDataNode) + "[-]";
                         // A skill with an HP or MP component uses one description string and any
                         // other skill uses another. Both take the same three arguments.
-                        if ((node2.m_iHP != 0) || (node2.m_iMP != 0))
+                        if ((_SkillDataNode.m_iHP != 0) || (_SkillDataNode.m_iMP != 0))
                         {
-                            text1 = Game.StringData.GetString(15, 61);
+                            strExplanation = Game.StringData.GetString(15, 61);
                         }
                         else
                         {
-                            text1 = Game.StringData.GetString(15, 105);
+                            strExplanation = Game.StringData.GetString(15, 105);
                         }
-                        text1 = string.Format(text1, text2, node2.m_fEffectTime, node2.m_fCDTime);
+                        strExplanation = string.Format(strExplanation, strContent, _SkillDataNode.m_fEffectTime, _SkillDataNode.m_fCDTime);
                     }
-                    this.m_LabelFunc.Text = text1;
+                    this.m_LabelFunc.Text = strExplanation;
                 }
             }
             else if (_ItemDataNode.m_iItemType == 1)
             {
-                num1 = 32;
+                iID = 32;
             }
             else if (_ItemDataNode.m_iItemType == 2)
             {
-                num1 = 34;
+                iID = 34;
             }
             else if (_ItemDataNode.m_iItemType == 3)
             {
-                num1 = 36;
+                iID = 36;
             }
-            this.m_LabelItemType.Text = Game.StringData.GetString(15, num1);
+            this.m_LabelItemType.Text = Game.StringData.GetString(15, iID);
             // Non-usable item types show the string that follows their type-name string. For
             // example, the type string at 32 is followed by its function text at 33.
             if (_ItemDataNode.m_iItemType != 0)
             {
-                this.m_LabelFunc.Text = Game.StringData.GetString(15, num1 + 1);
+                this.m_LabelFunc.Text = Game.StringData.GetString(15, iID + 1);
             }
         }
 
         private void SetLabelColor(int iGroup, int iIndex)
         {
-            // iGroup must be 0, 1 or 2. Any other value leaves list1 null.
-            List<Control> list1 = null;
+            // iGroup must be 0, 1 or 2. Any other value leaves LabelList null.
+            List<Control> LabelList = null;
             if (iGroup == 0)
             {
-                list1 = this.m_LabelTypeList;
+                LabelList = this.m_LabelTypeList;
             }
             else if (iGroup == 1)
             {
-                list1 = this.m_LabelSequenceList;
+                LabelList = this.m_LabelSequenceList;
             }
             else if (iGroup == 2)
             {
-                list1 = this.m_LabelEffectList;
+                LabelList = this.m_LabelEffectList;
             }
-            for (int num1 = 0; num1 < list1.Count; num1++)
+            for (int i = 0; i < LabelList.Count; i++)
             {
-                if (list1[num1].GetComponent<LabelData>().m_iIndex == iIndex)
+                if (LabelList[i].GetComponent<LabelData>().m_iIndex == iIndex)
                 {
                     // The selected option turns red with a dark red outline, and the others revert
                     // to the cream colour, in each of the three filter groups.
-                    list1[num1].Text = TextParser.ChangeColor(list1[num1].Text, "[FF0000]");
-                    list1[num1].GetComponent<UILabel>().effectColor = new Color(0.2f, 0.02f, 0.02f);
+                    LabelList[i].Text = TextParser.ChangeColor(LabelList[i].Text, "[FF0000]");
+                    LabelList[i].GetComponent<UILabel>().effectColor = new Color(0.2f, 0.02f, 0.02f);
                 }
                 else
                 {
-                    list1[num1].Text = TextParser.ChangeColor(list1[num1].Text, "[FEF8CD]");
-                    list1[num1].GetComponent<UILabel>().effectColor = new Color(0.15f, 0.125f, 0.007f);
+                    LabelList[i].Text = TextParser.ChangeColor(LabelList[i].Text, "[FEF8CD]");
+                    LabelList[i].GetComponent<UILabel>().effectColor = new Color(0.15f, 0.125f, 0.007f);
                 }
             }
         }
@@ -1173,103 +1173,103 @@ namespace OBRERIX.CW.UI
 
         private void SetRowData(GameObject go, int iLineIndex)
         {
-            int num1 = go.GetComponent<BackpackRowData>().m_iIndex;
-            int count = this.m_BackpackIndexList.Count;
-            for (int num2 = 0; num2 < this.m_BackPackRowNodeList.Count; num2++)
+            int iWrapContentIndex = go.GetComponent<BackpackRowData>().m_iIndex;
+            int iBackpackCount = this.m_BackpackIndexList.Count;
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                if (this.m_BackPackRowNodeList[num2].m_iIndex != num1)
+                if (this.m_BackPackRowNodeList[i].m_iIndex != iWrapContentIndex)
                 {
                     continue;
                 }
-                for (int num3 = 0; num3 < this.m_iItemCount; num3++)
+                for (int j = 0; j < this.m_iItemCount; j++)
                 {
-                    // This is the position in the filtered list for slot num3 of the given line.
+                    // This is the position in the filtered list for slot j of the given line.
                     // For example, line 2, slot 3 gives 2 * 5 + 3 = 13. Positions at or past Count
                     // hide the slot instead.
-                    int num4 = (iLineIndex * this.m_iItemCount) + num3;
-                    if (num4 < count)
+                    int iIndex = (iLineIndex * this.m_iItemCount) + j;
+                    if (iIndex < iBackpackCount)
                     {
-                        BackpackNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_BackpackIndexList[num4]];
-                        if (node1 == null)
+                        BackpackNode tempBackpackNode = PlayerStatus.m_Instance.m_BackpackList[this.m_BackpackIndexList[iIndex]];
+                        if (tempBackpackNode == null)
                         {
-                            Debug.LogError("抓不到背包資料" + this.m_BackpackIndexList[num4]);
+                            Debug.LogError("抓不到背包資料" + this.m_BackpackIndexList[iIndex]);
                             continue;
                         }
-                        int num6 = 0;
-                        while (num6 < this.m_BackPackRowNodeList[num2].m_ItemBackgroudList.Count)
+                        int k = 0;
+                        while (k < this.m_BackPackRowNodeList[i].m_ItemBackgroudList.Count)
                         {
-                            if (this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num6].GetComponent<RowData>().m_iIndex == num3)
+                            if (this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GetComponent<RowData>().m_iIndex == j)
                             {
-                                this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num6].GameObject.SetActive(true);
-                                this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num6].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[num4];
+                                this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GameObject.SetActive(true);
+                                this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[iIndex];
                                 // Items do not drag the scroll view when the list fits on screen
                                 // (exactly five lines after the clamp above).
                                 if (this.m_iLineCount == 5)
                                 {
-                                    this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num6].GetComponent<UIDragScrollView>().enabled = false;
+                                    this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GetComponent<UIDragScrollView>().enabled = false;
                                 }
                                 else
                                 {
-                                    this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num6].GetComponent<UIDragScrollView>().enabled = true;
+                                    this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GetComponent<UIDragScrollView>().enabled = true;
                                 }
                                 break;
                             }
-                            num6++;
+                            k++;
                         }
-                        num6 = 0;
-                        while (num6 < this.m_BackPackRowNodeList[num2].m_ItemIconList.Count)
+                        k = 0;
+                        while (k < this.m_BackPackRowNodeList[i].m_ItemIconList.Count)
                         {
-                            if (this.m_BackPackRowNodeList[num2].m_ItemIconList[num6].GetComponent<RowData>().m_iIndex == num3)
+                            if (this.m_BackPackRowNodeList[i].m_ItemIconList[k].GetComponent<RowData>().m_iIndex == j)
                             {
-                                this.m_BackPackRowNodeList[num2].m_ItemIconList[num6].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[num4];
-                                Texture textured1 = Game.AssetBundle.Load("Item", node1.m_ItemDataNode.m_strIConID) as Texture;
-                                if (textured1 != null)
+                                this.m_BackPackRowNodeList[i].m_ItemIconList[k].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[iIndex];
+                                Texture targetImage = Game.AssetBundle.Load("Item", tempBackpackNode.m_ItemDataNode.m_strIConID) as Texture;
+                                if (targetImage != null)
                                 {
-                                    this.m_BackPackRowNodeList[num2].m_ItemIconList[num6].GetComponent<UITexture>().mainTexture = textured1;
+                                    this.m_BackPackRowNodeList[i].m_ItemIconList[k].GetComponent<UITexture>().mainTexture = targetImage;
                                 }
                                 break;
                             }
-                            num6++;
+                            k++;
                         }
-                        num6 = 0;
-                        while (num6 < this.m_BackPackRowNodeList[num2].m_WearingImageList.Count)
+                        k = 0;
+                        while (k < this.m_BackPackRowNodeList[i].m_WearingImageList.Count)
                         {
-                            if (this.m_BackPackRowNodeList[num2].m_WearingImageList[num6].GetComponent<RowData>().m_iIndex == num3)
+                            if (this.m_BackPackRowNodeList[i].m_WearingImageList[k].GetComponent<RowData>().m_iIndex == j)
                             {
-                                this.m_BackPackRowNodeList[num2].m_WearingImageList[num6].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[num4];
+                                this.m_BackPackRowNodeList[i].m_WearingImageList[k].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[iIndex];
                                 // The "wearing" mark shows when this backpack slot is either of
                                 // the current character's two battle items. It is compared by
                                 // backpack index, not by item ID.
-                                if ((this.m_cUseChar.m_iBattleItem1 != this.m_BackpackIndexList[num4]) && (this.m_cUseChar.m_iBattleItem2 != this.m_BackpackIndexList[num4]))
+                                if ((this.m_cUseChar.m_iBattleItem1 != this.m_BackpackIndexList[iIndex]) && (this.m_cUseChar.m_iBattleItem2 != this.m_BackpackIndexList[iIndex]))
                                 {
-                                    this.m_BackPackRowNodeList[num2].m_WearingImageList[num6].GameObject.SetActive(false);
+                                    this.m_BackPackRowNodeList[i].m_WearingImageList[k].GameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    this.m_BackPackRowNodeList[num2].m_WearingImageList[num6].GameObject.SetActive(true);
+                                    this.m_BackPackRowNodeList[i].m_WearingImageList[k].GameObject.SetActive(true);
                                 }
                             }
-                            num6++;
+                            k++;
                         }
-                        num6 = 0;
-                        while (num6 < this.m_BackPackRowNodeList[num2].m_LabelCountList.Count)
+                        k = 0;
+                        while (k < this.m_BackPackRowNodeList[i].m_LabelCountList.Count)
                         {
-                            if (this.m_BackPackRowNodeList[num2].m_LabelCountList[num6].GetComponent<RowData>().m_iIndex == num3)
+                            if (this.m_BackPackRowNodeList[i].m_LabelCountList[k].GetComponent<RowData>().m_iIndex == j)
                             {
-                                this.m_BackPackRowNodeList[num2].m_LabelCountList[num6].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[num4];
-                                this.m_BackPackRowNodeList[num2].m_LabelCountList[num6].Text = node1.m_iAmount.ToString();
+                                this.m_BackPackRowNodeList[i].m_LabelCountList[k].GetComponent<RowData>().m_iBackpack = this.m_BackpackIndexList[iIndex];
+                                this.m_BackPackRowNodeList[i].m_LabelCountList[k].Text = tempBackpackNode.m_iAmount.ToString();
                                 break;
                             }
-                            num6++;
+                            k++;
                         }
                     }
                     else
                     {
-                        for (int num7 = 0; num7 < this.m_BackPackRowNodeList[num2].m_ItemBackgroudList.Count; num7++)
+                        for (int k = 0; k < this.m_BackPackRowNodeList[i].m_ItemBackgroudList.Count; k++)
                         {
-                            if (this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num7].GetComponent<RowData>().m_iIndex == num3)
+                            if (this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GetComponent<RowData>().m_iIndex == j)
                             {
-                                this.m_BackPackRowNodeList[num2].m_ItemBackgroudList[num7].GameObject.SetActive(false);
+                                this.m_BackPackRowNodeList[i].m_ItemBackgroudList[k].GameObject.SetActive(false);
                                 break;
                             }
                         }
