@@ -1281,24 +1281,24 @@ namespace OBRERIX.CW.UI
         public void SetBackpackIndex()
         {
             this.m_BackpackIndexList.Clear();
-            for (int num1 = 0; num1 < PlayerStatus.m_Instance.m_BackpackList.Count; num1++)
+            for (int i = 0; i < PlayerStatus.m_Instance.m_BackpackList.Count; i++)
             {
                 // With no filter, every backpack slot is listed in its stored order. Sorting is
                 // applied only when a filter has been confirmed.
                 if (!this.m_bFilter)
                 {
-                    this.m_BackpackIndexList.Add(num1);
+                    this.m_BackpackIndexList.Add(i);
                 }
                 else
                 {
-                    ItemDataNode node1 = PlayerStatus.m_Instance.m_BackpackList[num1].m_ItemDataNode;
+                    ItemDataNode tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[i].m_ItemDataNode;
                     if (this.m_iEffect == 0)
                     {
-                        this.ItemTypeFilter(node1, num1);
+                        this.ItemTypeFilter(tempItemDataNode, i);
                     }
-                    else if ((this.m_iEffect == 1) && (node1.m_iSkillID != 0))
+                    else if ((this.m_iEffect == 1) && (tempItemDataNode.m_iSkillID != 0))
                     {
-                        this.ItemTypeFilter(node1, num1);
+                        this.ItemTypeFilter(tempItemDataNode, i);
                     }
                 }
             }
@@ -1323,30 +1323,30 @@ namespace OBRERIX.CW.UI
 
         private void SetSelectData()
         {
-            bool flag1 = false;
-            for (int num1 = 0; num1 < this.m_BackPackRowNodeList.Count; num1++)
+            bool bWearing = false;
+            for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
             {
-                if (this.m_iRowIndex == this.m_BackPackRowNodeList[num1].m_iIndex)
+                if (this.m_iRowIndex == this.m_BackPackRowNodeList[i].m_iIndex)
                 {
-                    for (int num2 = 0; num2 < this.m_BackPackRowNodeList[num1].m_SelectBoxList.Count; num2++)
+                    for (int j = 0; j < this.m_BackPackRowNodeList[i].m_SelectBoxList.Count; j++)
                     {
-                        if (this.m_BackPackRowNodeList[num1].m_SelectBoxList[num2].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
+                        if (this.m_BackPackRowNodeList[i].m_SelectBoxList[j].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
                         {
-                            this.m_BackPackRowNodeList[num1].m_SelectBoxList[num2].GameObject.SetActive(true);
+                            this.m_BackPackRowNodeList[i].m_SelectBoxList[j].GameObject.SetActive(true);
                             break;
                         }
                     }
-                    for (int num3 = 0; num3 < this.m_BackPackRowNodeList[num1].m_WearingImageList.Count; num3++)
+                    for (int j = 0; j < this.m_BackPackRowNodeList[i].m_WearingImageList.Count; j++)
                     {
-                        if (this.m_BackPackRowNodeList[num1].m_WearingImageList[num3].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
+                        if (this.m_BackPackRowNodeList[i].m_WearingImageList[j].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
                         {
-                            flag1 = this.m_BackPackRowNodeList[num1].m_WearingImageList[num3].GameObject.activeSelf;
+                            bWearing = this.m_BackPackRowNodeList[i].m_WearingImageList[j].GameObject.activeSelf;
                         }
                     }
                 }
             }
-            ItemDataNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
-            this.SetItemExplanation(node1);
+            ItemDataNode tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
+            this.SetItemExplanation(tempItemDataNode);
         }
 
         public void Show()
@@ -1383,11 +1383,11 @@ namespace OBRERIX.CW.UI
             if ((PlayerStatus.m_Instance.m_iNothingnessStatus == 1) && (PlayerStatus.m_Instance.m_iShuttle == 0))
             {
                 this.m_bCantUse = true;
-                for (int num1 = 0; num1 < this.m_BtnTabList.Count; num1++)
+                for (int i = 0; i < this.m_BtnTabList.Count; i++)
                 {
-                    if (this.m_BtnTabList[num1].GetComponent<BtnIndex>().m_iIndex == 1)
+                    if (this.m_BtnTabList[i].GetComponent<BtnIndex>().m_iIndex == 1)
                     {
-                        this.m_BtnTabList[num1].GetComponent<UISprite>().color = new Color(0.39f, 0.39f, 0.39f);
+                        this.m_BtnTabList[i].GetComponent<UISprite>().color = new Color(0.39f, 0.39f, 0.39f);
                         break;
                     }
                 }
@@ -1395,11 +1395,11 @@ namespace OBRERIX.CW.UI
             else
             {
                 this.m_bCantUse = false;
-                for (int num1 = 0; num1 < this.m_BtnTabList.Count; num1++)
+                for (int i = 0; i < this.m_BtnTabList.Count; i++)
                 {
-                    if (this.m_BtnTabList[num1].GetComponent<BtnIndex>().m_iIndex == 1)
+                    if (this.m_BtnTabList[i].GetComponent<BtnIndex>().m_iIndex == 1)
                     {
-                        this.m_BtnTabList[num1].GetComponent<UISprite>().color = Color.white;
+                        this.m_BtnTabList[i].GetComponent<UISprite>().color = Color.white;
                         break;
                     }
                 }
@@ -1409,16 +1409,16 @@ namespace OBRERIX.CW.UI
             // and the tutorial starts.
             if (!PlayerPrefs.HasKey("Teaching1000"))
             {
-                int num2 = 101;
-                int num3 = PlayerStatus.m_Instance.GetItemAmount(num2);
-                if ((num3 < 1) && PlayerStatus.m_Instance.CheckBackpackSpace(1))
+                int iItemID = 101;
+                int iItemAmount = PlayerStatus.m_Instance.GetItemAmount(iItemID);
+                if ((iItemAmount < 1) && PlayerStatus.m_Instance.CheckBackpackSpace(1))
                 {
-                    PlayerStatus.m_Instance.AddItem(num2, 1, false);
+                    PlayerStatus.m_Instance.AddItem(iItemID, 1, false);
                     this.SetBackpackIndex();
                     base.StartCoroutine(this.SaveData());
                 }
-                int num4 = PlayerStatus.m_Instance.CheckBackpackIndex(num2);
-                if ((num4 >= 0) && !PlayerStatus.m_Instance.CheckItem(num4))
+                int iBackpackIndex = PlayerStatus.m_Instance.CheckBackpackIndex(iItemID);
+                if ((iBackpackIndex >= 0) && !PlayerStatus.m_Instance.CheckItem(iBackpackIndex))
                 {
                     this.m_iItemType = 1;
                     this.m_bFilter = true;
@@ -1469,21 +1469,21 @@ namespace OBRERIX.CW.UI
                 }
                 case "BtnTab":
                 {
-                    Control control4 = (Control) sender;
-                    control4.OnClick += new UIEventListener.VoidDelegate(this.BtnTabOnClick);
-                    this.m_BtnTabList.Add(control4);
+                    Control tempControl = (Control) sender;
+                    tempControl.OnClick += new UIEventListener.VoidDelegate(this.BtnTabOnClick);
+                    this.m_BtnTabList.Add(tempControl);
                     break;
                 }
                 case "BtnTabOn":
                 {
-                    Control item = (Control) sender;
-                    this.m_BtnTabOnList.Add(item);
+                    Control tempControl = (Control) sender;
+                    this.m_BtnTabOnList.Add(tempControl);
                     break;
                 }
                 case "BtnTabClose":
                 {
-                    Control control1 = (Control) sender;
-                    this.m_BtnTabClose.Add(control1);
+                    Control tempControl = (Control) sender;
+                    this.m_BtnTabClose.Add(tempControl);
                     break;
                 }
                 case "ItemEquip1":
@@ -1568,43 +1568,43 @@ namespace OBRERIX.CW.UI
                 }
                 case "Row":
                 {
-                    Control control2 = (Control) sender;
+                    Control tempControl = (Control) sender;
                     // Row and grid controls register themselves by their stored row index, so
                     // those indices must lie in 0..m_iMaxRowCount-1. Awake creates the nodes
                     // before base.Awake assigns the controls.
-                    this.m_BackPackRowNodeList[control2.GetComponent<BackpackRowData>().m_iIndex].m_Row = control2;
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<BackpackRowData>().m_iIndex].m_Row = tempControl;
                     break;
                 }
                 case "ItemBackgroud":
                 {
-                    Control control5 = (Control) sender;
-                    control5.OnClick += new UIEventListener.VoidDelegate(this.ItemBackgroudOnClick);
-                    control5.OnDoubleClick += new UIEventListener.VoidDelegate(this.ItemBackgroudOnDoubleClick);
-                    this.m_BackPackRowNodeList[control5.GetComponent<RowData>().m_iRow].m_ItemBackgroudList.Add(control5);
+                    Control tempControl = (Control) sender;
+                    tempControl.OnClick += new UIEventListener.VoidDelegate(this.ItemBackgroudOnClick);
+                    tempControl.OnDoubleClick += new UIEventListener.VoidDelegate(this.ItemBackgroudOnDoubleClick);
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<RowData>().m_iRow].m_ItemBackgroudList.Add(tempControl);
                     break;
                 }
                 case "SelectBox":
                 {
-                    Control control6 = (Control) sender;
-                    this.m_BackPackRowNodeList[control6.GetComponent<RowData>().m_iRow].m_SelectBoxList.Add(control6);
+                    Control tempControl = (Control) sender;
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<RowData>().m_iRow].m_SelectBoxList.Add(tempControl);
                     break;
                 }
                 case "ItemIcon":
                 {
-                    Control control7 = (Control) sender;
-                    this.m_BackPackRowNodeList[control7.GetComponent<RowData>().m_iRow].m_ItemIconList.Add(control7);
+                    Control tempControl = (Control) sender;
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<RowData>().m_iRow].m_ItemIconList.Add(tempControl);
                     break;
                 }
                 case "WearingImage":
                 {
-                    Control control3 = (Control) sender;
-                    this.m_BackPackRowNodeList[control3.GetComponent<RowData>().m_iRow].m_WearingImageList.Add(control3);
+                    Control tempControl = (Control) sender;
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<RowData>().m_iRow].m_WearingImageList.Add(tempControl);
                     break;
                 }
                 case "LabelCount":
                 {
-                    Control control9 = (Control) sender;
-                    this.m_BackPackRowNodeList[control9.GetComponent<RowData>().m_iRow].m_LabelCountList.Add(control9);
+                    Control tempControl = (Control) sender;
+                    this.m_BackPackRowNodeList[tempControl.GetComponent<RowData>().m_iRow].m_LabelCountList.Add(tempControl);
                     break;
                 }
                 case "BtnReturn":
@@ -1685,59 +1685,59 @@ namespace OBRERIX.CW.UI
                 }
                 case "BtnCheckType":
                 {
-                    Control control1 = (Control) sender;
-                    control1.OnClick += new UIEventListener.VoidDelegate(this.BtnCheckTypeOnClick);
-                    this.m_BtnCheckTypeList.Add(control1);
+                    Control tempControl = (Control) sender;
+                    tempControl.OnClick += new UIEventListener.VoidDelegate(this.BtnCheckTypeOnClick);
+                    this.m_BtnCheckTypeList.Add(tempControl);
                     break;
                 }
                 case "BtnCheckTypeSelect":
                 {
-                    Control control10 = (Control) sender;
-                    this.m_BtnCheckTypeSelectList.Add(control10);
+                    Control tempControl = (Control) sender;
+                    this.m_BtnCheckTypeSelectList.Add(tempControl);
                     break;
                 }
                 case "LabelType":
                 {
-                    Control control11 = (Control) sender;
-                    this.m_LabelTypeList.Add(control11);
+                    Control tempControl = (Control) sender;
+                    this.m_LabelTypeList.Add(tempControl);
                     break;
                 }
                 case "BtnSequence":
                 {
-                    Control control12 = (Control) sender;
-                    control12.OnClick += new UIEventListener.VoidDelegate(this.BtnSequenceOnClick);
-                    this.m_BtnSequenceList.Add(control12);
+                    Control tempControl = (Control) sender;
+                    tempControl.OnClick += new UIEventListener.VoidDelegate(this.BtnSequenceOnClick);
+                    this.m_BtnSequenceList.Add(tempControl);
                     break;
                 }
                 case "BtnSequenceSelect":
                 {
-                    Control control13 = (Control) sender;
-                    this.m_BtnSequenceSelectList.Add(control13);
+                    Control tempControl = (Control) sender;
+                    this.m_BtnSequenceSelectList.Add(tempControl);
                     break;
                 }
                 case "LabelSequence":
                 {
-                    Control control14 = (Control) sender;
-                    this.m_LabelSequenceList.Add(control14);
+                    Control tempControl = (Control) sender;
+                    this.m_LabelSequenceList.Add(tempControl);
                     break;
                 }
                 case "BtnEffect":
                 {
-                    Control control15 = (Control) sender;
-                    control15.OnClick += new UIEventListener.VoidDelegate(this.BtnEffectOnClick);
-                    this.m_BtnEffectList.Add(control15);
+                    Control tempControl = (Control) sender;
+                    tempControl.OnClick += new UIEventListener.VoidDelegate(this.BtnEffectOnClick);
+                    this.m_BtnEffectList.Add(tempControl);
                     break;
                 }
                 case "BtnEffectSelect":
                 {
-                    Control control16 = (Control) sender;
-                    this.m_BtnEffectSelectList.Add(control16);
+                    Control tempControl = (Control) sender;
+                    this.m_BtnEffectSelectList.Add(tempControl);
                     break;
                 }
                 case "LabelEffect":
                 {
-                    Control control17 = (Control) sender;
-                    this.m_LabelEffectList.Add(control17);
+                    Control tempControl = (Control) sender;
+                    this.m_LabelEffectList.Add(tempControl);
                     break;
                 }
                 case "UseItemMessage":
@@ -1848,19 +1848,19 @@ namespace OBRERIX.CW.UI
                 // The touch effect is placed at the touch point, converted into the pressed
                 // object's local space. Its tweens are rewound before playing so that repeated
                 // taps restart the animation.
-                Vector3 vector1 = UICamera.currentCamera.ScreenToWorldPoint(UICamera.currentTouch.pos);
-                Vector3 vector2 = go.transform.InverseTransformPoint(vector1);
-                this.m_TouchEffectGroup.GameObject.transform.localPosition = vector2;
+                Vector3 mTouchPosition = UICamera.currentCamera.ScreenToWorldPoint(UICamera.currentTouch.pos);
+                Vector3 localPosition = go.transform.InverseTransformPoint(mTouchPosition);
+                this.m_TouchEffectGroup.GameObject.transform.localPosition = localPosition;
                 this.m_TouchEffectGroup.GameObject.SetActive(true);
-                TweenAlpha alpha1 = this.m_TouchEffect1.GetComponent<TweenAlpha>();
-                TweenAlpha alpha2 = this.m_TouchEffect2.GetComponent<TweenAlpha>();
-                TweenScale scale1 = this.m_TouchEffect2.GetComponent<TweenScale>();
-                alpha1.ResetToBeginning();
-                alpha2.ResetToBeginning();
-                scale1.ResetToBeginning();
-                alpha1.Play();
-                alpha2.Play();
-                scale1.Play();
+                TweenAlpha tweenAlphaTemp1 = this.m_TouchEffect1.GetComponent<TweenAlpha>();
+                TweenAlpha tweenAlphaTemp2 = this.m_TouchEffect2.GetComponent<TweenAlpha>();
+                TweenScale tweenScaleTemp2 = this.m_TouchEffect2.GetComponent<TweenScale>();
+                tweenAlphaTemp1.ResetToBeginning();
+                tweenAlphaTemp2.ResetToBeginning();
+                tweenScaleTemp2.ResetToBeginning();
+                tweenAlphaTemp1.Play();
+                tweenAlphaTemp2.Play();
+                tweenScaleTemp2.Play();
             }
         }
 
@@ -1885,58 +1885,58 @@ namespace OBRERIX.CW.UI
 
         private void BtnCheckTypeOnClick(GameObject go)
         {
-            int num1 = go.GetComponent<BtnIndex>().m_iIndex;
-            int num2 = 0;
-            while (num2 < this.m_BtnCheckTypeList.Count)
+            int iIndex = go.GetComponent<BtnIndex>().m_iIndex;
+            int i = 0;
+            while (i < this.m_BtnCheckTypeList.Count)
             {
-                this.m_BtnCheckTypeList[num2].GameObject.SetActive(true);
-                num2++;
+                this.m_BtnCheckTypeList[i].GameObject.SetActive(true);
+                i++;
             }
-            num2 = 0;
-            while (num2 < this.m_BtnCheckTypeSelectList.Count)
+            i = 0;
+            while (i < this.m_BtnCheckTypeSelectList.Count)
             {
-                if (this.m_BtnCheckTypeSelectList[num2].GetComponent<BtnIndex>().m_iIndex == num1)
+                if (this.m_BtnCheckTypeSelectList[i].GetComponent<BtnIndex>().m_iIndex == iIndex)
                 {
-                    this.m_BtnCheckTypeSelectList[num2].GameObject.SetActive(true);
+                    this.m_BtnCheckTypeSelectList[i].GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_BtnCheckTypeSelectList[num2].GameObject.SetActive(false);
+                    this.m_BtnCheckTypeSelectList[i].GameObject.SetActive(false);
                 }
-                num2++;
+                i++;
             }
             // The plain button of the chosen option is hidden so that only its "select" version
             // shows. All other plain buttons were re-shown above.
             go.SetActive(false);
-            this.SetLabelColor(0, num1);
-            this.m_iItemType = num1;
+            this.SetLabelColor(0, iIndex);
+            this.m_iItemType = iIndex;
         }
 
         private void BtnEffectOnClick(GameObject go)
         {
-            int num1 = go.GetComponent<BtnIndex>().m_iIndex;
-            int num2 = 0;
-            while (num2 < this.m_BtnEffectList.Count)
+            int iIndex = go.GetComponent<BtnIndex>().m_iIndex;
+            int i = 0;
+            while (i < this.m_BtnEffectList.Count)
             {
-                this.m_BtnEffectList[num2].GameObject.SetActive(true);
-                num2++;
+                this.m_BtnEffectList[i].GameObject.SetActive(true);
+                i++;
             }
-            num2 = 0;
-            while (num2 < this.m_BtnEffectSelectList.Count)
+            i = 0;
+            while (i < this.m_BtnEffectSelectList.Count)
             {
-                if (this.m_BtnEffectSelectList[num2].GetComponent<BtnIndex>().m_iIndex == num1)
+                if (this.m_BtnEffectSelectList[i].GetComponent<BtnIndex>().m_iIndex == iIndex)
                 {
-                    this.m_BtnEffectSelectList[num2].GameObject.SetActive(true);
+                    this.m_BtnEffectSelectList[i].GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_BtnEffectSelectList[num2].GameObject.SetActive(false);
+                    this.m_BtnEffectSelectList[i].GameObject.SetActive(false);
                 }
-                num2++;
+                i++;
             }
             go.SetActive(false);
-            this.SetLabelColor(2, num1);
-            this.m_iEffect = num1;
+            this.SetLabelColor(2, iIndex);
+            this.m_iEffect = iIndex;
         }
 
         private void BtnFilterOnClick(GameObject go)
@@ -1974,41 +1974,41 @@ namespace OBRERIX.CW.UI
 
         private void BtnSequenceOnClick(GameObject go)
         {
-            int num1 = go.GetComponent<BtnIndex>().m_iIndex;
-            int num2 = 0;
-            while (num2 < this.m_BtnSequenceList.Count)
+            int iIndex = go.GetComponent<BtnIndex>().m_iIndex;
+            int i = 0;
+            while (i < this.m_BtnSequenceList.Count)
             {
-                this.m_BtnSequenceList[num2].GameObject.SetActive(true);
-                num2++;
+                this.m_BtnSequenceList[i].GameObject.SetActive(true);
+                i++;
             }
-            num2 = 0;
-            while (num2 < this.m_BtnSequenceSelectList.Count)
+            i = 0;
+            while (i < this.m_BtnSequenceSelectList.Count)
             {
-                if (this.m_BtnSequenceSelectList[num2].GetComponent<BtnIndex>().m_iIndex == num1)
+                if (this.m_BtnSequenceSelectList[i].GetComponent<BtnIndex>().m_iIndex == iIndex)
                 {
-                    this.m_BtnSequenceSelectList[num2].GameObject.SetActive(true);
+                    this.m_BtnSequenceSelectList[i].GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_BtnSequenceSelectList[num2].GameObject.SetActive(false);
+                    this.m_BtnSequenceSelectList[i].GameObject.SetActive(false);
                 }
-                num2++;
+                i++;
             }
             go.SetActive(false);
-            this.SetLabelColor(1, num1);
-            this.m_iOrder = num1;
+            this.SetLabelColor(1, iIndex);
+            this.m_iOrder = iIndex;
         }
 
         private void BtnTabOnClick(GameObject go)
         {
             if (Input.touchCount <= 1)
             {
-                string text1 = go.GetComponent<BtnIndex>().m_strMsg;
+                string strCharID = go.GetComponent<BtnIndex>().m_strMsg;
                 // Tapping the active tab does nothing. While m_bCantUse is set, the tab for
                 // character "C002" is refused.
-                if (!this.m_strSelectCharID.Equals(text1) && (!this.m_bCantUse || !text1.Equals("C002")))
+                if (!this.m_strSelectCharID.Equals(strCharID) && (!this.m_bCantUse || !strCharID.Equals("C002")))
                 {
-                    this.SetBtnTabStatus(text1);
+                    this.SetBtnTabStatus(strCharID);
                     this.ReSetWearingImageVisible();
                     // The item description is refreshed for the new character only when a backpack
                     // cell, not an equip slot, is selected.
@@ -2028,73 +2028,73 @@ namespace OBRERIX.CW.UI
             }
             else
             {
-                int num4;
-                int num5;
+                int i;
+                int j;
                 this.m_TipMessage.GameObject.SetActive(false);
                 this.m_BtnYesDown.GameObject.SetActive(false);
-                int num1 = 0;
-                float num2 = 0f;
-                ItemDataNode node1 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
-                if (node1.m_iHp != 0)
+                int iOldValue = 0;
+                float fOldValue = 0f;
+                ItemDataNode tempItemDataNode = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode;
+                if (tempItemDataNode.m_iHp != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
-                    this.SetAddValue(1, node1.m_iHp, 0f, num1, 0f, "attr_hp");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iHP + this.m_cUseChar.m_iAddHp;
+                    this.SetAddValue(1, tempItemDataNode.m_iHp, 0f, iOldValue, 0f, "attr_hp");
                 }
-                if (node1.m_iMp != 0)
+                if (tempItemDataNode.m_iMp != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
-                    this.SetAddValue(2, node1.m_iMp, 0f, num1, 0f, "attr_mp");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMP + this.m_cUseChar.m_iAddMp;
+                    this.SetAddValue(2, tempItemDataNode.m_iMp, 0f, iOldValue, 0f, "attr_mp");
                 }
-                if (node1.m_iAtk != 0)
+                if (tempItemDataNode.m_iAtk != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
-                    this.SetAddValue(3, node1.m_iAtk, 0f, num1, 0f, "attr_atk");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iAtk + this.m_cUseChar.m_iAddAtk;
+                    this.SetAddValue(3, tempItemDataNode.m_iAtk, 0f, iOldValue, 0f, "attr_atk");
                 }
-                if (node1.m_iMAtk != 0)
+                if (tempItemDataNode.m_iMAtk != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
-                    this.SetAddValue(4, node1.m_iMAtk, 0f, num1, 0f, "attr_matk");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMAtk + this.m_cUseChar.m_iAddMAtk;
+                    this.SetAddValue(4, tempItemDataNode.m_iMAtk, 0f, iOldValue, 0f, "attr_matk");
                 }
-                if (node1.m_iDef != 0)
+                if (tempItemDataNode.m_iDef != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
-                    this.SetAddValue(5, node1.m_iDef, 0f, num1, 0f, "attr_def");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iDef + this.m_cUseChar.m_iAddDef;
+                    this.SetAddValue(5, tempItemDataNode.m_iDef, 0f, iOldValue, 0f, "attr_def");
                 }
-                if (node1.m_iMDef != 0)
+                if (tempItemDataNode.m_iMDef != 0)
                 {
-                    num1 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
-                    this.SetAddValue(6, node1.m_iMDef, 0f, num1, 0f, "attr_mdef");
+                    iOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_iMDef + this.m_cUseChar.m_iAddMDef;
+                    this.SetAddValue(6, tempItemDataNode.m_iMDef, 0f, iOldValue, 0f, "attr_mdef");
                 }
-                if (node1.m_fCrit != 0f)
+                if (tempItemDataNode.m_fCrit != 0f)
                 {
-                    num2 = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_fCritRate + this.m_cUseChar.m_fAddCritRate;
-                    this.SetAddValue(7, 0, node1.m_fCrit, 0, num2, "attr_crit");
+                    fOldValue = Game.LevelData.GetCharacterDataNode(this.m_strSelectCharID, this.m_cUseChar.m_iLevel).m_fCritRate + this.m_cUseChar.m_fAddCritRate;
+                    this.SetAddValue(7, 0, tempItemDataNode.m_fCrit, 0, fOldValue, "attr_crit");
                 }
                 // The remaining amount is worked out before LessItemByID is called. Afterwards the
                 // entry at m_iBackpackIndex may have been removed, so the amount could no longer
                 // be read from it.
-                int num3 = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_iAmount - 1;
+                int iRemainAmount = PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_iAmount - 1;
                 PlayerStatus.m_Instance.LessItemByID(PlayerStatus.m_Instance.m_BackpackList[this.m_iBackpackIndex].m_ItemDataNode.m_iID, 1);
-                if (num3 == 0)
+                if (iRemainAmount == 0)
                 {
                     this.SetBackpackIndex();
-                    num4 = 0;
-                    while (num4 < this.m_BackPackRowNodeList.Count)
+                    i = 0;
+                    while (i < this.m_BackPackRowNodeList.Count)
                     {
-                        num5 = 0;
-                        while (num5 < this.m_BackPackRowNodeList[num4].m_ItemBackgroudList.Count)
+                        j = 0;
+                        while (j < this.m_BackPackRowNodeList[i].m_ItemBackgroudList.Count)
                         {
                             // The used-up item was removed from the backpack list, so any grid
                             // cell still pointing at an index past the new end is cleared and
                             // hidden. This guards against a later tap reading beyond the list.
-                            if (this.m_BackPackRowNodeList[num4].m_ItemBackgroudList[num5].GetComponent<RowData>().m_iBackpack >= PlayerStatus.m_Instance.m_BackpackList.Count)
+                            if (this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GetComponent<RowData>().m_iBackpack >= PlayerStatus.m_Instance.m_BackpackList.Count)
                             {
-                                this.m_BackPackRowNodeList[num4].m_ItemBackgroudList[num5].GetComponent<RowData>().m_iBackpack = 0;
-                                this.m_BackPackRowNodeList[num4].m_ItemBackgroudList[num5].GameObject.SetActive(false);
+                                this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GetComponent<RowData>().m_iBackpack = 0;
+                                this.m_BackPackRowNodeList[i].m_ItemBackgroudList[j].GameObject.SetActive(false);
                             }
-                            num5++;
+                            j++;
                         }
-                        num4++;
+                        i++;
                     }
                     this.ReSetSelectBoxVisible();
                     this.ReSetWearingImageVisible();
@@ -2102,15 +2102,15 @@ namespace OBRERIX.CW.UI
                 }
                 else
                 {
-                    for (num4 = 0; num4 < this.m_BackPackRowNodeList.Count; num4++)
+                    for (i = 0; i < this.m_BackPackRowNodeList.Count; i++)
                     {
-                        if (this.m_BackPackRowNodeList[num4].m_iIndex == this.m_iRowIndex)
+                        if (this.m_BackPackRowNodeList[i].m_iIndex == this.m_iRowIndex)
                         {
-                            for (num5 = 0; num5 < this.m_BackPackRowNodeList[num4].m_LabelCountList.Count; num5++)
+                            for (j = 0; j < this.m_BackPackRowNodeList[i].m_LabelCountList.Count; j++)
                             {
-                                if (this.m_BackPackRowNodeList[num4].m_LabelCountList[num5].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
+                                if (this.m_BackPackRowNodeList[i].m_LabelCountList[j].GetComponent<RowData>().m_iIndex == this.m_iGridIndex)
                                 {
-                                    this.m_BackPackRowNodeList[num4].m_LabelCountList[num5].Text = num3.ToString();
+                                    this.m_BackPackRowNodeList[i].m_LabelCountList[j].Text = iRemainAmount.ToString();
                                     break;
                                 }
                             }
@@ -2129,19 +2129,19 @@ namespace OBRERIX.CW.UI
             {
                 this.m_LabelUseTip.GameObject.SetActive(false);
                 this.m_AttributesBase1.GameObject.SetActive(true);
-                Vector3 vector1 = this.m_AttributesBase1.GameObject.transform.localPosition;
+                Vector3 vPos = this.m_AttributesBase1.GameObject.transform.localPosition;
                 // With two stat rows, the first row moves up to Y 33 and both backgrounds grow.
                 // With one row, it is centred at Y 0 and the smaller heights are used.
                 if (this.m_bTwo)
                 {
-                    this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vector1.x, 33f, vector1.z);
+                    this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vPos.x, 33f, vPos.z);
                     this.m_MessageBackground.GetComponent<UISprite>().height = 256;
                     this.m_AttributesBackground.GetComponent<UISprite>().height = 158;
                     this.m_AttributesBase2.GameObject.SetActive(true);
                 }
                 else
                 {
-                    this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vector1.x, 0f, vector1.z);
+                    this.m_AttributesBase1.GameObject.transform.localPosition = new Vector3(vPos.x, 0f, vPos.z);
                     this.m_MessageBackground.GetComponent<UISprite>().height = 189;
                     this.m_AttributesBackground.GetComponent<UISprite>().height = 92;
                     this.m_AttributesBase2.GameObject.SetActive(false);
