@@ -131,10 +131,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PatchSourceWithoutBundleFoldersShowsError()
+        public void PatchSourceMissingABundleFolderShowsErrorAndRetryPatchesEveryFolder()
         {
             TestWorld.Reset();
-            PatchFromUntilError(new[] { "PatchConfig.txt", "PatchVersion_Android.txt", "PatchFiles_Android_1.0_1.txt" }, () => { });
+            AssetBundle before = OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk");
+            // Only the first folder (Config) is there: listing the second one fails.
+            string[] names = { "PatchConfig.txt", "PatchVersion_Android.txt", "PatchFiles_Android_1.0_1.txt" };
+            string[] config = Directory.GetFiles(Path.Combine(EngineLoop.StreamingAssetsPath, "Android", "Config"), "*", SearchOption.AllDirectories);
+            string[] all = Directory.GetFiles(Path.Combine(EngineLoop.StreamingAssetsPath, "Android"), "*", SearchOption.AllDirectories);
+            PatchFromUntilError(names.Concat(config.Select(f => Path.GetRelativePath(EngineLoop.StreamingAssetsPath, f))).ToArray(), () =>
+            {
+                string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
+                foreach (string file in all)
+                {
+                    string to = Path.Combine(source, Path.GetRelativePath(EngineLoop.StreamingAssetsPath, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(file, to, true);
+                }
+                TitleScene.Press("cFormPatch", "Button-ErrorMessage");
+                Assert.True(TitleScene.RunUntil(() => TitleScene.Control("cFormStart", "StartGruop").activeSelf, 3000), "the retried patch did not end");
+                Assert.NotSame(before, OBRERIX.CW.Game.AssetBundle.GetAssetBundle("config.pk"));
+            });
         }
 
         /// <summary>
@@ -146,7 +163,10 @@ namespace Game.Tests
             string source = Path.Combine(EngineLoop.PersistentDataPath, "PatchSource");
             Directory.CreateDirectory(source);
             foreach (string name in names)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(source, name)));
                 File.Copy(Path.Combine(EngineLoop.StreamingAssetsPath, name), Path.Combine(source, name));
+            }
             OBRERIX.CW.Game.AssetBundle.m_PatchUrl = source + "/";
             try
             {
