@@ -335,8 +335,8 @@ public class UISkill : UILayer {
 		//初始化
 		m_bEffect = false;
 		m_bNotJump = false;
-		// Selection resets to the first row, and SelectCharacter resets it the same way. The row at this
-		// index gets the selection box and the detail panel in SetSkillData.
+		// Selection resets to the first row, and SelectCharacter resets it the same way. The row at
+		// this index gets the selection box and the detail panel in SetSkillData.
 		m_iSelectIndex = 0;
 		m_iSelectID = 0;
 		// The current id is cleared so the next SelectCharacter call never returns early as "same
