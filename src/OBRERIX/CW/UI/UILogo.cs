@@ -178,19 +178,27 @@ namespace OBRERIX.CW.UI
             bool errorGetLatestVersion = false;
             if (!timeout && string.IsNullOrEmpty(www.error))
             {
-                var xml = new XmlDocument();
-                xml.XmlResolver = null;
-                xml.LoadXml(www.text);
-
-                var versionList = xml.FirstChild.SelectNodes("version");
-                for (int i = 0; i < versionList.Count; ++i)
+                try
                 {
-                    var node = versionList[i];
-                    if (node.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP && node.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName
-                         && node.Attributes["Platform"].Value == "Android")
+                    var xml = new XmlDocument();
+                    xml.XmlResolver = null;
+                    xml.LoadXml(www.text);
+
+                    var versionList = xml.FirstChild.SelectNodes("version");
+                    for (int i = 0; i < versionList.Count; ++i)
                     {
-                        DataSingleton<LoginManager>.Inst.LatestAppVersion = node.InnerXml;
+                        var node = versionList[i];
+                        if (node.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP && node.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName
+                             && node.Attributes["Platform"].Value == "Android")
+                        {
+                            DataSingleton<LoginManager>.Inst.LatestAppVersion = node.InnerXml;
+                        }
                     }
+                }
+                catch (XmlException)
+                {
+                    // A body that is not markup, such as a network's sign-in page, counts as a failed fetch.
+                    errorGetLatestVersion = true;
                 }
             }
             else
@@ -200,12 +208,11 @@ namespace OBRERIX.CW.UI
 
             if (errorGetLatestVersion && !PlayerPrefs.HasKey("Save"))
             {
-                UnityEngine.Debug.Log("使用http再抓一次");
+                UnityEngine.Debug.Log("再抓一次");
                 errorGetLatestVersion = false;
-                DataSingleton<LoginManager>.Inst.ForceUseHttp();
                 m_WWWTimeout = System.DateTime.Now.AddSeconds(3);
                 timeout = false;
-                string url = DataSingleton<LoginManager>.Inst.ConvertHttpsToHttp(DataSingleton<LoginManager>.Inst.AppLatestVersionUrl);
+                string url = DataSingleton<LoginManager>.Inst.AppLatestVersionUrl;
                 Debug.Log("AppVersion Url=" + url );
                 www = new WWW(url + "?t=" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff"));
                 while (!www.isDone)
@@ -227,19 +234,27 @@ namespace OBRERIX.CW.UI
 
                 if (!timeout && string.IsNullOrEmpty(www.error))
                 {
-                    var xml = new XmlDocument();
-                    xml.XmlResolver = null;
-                    xml.LoadXml(www.text);
-
-                    var versionList = xml.FirstChild.SelectNodes("version");
-                    for (int i = 0; i < versionList.Count; ++i)
+                    try
                     {
-                        var node = versionList[i];
-                        if (node.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP && node.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName
-                             && node.Attributes["Platform"].Value == "Android")
+                        var xml = new XmlDocument();
+                        xml.XmlResolver = null;
+                        xml.LoadXml(www.text);
+
+                        var versionList = xml.FirstChild.SelectNodes("version");
+                        for (int i = 0; i < versionList.Count; ++i)
                         {
-                            DataSingleton<LoginManager>.Inst.LatestAppVersion = node.InnerXml;
+                            var node = versionList[i];
+                            if (node.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP && node.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName
+                                 && node.Attributes["Platform"].Value == "Android")
+                            {
+                                DataSingleton<LoginManager>.Inst.LatestAppVersion = node.InnerXml;
+                            }
                         }
+                    }
+                    catch (XmlException)
+                    {
+                        // A body that is not markup, such as a network's sign-in page, counts as a failed fetch.
+                        errorGetLatestVersion = true;
                     }
                 }
                 else
