@@ -18,6 +18,7 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
     int _tailOrder = 0; //目前的尾巴編號，建立子彈要用！
 
     int _tailEndedCount = 0;
+    bool _allStung = false; //全部尾巴都已出手
 
     List<int> _tOrderVal = new List<int>();
     public BattleSkillData_BB014StingHero()
@@ -109,6 +110,7 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
     {
         //參與攻擊次數
         _stingCount = 0;
+        _allStung = false;
 
         for (int i = 0; i < _tailAnimCtrls.Count; i++)
         {
@@ -126,6 +128,14 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
             // Stings are spaced generalFloat1 seconds apart.
             yield return new WaitForSeconds(mainColliderPack.colliderData.generalFloat1);
         }
+
+        // The skill ends only once every tail has stung: here, when every sting (or none) has
+        // already ended, else at the last tail's end.
+        _allStung = true;
+        if (_tailEndedCount >= _stingCount)
+        {
+            endExecute(false);
+        }
     }
 
     void onHitAnimEnd(IAnimationControl ctrl, string animName, bool isCancle)
@@ -134,7 +144,7 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
         _tailEndedCount++;
         ctrl.playAnimation(_idleAnim);
         //檢查全部動畫結束
-        if (_tailEndedCount >= _stingCount)
+        if (_allStung && _tailEndedCount >= _stingCount)
         {
             endExecute(false);
         }
