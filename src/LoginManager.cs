@@ -252,18 +252,21 @@ public class LoginManager : DataSingleton<LoginManager>
         {
             var accountLoginResult = res as AccountLoginResult;
             if (accountLoginResult == null) return;
-            // Token, game server and first-time flag are replaced on every reply of the right
-            // type; the result code is not checked first.
-            _token = accountLoginResult.Token;
-            _gameServer = accountLoginResult.ServerInformation;
-            _isFirstTime = accountLoginResult.IsFirstTime;
-            //已登入第三方平台時，寫入綁定帳號值
-            if (!string.IsNullOrEmpty(_thirdPartyAccount))
-                PlayerPrefs.SetString(BindAccountKey, _thirdPartyAccount);
-            //更新PlayerPrefs裡的帳號
-            if (command.LoginType == LoginType.Normal)
-                PlayerPrefs.SetString(UnityAccountKey, accountLoginResult.UnityAccount);
-            PlayerPrefs.SetString(PuidKey, accountLoginResult.Puid);
+            // Token, game server, first-time flag and the saved account keys are replaced only by
+            // a successful login; a failed one keeps them and just reaches the callback.
+            if (accountLoginResult.ResultValue == Result.ReaultCode.Success)
+            {
+                _token = accountLoginResult.Token;
+                _gameServer = accountLoginResult.ServerInformation;
+                _isFirstTime = accountLoginResult.IsFirstTime;
+                //已登入第三方平台時，寫入綁定帳號值
+                if (!string.IsNullOrEmpty(_thirdPartyAccount))
+                    PlayerPrefs.SetString(BindAccountKey, _thirdPartyAccount);
+                //更新PlayerPrefs裡的帳號
+                if (command.LoginType == LoginType.Normal)
+                    PlayerPrefs.SetString(UnityAccountKey, accountLoginResult.UnityAccount);
+                PlayerPrefs.SetString(PuidKey, accountLoginResult.Puid);
+            }
             if (callback != null)
                 callback(accountLoginResult);
         }); 
