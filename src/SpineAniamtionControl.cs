@@ -25,8 +25,7 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
   /// <returns>失敗會Return Null</returns>
   public static SpineAnimationControl Create( GameObject spineGo , bool showErrLog )
   {
-    // Reuses an existing component. initData runs again in that case as well, which adds the name
-    // map and the UpdateComplete handler a second time.
+    // Reuses an existing component; initData runs only for a component that has not run it yet.
     SpineAnimationControl instance = spineGo.GetComponent<SpineAnimationControl>();
     if( instance == null )
     {
@@ -43,9 +42,10 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
       instance = spineGo.AddComponent<SpineAnimationControl>();
     }
 
-    // When the component already exists, the name map already holds these keys, so the
-    // Dictionary.Add inside initData would throw on the duplicates.
-    instance.initData();
+    if( instance._animation == null )
+    {
+      instance.initData();
+    }
 
     return instance;
   }
@@ -441,9 +441,8 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
   public bool HaveKeyFrameEvent( string animName , string keyEventName )
   {
     #region 沒做過暫存，撈一次動畫檔中的所有事件
-    // The event cache is filled once, from the first animName passed in. Later calls with a
-    // different animation still search that first list.
-    if( _eventDatas == null )
+    // The event cache holds one animation's events and is filled again for another animName.
+    if( _eventDatas == null || _eventDatasAnimName != animName )
     {
       if( _animation == null )
       {
@@ -467,6 +466,7 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
       {
         return false;
       }
+      _eventDatasAnimName = animName;
     }
     #endregion
 
@@ -555,8 +555,8 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
 
     #region 強制撥放將中斷List內的所有動畫
     // Unhooking HandleEnd and clearing the name makes the assignment below restart the animation
-    // even when the name is the same, without reporting the cleared one. HandleEnd is attached
-    // again for the animation that follows.
+    // even when the name is the same; the cleared one is reported as cancelled further down.
+    // HandleEnd is attached again for the animation that follows.
     if( param.resetWhenSameAnim )
     {
       _animation.state.End -= HandleEnd;
@@ -588,6 +588,12 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
     if( _animation.AnimationName != param.animName )
     {
       _animation.AnimationName = param.animName;
+    }
+    // No End came for the replaced request (the same name plays on, or reset cleared it
+    // unheard), so it ends here as cancelled and the flag does not carry over to the new one.
+    if( _cancelPlay )
+    {
+      HandleEnd( _animation.state , 0 );
     }
     _playingAnimParam = _newParam;
     _logNowAnimName = _newParam.animName;
@@ -944,6 +950,7 @@ public class SpineAnimationControl : CacheGobjTranComponent , IAnimationControl
   /// 動畫事件資料暫存
   /// </summary>
   private List<SpineEventData> _eventDatas;
+  private string _eventDatasAnimName;
   /// <summary>
   /// 是否撥放強制打斷
   /// </summary>
