@@ -63,7 +63,7 @@ namespace OBRERIX.CW.UI
 		private List<Control> m_CompleteImageList = new List<Control>();
 
 		//一頁最多顯示幾個項目
-		private int m_iMaxRowCount = 5;
+		private int m_iMaxRowCount = 4;
 		
 		private Transform m_trDrag;
 
@@ -558,11 +558,12 @@ namespace OBRERIX.CW.UI
 			
 			m_UIWrapContent.GetComponent<UIGrid>().Reposition();
 			
-			// All four row slots are turned back on first, because a previous page with three or
-			// fewer entries may have hidden some.
+			// All four row slots are turned back on first, dragging included, because a previous
+			// page with three or fewer entries may have hidden some and turned dragging off.
 			for(int i=0; i<m_AchievementBaseList.Count; i++)
 			{
 				m_AchievementBaseList[i].GameObject.SetActive( true );
+				m_AchievementBaseList[i].GetComponent<UIDragScrollView>().enabled = true;
 			}
 			
 			// Three or fewer entries fit without scrolling. Dragging is turned off and the unused

@@ -931,6 +931,7 @@ namespace OBRERIX.CW.UI
                 for (int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
                 {
                     this.m_BackPackRowNodeList[i].m_Row.GameObject.SetActive(true);
+                    this.m_BackPackRowNodeList[i].m_Row.GetComponent<UIDragScrollView>().enabled = true;
                 }
             }
             // minIndex is negative because the wrap indexes rows downward from 0. For example, 8

@@ -1503,6 +1503,7 @@ namespace OBRERIX.CW.UI
                 for (int i = 0; i < m_BackPackRowNodeList.Count; i++)
                 {  
                     m_BackPackRowNodeList[i].m_Row.GameObject.SetActive(true);
+                    m_BackPackRowNodeList[i].m_Row.GetComponent<UIDragScrollView>().enabled = true;
                 }
             }
 

@@ -1043,6 +1043,7 @@ namespace OBRERIX.CW.UI
 				for( int i = 0; i < this.m_BackPackRowNodeList.Count; i++)
 				{
 					this.m_BackPackRowNodeList[i].m_Row.GameObject.SetActive( true );
+					this.m_BackPackRowNodeList[i].m_Row.GetComponent<UIDragScrollView>().enabled = true;
 				}
 			}
 			// Wrap indices count down from 0. With 7 lines, minIndex is -6.
