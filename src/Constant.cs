@@ -213,6 +213,7 @@ public enum EnumPatchErrorType {
     WWWNull = 1,
     WWWError = 2,
     TextNull = 3,
+    SaveError = 4,
 }
 
 public delegate void OnAnimationEndDelegate( IAnimationControl ctrl, string animName, bool isCancle );

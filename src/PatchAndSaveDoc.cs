@@ -213,6 +213,7 @@ public class PatchAndSaveDoc : MonoBehaviour {
 		catch(System.Exception)
 		{
 			Debug.LogWarning("Fail to write :  " + path);
+			m_enumPatchErrorType = EnumPatchErrorType.SaveError;
 		}
 	}
 	#endregion
