@@ -48,10 +48,10 @@ public class BulletControl : BaseBulletControl {
     /// value.
     /// </summary>
     public void setVelocity(Vector2 velocity) {
+        this.velocity = velocity;
         if (_rigidbody == null) {
             return;
         }
-        this.velocity = velocity;
         if (_rigidbody.velocity.x > 0 && velocity.x < 0) {
             velocity.x *= -1;
         } else if (_rigidbody.velocity.x < 0 && velocity.x > 0) {

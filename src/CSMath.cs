@@ -363,9 +363,9 @@ public class CSMath
     /// <param name="value2">除数</param>
     public static float SafeDiv(float value1, float value2)
     {
-        // Only a zero numerator is guarded; a zero divisor still yields Infinity or NaN.
-        if (FloatEqualZero(value1))
-            return value1;
+        // A zero divisor gives 0 instead of Infinity or NaN.
+        if (FloatEqualZero(value2))
+            return 0f;
         return value1 / value2;
     }
 

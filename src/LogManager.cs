@@ -91,11 +91,11 @@ public class LogManager : DataSingleton<LogManager>
         var logMessage = new ClientLogMessage();
         logMessage.Type = messageType;
 
-        // The message becomes part of a format string that is then applied to args. Braces in
-        // message therefore act as placeholders, literal braces must be written as {{ and }}, and
-        // a placeholder index past args throws FormatException.
+        // With args, the message becomes part of a format string that is then applied to them, so
+        // its braces act as placeholders. A message with no args is kept as written, braces and
+        // all.
         var format = string.Format("[{0}][{1}]{2}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.ff"), messageType.ToString(), message);
-        logMessage.Message = string.Format(format, args);
+        logMessage.Message = args.Length == 0 ? format : string.Format(format, args);
 
         _logThread.AddLog((int)logType, logMessage);
     }

@@ -28,6 +28,11 @@ public class MapObjMotion_Hurt : BaseMapObjMotion<BaseAIData>
 
     protected override MapObjCheckResult _onCheckRequest(StringBuilder log)
     {
+        if (monsterControl == null)
+        {
+            return AddRequestLog(log, this, MapObjCheckResult.Fail, "非怪物物件，待修改成角色物件！");
+        }
+
         if (!monsterControl.isHurting)
         {
             return AddRequestLog(log, this, MapObjCheckResult.Fail, "非受擊狀態");
@@ -37,11 +42,6 @@ public class MapObjMotion_Hurt : BaseMapObjMotion<BaseAIData>
         if (monsterControl.isFalling)
         {
             return AddRequestLog(log, this, MapObjCheckResult.Fail, "被擊倒狀態");
-        }
-
-        if (monsterControl == null)
-        {
-            return AddRequestLog(log, this, MapObjCheckResult.Fail, "非怪物物件，待修改成角色物件！");
         }
 
         return MapObjCheckResult.Allow;

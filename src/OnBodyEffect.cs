@@ -20,8 +20,7 @@ public class OnBodyEffect : MonoBehaviour
             Debug.LogError("沒有要依附的父物件", this);
             return;
         }
-        // Monster, boss and player parents set bGet; weapon-named parents find a bone but never
-        // update it.
+        // Monster, boss, player and weapon-named parents set bGet.
         if (m_trParent.CompareTag("Monster") || m_trParent.CompareTag("Boss"))
         {
             // These effect names stay unattached on monsters, and bGet stays false.
@@ -58,6 +57,7 @@ public class OnBodyEffect : MonoBehaviour
             {
                 m_bone = skeltonAnim.skeleton.FindBone(m_strAttachBone);
             }
+            bGet = true;
         }
 
         if (m_bone == null)

@@ -73,7 +73,7 @@ namespace OBRERIX.CW
 	/// <summary>
 	/// 序幕管理器
 	/// </summary>
-	public class PreImageDataManager : MonoBehaviour
+	public class PreImageDataManager
 	{
 		/// <summary>
 		/// 序幕資料集
@@ -81,7 +81,7 @@ namespace OBRERIX.CW
 		List<PrefaceGroupNode> m_PrefaceGroupList = new List<PrefaceGroupNode> ();
 
 		/// <summary>
-		/// Created with new on a MonoBehaviour, so this instance is not attached to any GameObject.
+		/// A plain object like the other data managers, so its constructor may load the table.
 		/// </summary>
 		private static readonly PreImageDataManager instance = new PreImageDataManager ();
 		/// <summary>
@@ -280,7 +280,7 @@ namespace OBRERIX.CW
 	/// <summary>
 	/// 引導管理器
 	/// </summary>
-	public class PrefaceBaseDataManager : MonoBehaviour
+	public class PrefaceBaseDataManager
 	{
 		/// <summary>
 		/// 教學節點
@@ -288,7 +288,7 @@ namespace OBRERIX.CW
 		List<PrefaceBaseDataNode> m_PrefaceBaseDataNodeList;
 
 		/// <summary>
-		/// Also a MonoBehaviour built with new, not attached to a GameObject.
+		/// Also a plain object, built once with new.
 		/// </summary>
 		private static readonly PrefaceBaseDataManager instance = new PrefaceBaseDataManager ();
 		public static PrefaceBaseDataManager Singleton {
