@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using OBRERIX.CW;
 using OBRERIX.CW.UI;
 using Player;
@@ -92,6 +93,39 @@ namespace Game.Tests
                 login.ShowLogMessage = false;
                 EngineLoop.SceneLoader = loader;
                 GUI.ClearInput();
+            }
+        }
+
+        [Fact]
+        public void LogoVersionCheckThatFailsOrReadsAWebPageShowsNoInternetOverHttps()
+        {
+            AssetBundlesManager bundles = AssetBundlesManager.Singleton;
+            FieldInfo local = typeof(AssetBundlesManager).GetField("m_PatchUrl_Local");
+            string shipped = bundles.m_PatchUrl_Local;
+            try
+            {
+                // No save: the unreachable CDN, then a local source whose version file is a
+                // network's sign-in page.
+                foreach (bool localServer in new[] { false, true })
+                {
+                    string device = TestWorld.Reset();
+                    File.WriteAllText(Path.Combine(device, "AppVersion.txt"), "<html><body><p>Sign in<br></body></html>");
+                    local.SetValue(bundles, device + "/");
+                    typeof(DataSingleton<LoginManager>).GetField("_Inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    LoginManager login = DataSingleton<LoginManager>.Inst;
+                    login.LoginLocalServer = localServer;
+                    GameGlobal.m_bGamePassReturnToStart = false;
+                    TitleScene.Logo();
+
+                    GameObject error = TitleScene.Control("cFormLogo", "ErrorMessageGroup");
+                    Assert.True(TitleScene.RunUntil(() => error.activeSelf, 200), "no error shown");
+                    Assert.Equal(StringDataManager.Singleton.GetPreString(1, 3), TitleScene.Control("cFormLogo", "LabelErrorMessage").GetComponent<UILabel>().text);
+                    Assert.False(login.IsForceUseHttp);
+                }
+            }
+            finally
+            {
+                local.SetValue(bundles, shipped);
             }
         }
 
