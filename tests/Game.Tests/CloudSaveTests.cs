@@ -47,6 +47,15 @@ namespace Game.Tests
             Assert.Equal(result.Puid, LoginManager.Inst.Puid);
             // Signed in to the platform, so the account is now bound to that player.
             Assert.Equal(Social.localUser.id, PlayerPrefs.GetString(LoginManager.Inst.BindAccountKey));
+
+            // A login the server does not answer fails and keeps all of that.
+            m_Server.Dispose();
+            PlayerPrefs.DeleteKey(LoginManager.Inst.BindAccountKey);
+            Assert.Equal(Result.ReaultCode.Error, Login().ResultValue);
+            Assert.Equal(result.Token, LoginManager.Inst.Token);
+            Assert.Equal("http://localhost:12475", LoginManager.Inst.GameServerUrl);
+            Assert.Equal(result.Puid, LoginManager.Inst.Puid);
+            Assert.False(LoginManager.Inst.IsAccountBinded);
         }
 
         /// <summary>
