@@ -130,6 +130,12 @@ namespace Game.Tests
             Assert.Equal("You got Star Gem x1.", ScreenTree.Part(screen, "LabelMessage").GetComponent<UILabel>().text);
             ScreenTree.Tap(ScreenTree.Part(screen, "AchievementBase", 3));
             Assert.Equal(1, player.GetItemAmount(501));
+
+            // Tab 1's two entries turn row dragging off; back on tab 3's four, the rows drag again.
+            ScreenTree.Tap(ScreenTree.Part(screen, "BtnTab", 1));
+            Assert.False(ScreenTree.Part(screen, "AchievementBase", 0).GetComponent<UIDragScrollView>().enabled);
+            ScreenTree.Tap(ScreenTree.Part(screen, "BtnTab", 3));
+            Assert.True(ScreenTree.Part(screen, "AchievementBase", 0).GetComponent<UIDragScrollView>().enabled);
         }
     }
 }
