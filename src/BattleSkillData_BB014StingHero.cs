@@ -18,7 +18,6 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
     int _tailOrder = 0; //目前的尾巴編號，建立子彈要用！
 
     int _tailEndedCount = 0;
-    bool _allStung = false; //全部尾巴都已出手
 
     List<int> _tOrderVal = new List<int>();
     public BattleSkillData_BB014StingHero()
@@ -109,32 +108,35 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
     IEnumerator play()
     {
         //參與攻擊次數
+        // Counted before the first sting, so a tail that ends before the next one starts does not
+        // end the skill early. Inactive tails are skipped and not counted, so the end check waits
+        // only for tails that sting; with none, the skill ends at once.
         _stingCount = 0;
-        _allStung = false;
+        for (int i = 0; i < _tailAnimCtrls.Count; i++)
+        {
+            if (_tailAnimCtrls[i].gameObject.activeInHierarchy)
+            {
+                _stingCount++;
+            }
+        }
+        if (_stingCount == 0)
+        {
+            endExecute(false);
+            yield break;
+        }
 
         for (int i = 0; i < _tailAnimCtrls.Count; i++)
         {
             int tailIdx = _randomHitOrder[i];
             IAnimationControl tailAnimCtrl = _tailAnimCtrls[tailIdx];
-            // Inactive tails are skipped and not counted, so the end check waits only for tails
-            // that actually stung.
             if (!tailAnimCtrl.gameObject.activeInHierarchy)
             {
                 continue;
             }
 
-            _stingCount++;
             tailAnimCtrl.playAnimation(_atkAnim);
             // Stings are spaced generalFloat1 seconds apart.
             yield return new WaitForSeconds(mainColliderPack.colliderData.generalFloat1);
-        }
-
-        // The skill ends only once every tail has stung: here, when every sting (or none) has
-        // already ended, else at the last tail's end.
-        _allStung = true;
-        if (_tailEndedCount >= _stingCount)
-        {
-            endExecute(false);
         }
     }
 
@@ -144,7 +146,7 @@ public class BattleSkillData_BB014StingHero : BaseBattleSkillData
         _tailEndedCount++;
         ctrl.playAnimation(_idleAnim);
         //檢查全部動畫結束
-        if (_allStung && _tailEndedCount >= _stingCount)
+        if (_tailEndedCount >= _stingCount)
         {
             endExecute(false);
         }
