@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using OBRERIX.CW;
+using Spine;
+using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -538,6 +540,50 @@ namespace Game.Tests
             Assert.Equal(walls[0].transform.position.x, GameCameraFollow.Inst.minFightingX);
             Assert.True(bite.lastExecuteTime > 0f, "its first skill was not used");
             GameGlobal.m_bFighting = false;
+        }
+
+        [Fact]
+        public void StingBossTailSkillEndsOnceEveryTailHasStungOrAtOnceWithNoTail()
+        {
+            BattleWorld.Begin(3);
+            BattleWorld.Hero();
+            NewMonsterControl boss = BattleWorld.Monster(511399, -10f, false);
+            boss.GetComponent<SkeletonAnimation>().skeleton.Data.Animations.Add(new Spine.Animation("AP211_farskill1", null, 0.5f));
+            SkillColliderData sd = boss.transform.Find("SD-01").GetComponent<SkillColliderData>();
+            sd.name = "SD-211";   // skill 3501's action
+            sd.m_eSkillType = SkillTypeEnum.BB014StingHero;
+            sd.generalFloat1 = 1f;   // stings 1 s apart, each 0.5 s long
+            sd.generalGameObjs1 = new[] { Tail(boss), Tail(boss) };
+            sd.generalGameObjs2 = new GameObject[0];
+            BattleWorld.Frames(0.5f);
+            BaseBattleSkillData sting = boss.getSkillData(0, true);
+
+            sting.ExecuteSkill();
+            BattleWorld.Frames(1.2f);   // the first sting has ended, the second is on
+            Assert.True(sting.executeing, "the skill ended before the second tail stung");
+            BattleWorld.Frames(0.5f);
+            Assert.False(sting.executeing);
+
+            foreach (GameObject tail in sd.generalGameObjs1)
+            {
+                tail.SetActive(false);
+            }
+            sting.ExecuteSkill();
+            BattleWorld.Frames(0.1f);
+            Assert.False(sting.executeing);
+        }
+
+        // A tail of the sting boss: its own Spine skeleton with the sting and the idle.
+        private static GameObject Tail(NewMonsterControl boss)
+        {
+            GameObject tail = new GameObject("Tail");
+            tail.transform.parent = boss.transform;
+            SkeletonData data = new SkeletonData();
+            data.Animations.Add(new Spine.Animation("AP211_farskill1", null, 0.5f));
+            data.Animations.Add(new Spine.Animation(AnimNameEnum.AP101_attidle.ToString(), null, 1f));
+            SkeletonAnimation.AddToGameObject(tail, SkeletonDataAsset.Create(data));
+            SpineAnimationControl.Create(tail, true);
+            return tail;
         }
 
         // One hero hit on the Forest King (1002: defences 20/15) with the given seed; the HP lost must be
