@@ -573,6 +573,35 @@ namespace Game.Tests
             Assert.False(sting.executeing);
         }
 
+        [Fact]
+        public void SpineControlEndsAReplacedRequestAsCancelledAndReadsKeyEventsPerAnimation()
+        {
+            BattleWorld.Begin(1);
+            GameObject body = new GameObject("Body");
+            EventTimeline cto = new EventTimeline(1);
+            cto.SetFrame(0, new Spine.Event(0.1f, new EventData("CTO")));
+            var keys = new ExposedList<Timeline>();
+            keys.Add(cto);
+            SkeletonData data = new SkeletonData();
+            data.Animations.Add(new Spine.Animation(AnimNameEnum.AP101_attidle.ToString(), null, 1f));
+            data.Animations.Add(new Spine.Animation("AP1_1", keys, 0.5f));
+            SkeletonAnimation.AddToGameObject(body, SkeletonDataAsset.Create(data));
+            IAnimationControl ctrl = MultiAnimationControl.CheckAndCreate(body, true);
+            Assert.Same(ctrl, MultiAnimationControl.CheckAndCreate(body, true));   // a body set up again
+            BattleWorld.Frames(0.1f);
+
+            Assert.False(ctrl.HaveKeyFrameEvent(AnimNameEnum.AP101_attidle.ToString(), "CTO"));
+            Assert.True(ctrl.HaveKeyFrameEvent("AP1_1", "CTO"));
+
+            // A second request for the playing animation takes over: the first ends cancelled, the
+            // second ends when the animation does.
+            var ends = new List<(string, bool)>();
+            ctrl.playAnimation(new PlayAnimParam("AP1_1", (c, n, cancelled) => ends.Add(("first", cancelled))));
+            ctrl.playAnimation(new PlayAnimParam("AP1_1", (c, n, cancelled) => ends.Add(("second", cancelled))));
+            BattleWorld.Frames(0.7f);
+            Assert.Equal(new[] { ("first", true), ("second", false) }, ends);
+        }
+
         // A tail of the sting boss: its own Spine skeleton with the sting and the idle.
         private static GameObject Tail(NewMonsterControl boss)
         {
