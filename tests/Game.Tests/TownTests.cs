@@ -277,12 +277,14 @@ namespace Game.Tests
             string device = TestWorld.Reset();
             string marker = Guid.NewGuid().ToString("N");
             DataSingleton<LogManager>.Inst.AddLog(LogManager.LogType.Normal, ClientLogMessage.MessageType.Error, "town {0} {1}", marker, 7);
+            // With no args, braces (data or exception text) are logged as written.
+            DataSingleton<LogManager>.Inst.AddLog(LogManager.LogType.Normal, ClientLogMessage.MessageType.Error, "town {\"id\":\"" + marker + "\"}");
 
             // The log file lives where the device folder was when LogManager started; look in the test devices.
             string root = Path.GetDirectoryName(device);
-            string found = null;
+            string found = null, plain = null;
             Stopwatch clock = Stopwatch.StartNew();
-            while (found == null && clock.Elapsed < TimeSpan.FromSeconds(5))
+            while ((found == null || plain == null) && clock.Elapsed < TimeSpan.FromSeconds(5))
             {
                 Thread.Sleep(50);
                 foreach (string file in Directory.GetFiles(root, "log_*.txt", SearchOption.AllDirectories))
@@ -291,13 +293,21 @@ namespace Game.Tests
                     {
                         if (text.Contains(marker))
                         {
-                            found = text;
+                            if (text.Contains("{"))
+                            {
+                                plain = text;
+                            }
+                            else
+                            {
+                                found = text;
+                            }
                         }
                     }
                 }
             }
             Assert.NotNull(found);
             Assert.Matches(@"^\[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d\d\]\[Error\]town " + marker + " 7$", found);
+            Assert.EndsWith("[Error]town {\"id\":\"" + marker + "\"}", plain);
         }
 
         // The dump may be writing the file while it is read.
