@@ -1697,21 +1697,29 @@ namespace OBRERIX.CW.UI
             bool requestResultError = false;
             if (!bTimeOut && string.IsNullOrEmpty(requestVersion.error))
             {
-                XmlDocument xmlDocument = new XmlDocument();
-                xmlDocument.XmlResolver = null;
-                xmlDocument.LoadXml(requestVersion.text);
-                // Only a version node whose IP, ServerName and Platform all match is taken, and
-                // the last match wins. If none matches, LatestAppVersion keeps any earlier value.
-                XmlNodeList xmlNodeList = xmlDocument.FirstChild.SelectNodes("version");
-                for (int i = 0; i < xmlNodeList.Count; i++)
+                try
                 {
-                    XmlNode thisNode = xmlNodeList[i];
-                    if (thisNode.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP &&
-                        thisNode.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName &&
-                        thisNode.Attributes["Platform"].Value == "Android")
+                    XmlDocument xmlDocument = new XmlDocument();
+                    xmlDocument.XmlResolver = null;
+                    xmlDocument.LoadXml(requestVersion.text);
+                    // Only a version node whose IP, ServerName and Platform all match is taken, and
+                    // the last match wins. If none matches, LatestAppVersion keeps any earlier value.
+                    XmlNodeList xmlNodeList = xmlDocument.FirstChild.SelectNodes("version");
+                    for (int i = 0; i < xmlNodeList.Count; i++)
                     {
-                        DataSingleton<LoginManager>.Inst.LatestAppVersion = thisNode.InnerXml;
+                        XmlNode thisNode = xmlNodeList[i];
+                        if (thisNode.Attributes["IP"].Value == DataSingleton<LoginManager>.Inst.LoginServerIP &&
+                            thisNode.Attributes["ServerName"].Value == DataSingleton<LoginManager>.Inst.LoginServerName &&
+                            thisNode.Attributes["Platform"].Value == "Android")
+                        {
+                            DataSingleton<LoginManager>.Inst.LatestAppVersion = thisNode.InnerXml;
+                        }
                     }
+                }
+                catch (XmlException)
+                {
+                    // A body that is not markup, such as a network's sign-in page, counts as a failed request.
+                    requestResultError = true;
                 }
             }
             else
