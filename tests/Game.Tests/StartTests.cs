@@ -99,29 +99,40 @@ namespace Game.Tests
         [Fact]
         public void LogoVersionCheckThatFailsOrReadsAWebPageShowsNoInternetOverHttps()
         {
+            // No save: the unreachable CDN, then a local source whose version file is a network's
+            // sign-in page.
+            foreach (bool localServer in new[] { false, true })
+            {
+                string device = TestWorld.Reset();
+                typeof(DataSingleton<LoginManager>).GetField("_Inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                LoginManager login = DataSingleton<LoginManager>.Inst;
+                login.LoginLocalServer = localServer;
+                GameGlobal.m_bGamePassReturnToStart = false;
+                WithSignInPageAsVersionFile(() =>
+                {
+                    TitleScene.Logo();
+                    GameObject error = TitleScene.Control("cFormLogo", "ErrorMessageGroup");
+                    Assert.True(TitleScene.RunUntil(() => error.activeSelf, 200), "no error shown");
+                });
+                Assert.Equal(StringDataManager.Singleton.GetPreString(1, 3), TitleScene.Control("cFormLogo", "LabelErrorMessage").GetComponent<UILabel>().text);
+                Assert.False(login.IsForceUseHttp);
+            }
+        }
+
+        /// <summary>
+        /// Runs act with the local patch source's version file, as the game reads it under
+        /// LoginLocalServer, being a network's sign-in page in the device folder.
+        /// </summary>
+        static void WithSignInPageAsVersionFile(System.Action act)
+        {
             AssetBundlesManager bundles = AssetBundlesManager.Singleton;
             FieldInfo local = typeof(AssetBundlesManager).GetField("m_PatchUrl_Local");
             string shipped = bundles.m_PatchUrl_Local;
+            File.WriteAllText(Path.Combine(EngineLoop.PersistentDataPath, "AppVersion.txt"), "<html><body><p>Sign in<br></body></html>");
+            local.SetValue(bundles, EngineLoop.PersistentDataPath + "/");
             try
             {
-                // No save: the unreachable CDN, then a local source whose version file is a
-                // network's sign-in page.
-                foreach (bool localServer in new[] { false, true })
-                {
-                    string device = TestWorld.Reset();
-                    File.WriteAllText(Path.Combine(device, "AppVersion.txt"), "<html><body><p>Sign in<br></body></html>");
-                    local.SetValue(bundles, device + "/");
-                    typeof(DataSingleton<LoginManager>).GetField("_Inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                    LoginManager login = DataSingleton<LoginManager>.Inst;
-                    login.LoginLocalServer = localServer;
-                    GameGlobal.m_bGamePassReturnToStart = false;
-                    TitleScene.Logo();
-
-                    GameObject error = TitleScene.Control("cFormLogo", "ErrorMessageGroup");
-                    Assert.True(TitleScene.RunUntil(() => error.activeSelf, 200), "no error shown");
-                    Assert.Equal(StringDataManager.Singleton.GetPreString(1, 3), TitleScene.Control("cFormLogo", "LabelErrorMessage").GetComponent<UILabel>().text);
-                    Assert.False(login.IsForceUseHttp);
-                }
+                act();
             }
             finally
             {
@@ -321,6 +332,11 @@ namespace Game.Tests
                 EngineLoop.RunFrame();
                 system.Show();
                 ScreenTree.Tap(ScreenTree.Part(system, "BtnSystem"));
+                // A version file that is a network's sign-in page stops the upload with an alert.
+                WithSignInPageAsVersionFile(() => ScreenTree.Tap(ScreenTree.Part(system, "UploadGroup")));
+                Assert.Equal(OBRERIX.CW.Game.StringData.GetString(15, 306), ScreenTree.Part(system, "LabelMsg").GetComponent<UILabel>().text);
+                Assert.False(ScreenTree.Part(system, "UploadMask").activeSelf);
+                ScreenTree.Tap(ScreenTree.Part(system, "BtnBreak"));
                 ScreenTree.Tap(ScreenTree.Part(system, "UploadGroup"));
                 Assert.Equal(OBRERIX.CW.Game.StringData.GetString(15, 310), ScreenTree.Part(system, "LabelMsg").GetComponent<UILabel>().text);
                 ScreenTree.Tap(ScreenTree.Part(system, "BtnOk"));
