@@ -103,7 +103,7 @@ namespace Game.Tests
             // sign-in page.
             foreach (bool localServer in new[] { false, true })
             {
-                string device = TestWorld.Reset();
+                TestWorld.Reset();
                 typeof(DataSingleton<LoginManager>).GetField("_Inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 LoginManager login = DataSingleton<LoginManager>.Inst;
                 login.LoginLocalServer = localServer;
